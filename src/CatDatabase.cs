@@ -1,0 +1,10 @@
+using UnityEngine;
+
+using Shared.Scripts.Utils;
+
+/// <summary>
+/// This class is empty and holds no data.
+/// </summary>
+public class CatDatabase
+{
+}

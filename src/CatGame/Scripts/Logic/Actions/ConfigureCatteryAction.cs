@@ -1,0 +1,9 @@
+namespace CatGame.Scripts.Logic.Actions
+{
+    /// <summary>
+    /// An action that carries no data.
+    /// </summary>
+    public class ConfigureCatteryAction : GameAction
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+using NLog;
+
+namespace CatGame.Scripts.Logic.Actions
+{
+    /// <summary>
+    /// Holds a coroutine in a public field.
+    /// </summary>
+    public class GameActionProcessor
+    {
+        public IEnumerator routine;
+    }
+}

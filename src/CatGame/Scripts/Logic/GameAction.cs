@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CatGame.Scripts.Logic
+{
+    /// <summary>
+    /// Carries no state or behaviour.
+    /// </summary>
+    public class GameAction
+    {
+    }
+}

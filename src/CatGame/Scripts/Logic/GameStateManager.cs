@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace CatGame.Scripts.Logic
+{
+	public class GameStateManager
+	{
+		public CatCardDataRepository CatRepo { get; private set; }
+		public GameState CurrentState { get { return _gameStates.LastOrDefault (); } }
+
+		readonly List<GameState> _gameStates = new List<GameState> ();
+		int _actionIndex;
+		bool _queueLocked;
+
+		public GameStateManager (GameConfig config, CatCardDataRepository catRepo)
+		{
+			CatRepo = catRepo;
+
+			DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+
+			int seed = (int) (System.DateTime.UtcNow - epochStart).TotalSeconds;
+
+			if(CatGameGlobalSettings.specificSeed != -1)
+				seed = CatGameGlobalSettings.specificSeed;
+
+			_gameStates.Add (new GameState (seed, config, catRepo));
+		}
+
+		public GameStateManager (CatCardDataRepository catRepo, GameState startingState)
+		{
+			CatRepo = catRepo;
+			_gameStates.Add (startingState);
+		}
+
+		public void CreateNewState (int seed)
+		{
+			_gameStates.Add (new GameState (seed, CurrentState.Persistent.Config, CatRepo));
+			_actionIndex = 0;
+		}
+		
+		public bool HasPendingAction ()
+		{
+			return _actionIndex < CurrentState.Persistent.Actions.Count;
+		}
+
+		public GameAction TakeNextAction ()
+		{
+			if (!HasPendingAction ()) {
+				return null;
+			}
+
+			_actionIndex++;
+			return CurrentState.Persistent.Actions [_actionIndex - 1];
+		}
+
+		public void LockQueue ()
+		{
+			_queueLocked = true;
+		}
+
+		public void UnlockQueue ()
+		{
+			_queueLocked = false;
+		}
+		
+		public void EnqueAction (GameAction newAction)
+		{
+			CurrentState.Persistent.Actions.Add (newAction);
+		}
+
+		public GameState ApplyAction (GameAction action)
+		{
+			GameState newState = CurrentState.Clone ();
+
+			_gameStates.Add (newState);
+			return newState;
+		}
+		
+		[Serializable]
+		private class SaveDarta {
+			
+			public PersistentGameState Persistent;
+			public   List<GameAction> Actions;
+
+			public SaveDarta(PersistentGameState persistent, List<GameAction> actions)
+			{
+				this.Persistent = persistent;
+				this.Actions = actions;
+			}
+		}
+		
+		public string ToJson () {
+
+			var Settings = new JsonSerializerSettings()
+			{
+				TypeNameHandling = TypeNameHandling.All
+			};
+			
+			string serializeObject = JsonConvert.SerializeObject(_gameStates[0].Persistent, Settings);
+			
+			return serializeObject;
+		}
+
+		public static GameStateManager FromJson (string jsonString, CatCardDataRepository cardRepository) {
+			var Settings = new JsonSerializerSettings()
+			{
+				TypeNameHandling = TypeNameHandling.Auto
+			};
+
+			var persistance =
+				JsonConvert.DeserializeObject<PersistentGameState>(jsonString, Settings);
+			
+			var gameState = new GameState(persistance, cardRepository);
+			
+			return new GameStateManager(cardRepository, gameState);
+		}
+	}
+}

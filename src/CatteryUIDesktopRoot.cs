@@ -1,0 +1,9 @@
+using CatGame.Scripts.Behaviours;
+using UnityEngine;
+
+/// <summary>
+/// Desktop variant with no overrides, kept as its own type for scene loading.
+/// </summary>
+public class CatteryUIDesktopRoot : CatteryUIRoot
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Scene root with no behaviour of its own.
+/// </summary>
+public class ForceUpdateRoot : SceneRoot
+{
+}

@@ -1,0 +1,12 @@
+using CatGame.Scripts.Behaviours.Buttons;
+using CatGame.Scripts.Logic;
+using CatGame.Scripts.UI.Buttons;
+using Shared.Scripts;
+using UnityEngine;
+
+/// <summary>
+/// Desktop variant with no overrides, kept as its own type for scene loading.
+/// </summary>
+public class GameConfigSceneDesktopRoot : GameConfigSceneRoot
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Desktop variant with no overrides, kept as its own type for scene loading.
+/// </summary>
+public class PauseMenuSceneDesktopRoot : PauseMenuSceneRoot
+{
+}

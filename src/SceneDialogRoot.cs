@@ -1,0 +1,11 @@
+using CatGame.Scripts.Logic;
+using CatGame.Scripts.Managers;
+using Shared.Scripts.Services.pribevex.Requests;
+using Sirenix.OdinInspector;
+using UnityEngine;
+
+/// <summary>
+/// Plain scene root type for dialogs that need no extra behaviour.
+/// </summary>
+public class SceneDialogRoot : SceneRoot {
+}

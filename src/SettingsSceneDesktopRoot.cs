@@ -1,0 +1,8 @@
+using CatGame.Scripts.Behaviours.Buttons;
+
+/// <summary>
+/// Desktop variant with no overrides, kept as its own type for scene loading.
+/// </summary>
+public class SettingsSceneDesktopRoot : SettingsSceneRoot
+{
+}

@@ -1,0 +1,161 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using System;
+
+namespace Shared.Scripts.Achievements
+{
+	[Serializable]
+    public class AchievementStateData
+    {
+        [JsonIgnore]
+		public Achievement currentState;
+        [JsonIgnore]
+		public Achievement lastViewedState;
+
+        public AchievementData currentStateData;
+        public AchievementData lastViewedStateData;
+
+		public void Merge(AchievementStateData otherState)
+		{			
+			currentState.Data.Merge(otherState.currentStateData);
+			if(otherState.lastViewedStateData != null)
+			{
+				lastViewedState.Data.Merge(otherState.lastViewedStateData);
+			}
+		}
+    }
+
+    [Serializable]
+    public class AchievementServiceData : IDisposable
+    {     
+        [JsonProperty]
+        private List<AchievementStateData> _achievements = new List<AchievementStateData>();
+
+		public void Dispose()
+		{
+			foreach(var achievement in _achievements)
+			{
+				UnityEngine.Object.DestroyImmediate(achievement.currentState);
+
+				if(achievement.lastViewedState != null)
+					UnityEngine.Object.DestroyImmediate(achievement.lastViewedState);
+			}
+		}
+
+		public List<AchievementStateData> GetAchievements()
+		{
+			return _achievements;
+		}
+
+		public AchievementStateData GetAchievement(string ID)
+		{
+			return _achievements.Find((achievement)=> achievement.currentStateData.achievementID == ID);
+		}
+
+		public void ResetLastState(AchievementStateData achievementState)
+		{
+			achievementState.lastViewedState.Data.Merge(achievementState.currentState.Data);
+		}
+
+		public void ResetLastState(string achievementID)
+		{
+			ResetLastState(GetAchievement(achievementID));
+		}
+
+		public void ResetLastStates()
+		{
+			foreach(var stateData in _achievements)
+			{				
+				ResetLastState(stateData);
+			}
+		}
+
+        public void LoadRepo(AchievementRepo repo)
+        {           
+	        foreach (var achievement in repo.achievements)
+			{
+				// Initialize achievement
+				var persistentAchievement = UnityEngine.Object.Instantiate(achievement);
+				UnityEngine.Object.DontDestroyOnLoad(persistentAchievement.gameObject);
+				persistentAchievement.gameObject.SetActive(false);
+				persistentAchievement.Data.achievementID = achievement.name;
+
+				Achievement viewedAchievement = UnityEngine.Object.Instantiate(persistentAchievement);
+				viewedAchievement.Data.achievementID = persistentAchievement.achievementID;
+				viewedAchievement.Reset();
+				UnityEngine.Object.DontDestroyOnLoad(viewedAchievement);
+				viewedAchievement.gameObject.SetActive(false);
+
+				var stateData = new AchievementStateData();
+				stateData.currentStateData = persistentAchievement.Data;
+				stateData.lastViewedStateData = viewedAchievement.Data;
+
+				stateData.currentState = persistentAchievement;
+				stateData.lastViewedState = viewedAchievement;
+
+				_achievements.Add(stateData);
+			}
+        }
+
+		#region Serialization
+
+		public string ToJSON()
+		{			
+			var settings = new JsonSerializerSettings() 
+			{ 
+				TypeNameHandling = TypeNameHandling.All
+			};
+
+			var json = JsonConvert.SerializeObject(this, settings);
+
+			return json;
+		}
+
+		public void FromJSON(string json)
+		{					
+			Merge(CreateDataFromJSON(json));
+		}
+
+		public void Merge(AchievementServiceData otherData)
+		{			
+			foreach(var achievement in _achievements)
+			{				
+				var otherAchievement = otherData.GetAchievement(achievement.currentState.achievementID);
+
+				if(otherAchievement == null)
+				{					
+					continue;
+				}
+
+				achievement.Merge(otherAchievement);
+			}
+		}
+
+		public void Merge(string json)
+		{
+			Merge(CreateDataFromJSON(json));
+		}
+
+		public static AchievementServiceData CreateDataFromJSON(string json)
+		{
+			var settings = new JsonSerializerSettings() 
+			{ 
+				TypeNameHandling = TypeNameHandling.All
+			};
+
+			return JsonConvert.DeserializeObject<AchievementServiceData>(json, settings);
+		}
+
+		public static string MergeData(string dataA, string dataB)
+		{
+			var achievementDataA = CreateDataFromJSON(dataA);
+			var achievementDataB = CreateDataFromJSON(dataB);
+
+			achievementDataA.Merge(achievementDataB);
+
+			return achievementDataA.ToJSON();
+		}
+		#endregion
+	}
+}

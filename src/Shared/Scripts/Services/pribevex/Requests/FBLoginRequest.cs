@@ -1,0 +1,88 @@
+using System;
+using System.Collections;
+using BestHTTP;
+using UnityEngine;
+
+namespace Shared.Scripts.Services.pribevex.Requests
+{
+	/// <summary>
+	/// Links a Facebook token to the account, with confirm_switch always sent as "true".
+	/// </summary>
+	public class FBLoginRequest : BaseResponseT<FBLoginRequest.ResponseData>, IBaseRequest
+	{
+
+        public static readonly string ServiceName = "facebook";
+
+        public FBLoginRequest(string token)
+		{
+			this.token = token;
+		}
+
+		public bool Success { get; private set; }
+
+		public string token { get; private set; }
+
+		public void ApplyParameters(HTTPRequest request)
+		{
+			// Throws if the token passed in was null.
+			request.AddField("token", this.token.ToString());
+			request.AddField("confirm_switch", "true");
+		}
+
+		public IEnumerator PostRequestRoutine(HTTPResponse resp, INBSService nbs)
+		{
+			if(resp != null) {
+				// A 401 drops the stored OAuth credentials, yet it still counts as Success below.
+				if(resp.StatusCode == 401) {
+					nbs.OAuth.Invalidate();
+				}
+				// Success stays false when there is no response at all or for any other status
+				// code.
+				Success = resp.StatusCode == 401 || resp.StatusCode == 200;
+			}
+			yield break;
+		}
+
+		public string APIService
+		{
+			get { return ServiceName; }
+		}
+
+        public string APIPath
+        {
+            get { return "/me/fb"; }
+        }
+
+		/// <summary>
+		/// No retry, so a failed request is not sent again automatically.
+		/// </summary>
+		public bool AllowRetry
+		{
+			get { return false; }
+		}
+
+		public BestHTTP.HTTPMethods Method
+		{
+			get { return HTTPMethods.Post; }
+		}
+
+		public URLType UrlType
+		{
+			get { return URLType.Path; }
+		}
+        
+		public string Url
+		{
+			get { return null; }
+		}
+
+        [Serializable]
+        public class ResponseData
+        {
+            public ResponseData()
+            {
+                
+            }           
+        }
+	}
+}

@@ -1,0 +1,36 @@
+using System.Collections;
+using UnityEngine;
+
+public class UserService : AsyncService
+{
+    public string UserId { get; private set; }
+
+    /// <summary>
+    /// Builds a 12-character id from a 24-symbol alphabet, giving 24^12 (about 3.7e16) possible
+    /// values.
+    /// </summary>
+    private static string GenerateId()
+    {
+        const string id = "acmnpsdfghkqweruxzv23457";
+
+        string fin = string.Empty;
+        for(int i = 0; i < 12; i++) {
+            fin += id[Random.Range(0, id.Length)];
+        }
+
+        return fin;
+    }
+
+    protected override IEnumerator LoadRoutine()
+    {
+        UserId = PlayerPrefs.GetString("UserID", string.Empty);
+        // An id is generated only once and then reused from PlayerPrefs. PlayerPrefs.Save is not
+        // called here.
+        if(UserId == string.Empty) {
+            UserId = GenerateId();
+            PlayerPrefs.SetString("UserID", UserId);
+        }
+
+        yield return null;
+    }
+}
