@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using CatGame.Scripts;
 using CatGame.Scripts.Achievements;
 using DG.Tweening;
 using Shared.Scripts.Achievements;

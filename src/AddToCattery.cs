@@ -1,5 +1,3 @@
-using DG.Tweening;
-using DragonBones;
 using UnityEngine;
 using UnityEngine.UI;
 

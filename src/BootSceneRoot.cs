@@ -1,4 +1,5 @@
 using System.Collections;
+using CatGame.Scripts;
 using Shared.Scripts.Services.pribevex;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CatGame.Scripts.Communication;
 
 public class PreviewGridCardMsg : IGameMessage
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Shared.Scripts.Utils;
 
 /// <summary>
 /// This class is empty and holds no data.

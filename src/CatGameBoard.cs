@@ -1,18 +1,11 @@
 using System;
 using System.Linq;
-using CatGame.Scripts.Extensions;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.Tutorial;
-using CatGame.Scripts.UI;
 using DG.Tweening;
-using Lean.Touch;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
-using BitStrap;
 using Shared.Scripts;
-using Shared.Scripts.Services.pribevex;
 using Zenject;
 using Random = UnityEngine.Random;
 

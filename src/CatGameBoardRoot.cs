@@ -1,3 +1,4 @@
+using CatGame.Scripts;
 using CatGame.Scripts.Audio;
 using DG.Tweening;
 using Shared.Scripts;

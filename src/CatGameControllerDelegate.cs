@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.Logic.GameGrid;
+using static CatGame.Scripts.Logic.GameGrid;
 using CatGame.Scripts.UI.Decks;
 using DG.Tweening;
 using UnityEngine;
@@ -224,7 +224,7 @@ public class CatGameControllerDelegate : ICatGameUIDelegate
 			
 			_catGrid.SelectOnly(firstCat);
 			yield return new WaitForSeconds(0.1f);
-			_catGrid.Select(firstCat, colRow);
+			_catGrid.Select(firstCat, colRow, false);
 			yield return new WaitForSeconds(0.6f);
 			_catGrid.ClearSelect(false);
 

@@ -6,11 +6,8 @@ using DG.Tweening;
 using Shared.Scripts;
 using Shared.Scripts.Services;
 using Shared.Scripts.Achievements;
-using Shared.Scripts.DataTypes;
-using Shared.Scripts.Logging;
 
 using CatGame.Scripts.Audio;
-using CatGame.Scripts.Communication;
 using CatGame.Scripts.Logic;
 
 public class CatGameGlobalSettings

@@ -6,12 +6,9 @@ using DG.Tweening;
 
 using Shared.Scripts;
 using Shared.Scripts.Achievements;
-using Shared.Scripts.Logging;
-using Shared.Scripts.Pause;
 using Shared.Scripts.Services;
 using Shared.Scripts.Services.pribevex;
 using Shared.Scripts.Services.pribevex.Core;
-using Shared.Scripts.Utils;
 
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
@@ -58,7 +55,7 @@ public class CatGameInstaller : MonoInstaller, IAsyncRunner
 
 		// user management services
 		Container.Bind(typeof(UserService), typeof(IInitializable), typeof(AsyncService)).To<UserService>().AsSingle().NonLazy();
-        Container.BindInterfacesAndSelfTo<FacebookService>().AsSingle().NonLazy();
+        Container.BindInterfacesAndSelfTo<Shared.Scripts.Services.FacebookService>().AsSingle().NonLazy();
 		// The Google Play service is bound only on Android; code elsewhere must not require it on
 		// other platforms.
 		if (Application.platform == RuntimePlatform.Android)

@@ -1,8 +1,7 @@
-using AiUnityCommon;
-using Shared.Scripts.Social.Leaderboards;
+using CatGame.Scripts;
 using Zenject;
 
-public class CatGameLeaderboardsRoot : LeaderboardsRoot
+public class CatGameLeaderboardsRoot : Shared.Scripts.Social.Leaderboards.LeaderboardsRoot
 {
     
     [Inject]

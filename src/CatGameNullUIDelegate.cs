@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.Logic.GameGrid;
+using static CatGame.Scripts.Logic.GameGrid;
 
 /// <summary>
 /// Display that does nothing, so the controller can run with no graphics: routines finish in one

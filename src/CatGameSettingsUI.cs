@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Facepunch.Steamworks;
 using Sirenix.OdinInspector;
 using Shared.Scripts.UI;
 using Shared.Scripts.Services;
@@ -25,7 +24,7 @@ public class CatGameSettingsUI : SettingsUI
     private TextMeshProUGUI _userId;
 
     [Inject]
-    private FacebookService _fb;
+    private Shared.Scripts.Services.FacebookService _fb;
 
     [Inject]
     private DialogService _dialogs;

@@ -5,8 +5,7 @@ using System.Linq;
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
 using CatGame.Scripts.Logic.Actions;
-using CatGame.Scripts.Logic.Data;
-using CatGame.Scripts.Logic.GameGrid;
+using static CatGame.Scripts.Logic.GameGrid;
 using CatGame.Scripts.Logic.Helpers;
 using CatGame.Scripts.UI.Decks;
 using DG.Tweening;
@@ -700,7 +699,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
     {
         _gameDeck.transform.DOKill();
         
-        _gameDeck.transform.TweenShake(2f, 4f, 30f, true);
+        UIUtils.TweenShake(_gameDeck.transform, 2f, 4f, 30f, true);
         
     }
     
@@ -738,7 +737,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
         }
         else
         {
-            card.transform.TweenShake(2f, 3f, 0.1f);
+            UIUtils.TweenShake(card.transform, 2f, 3f, 0.1f);
         }
     }
     

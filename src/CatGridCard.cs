@@ -1,7 +1,8 @@
 using System;
+using CatGame.Scripts;
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.UI;
+using FoodRequirements = CatGame.Scripts.UI.FoodRequirements;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using TMPro;

@@ -1,4 +1,5 @@
 using System.Collections;
+using CatGame.Scripts;
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CatGame.Scripts.Localisation;
 
 public class CatUIUtils
 {

@@ -2,19 +2,12 @@ using System;
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
 using CatGame.Scripts.Logic.Actions;
-using CatGame.Scripts.Logic.Attributes;
-using CatGame.Scripts.UI.EventSystem;
 using CatGame.Scripts.UI.FoodRequirements;
-using Logic.Attributes;
-using Logic.Tutorial;
-using NLog;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Animations;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UIComponents;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.UI;
+using FoodRequirements = CatGame.Scripts.UI.FoodRequirements;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using TMPro;
@@ -215,7 +215,7 @@ public class CatteryCat :
                         CardObject.transform.DOKill();
                         if (_reorderModeEnabled)
                         {
-                                CardObject.transform.TweenShake(1f, 2f, 20f, true);
+                                UIUtils.TweenShake(CardObject.transform, 1f, 2f, 20f, true);
                         }
                         else
                         {

@@ -1,9 +1,7 @@
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.Logic.States;
 using Sirenix.OdinInspector;
 using TMPro;
-using UIComponents;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

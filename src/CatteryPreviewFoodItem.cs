@@ -1,12 +1,10 @@
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.Logic.States;
 using CatGame.Scripts.UI.FoodRequirements;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine.EventSystems;
 
-using UIComponents;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using CatGame.Scripts.Audio;
-using CatGame.Scripts.Global.Game;
 using CatGame.Scripts.Logic;
 using DG.Tweening;
-using NLog;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
@@ -128,7 +126,7 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
         };
         _parentScrollRect = GetComponentInParent<ScrollRect>();
 
-        _costumeSection.GetComponentInChildren<UIBanner>().UpdateText(shortText: false);
+        _costumeSection.GetComponentInChildren<UIBanner>().UpdateText(sameFrame: false);
     }
 
     // Mount() - the Start()-equivalent for UI scripts:
@@ -596,7 +594,7 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
 
         // Delay causes issues with the highlight colour on BroadUIBanner, so use another method to update text
         UIBanner banner = card.CardObject.GetComponentInChildren<UIBanner>();
-        banner.UpdateText(shortText: false);
+        banner.UpdateText(sameFrame: false);
 
         // Local variables that are updated to the BCURRENT
         var grid = card.transform.parent.GetComponent<GridLayoutGroup>();
@@ -635,7 +633,7 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
 
         // Aggressively reinitialize this to compensate just-in-case any exception was thrown during OnCardBeginDrag
         UIBanner banner = card.CardObject.GetComponentInChildren<UIBanner>();
-        banner.UpdateText(shortText: false);
+        banner.UpdateText(sameFrame: false);
         // After every reorder drag, the new order is passed to the game state.
         SyncCatsToLogic();
     }

@@ -6,7 +6,6 @@ using DG.Tweening;
 using Sirenix.OdinInspector;
 using CatGame.Scripts.Logic;
 using Zenject;
-using CatGame.Scripts.Utilities;
 
 /// <summary>
 /// Cattery panel with one tab per player. Counts and scores come from the cattery of PlayerIndex,

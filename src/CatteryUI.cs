@@ -222,7 +222,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
         }
         
         GameEventHandler.TriggerEvent(new ToggleCatteryGameEvent() {isOpen = CatteryVisible});
-        Sfx.PlayEffect(CatteryVisible ? CatSFXRepo.EventSoundEffect.MenuOpen : CatSFXRepo.EventSoundEffect.MenuClose);
+        Sfx.PlayEffect(CatteryVisible ? CatSFXRepo.EventSoundEffect.CatteryOpened : CatSFXRepo.EventSoundEffect.CatteryClosed);
     }
 
     public void ToggleCattery()
@@ -404,7 +404,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
                 
                 if (hasUsableFood) {
                     // Run dialog
-                    AsyncTaskStatus<bool> result = _dialogs.RunDialog(this, _localisation.GetText("ui_food_left_title"),_localisation.GetText("ui_food_left_message"),
+                    AsyncTaskStatusT<bool> result = _dialogs.RunDialog(this, _localisation.GetText("ui_food_left_title"),_localisation.GetText("ui_food_left_message"),
                         _localisation.GetText("ui_finish"), _localisation.GetText("ui_common_cancel"), false);
                     yield return result;
 

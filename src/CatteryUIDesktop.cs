@@ -1,4 +1,3 @@
-using CatGame.Scripts.Behaviours;
 using DG.Tweening;
 using UnityEngine;
 

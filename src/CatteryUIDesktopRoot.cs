@@ -1,4 +1,3 @@
-using CatGame.Scripts.Behaviours;
 using UnityEngine;
 
 /// <summary>

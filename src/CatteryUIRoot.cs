@@ -1,5 +1,4 @@
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.UI;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using Zenject;

@@ -1,5 +1,4 @@
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.Managers;
 using Shared.Scripts.Services.pribevex.Requests;
 using Sirenix.OdinInspector;
 using System.Collections;

@@ -1,6 +1,4 @@
-using CatGame.Scripts.Behaviours.Buttons;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.UI.Buttons;
 using Shared.Scripts;
 using UnityEngine;
 

@@ -264,7 +264,7 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 
 		for (int i = 0; i < _playerEntries.Length; i++)
 		{
-			_playerEntries[i].transform.TweenPunch(0.4f, 1.1f).SetDelay(0.3f + 0.05f * i);
+			UIUtils.TweenPunch(_playerEntries[i].transform, 0.4f, 1.1f).SetDelay(0.3f + 0.05f * i);
 		}
 		
 		UIUtils.TweenPunch(_punchElements, 0.2f, 0.4f);

@@ -3,11 +3,10 @@ using System.Collections;
 using System.Linq;
 
 
+using CatGame.Scripts;
 using CatGame.Scripts.Audio;
-using CatGame.Scripts.GameModes;
 using CatGame.Scripts.Logic;
 using DG.Tweening;
-using AiUnityCommon.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -231,7 +230,7 @@ public class GameResultsSceneRoot : SceneRoot
             _introCatsTop.gameObject.SetActive(humanData.position == 1);
             _introCatsBottom.gameObject.SetActive(false);
             _introParticle.gameObject.SetActive(humanData.position == 1);
-            _sfx.PlayEffect(humanData.position == 1 ? CatSFXRepo.EventSoundEffect.CatWon : CatSFXRepo.EventSoundEffect.GameLost, 0.4f);
+            _sfx.PlayEffect(humanData.position == 1 ? CatSFXRepo.EventSoundEffect.GameWon : CatSFXRepo.EventSoundEffect.GameLost, 0.4f);
         }
         else
         {

@@ -8,7 +8,7 @@ using UnityEngine;
 /// Translated strings for one language, loaded from an XML TextAsset into a name-to-text lookup.
 /// </summary>
 public class LanguageData : MonoBehaviour {
-    public TorteVia m_language;
+    public NMSystemLanguage m_language;
     public TMPro.TMP_FontAsset m_font;
 
     public TextAsset m_textAsset;

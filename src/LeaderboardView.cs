@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Shared.Scripts.Services.pribevex.Requests;
+using Shared.Scripts.Services.pribevex.Requests.Leaderboard;
 using UnityEngine;
 
 public class LeaderboardView : MonoBehaviour
@@ -29,7 +29,7 @@ public class LeaderboardView : MonoBehaviour
 		}
 	}
 
-	public void ReloadList(IEnumerable<LeaderboardRequest.Entry> entries)
+	public void ReloadList(IEnumerable<LeaderboardData.Entry> entries)
 	{
 		// Deferred query, enumerated only in the loop below; equal ranks keep their incoming
 		// order.

@@ -1,11 +1,8 @@
 using System.Linq;
-using Boo.Lang;
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
 using CatGame.Scripts.Logic.Actions;
 using DG.Tweening;
-using Facebook.Unity;
-using NLog.Layouts;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;

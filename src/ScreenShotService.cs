@@ -5,7 +5,6 @@ using System.Collections;
 using UnityEngine;
 using Zenject;
 using System.Collections.Generic;
-using Shared.Scripts.Data;
 using System.IO;
 using System.Linq;
 

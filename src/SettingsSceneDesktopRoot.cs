@@ -1,4 +1,3 @@
-using CatGame.Scripts.Behaviours.Buttons;
 
 /// <summary>
 /// Desktop variant with no overrides, kept as its own type for scene loading.

@@ -95,12 +95,12 @@ public class StrayCatRow : MonoBehaviour, IGameMessageHandler
                     previewCardMsg.cardObject, 
                     previewCardMsg.cardData, 
                     canPurchase,
-                    onPurchaseCallback: () =>
+                    onAccept: () =>
                     {
                         
                         SendToCattery(previewCardMsg.cardObject.GetComponent<CatGridCard>());
                     },
-                    onCancelCallback: () =>
+                    onHide: () =>
                     {
                         // Closing the preview announces the same card with isOpen false, so
                         // listeners can pair it with the open event.
@@ -197,7 +197,7 @@ public class StrayCatRow : MonoBehaviour, IGameMessageHandler
         if (highlightInteract)
         {
             // loops -1 repeats until StopHighlightCards kills the tweens.
-            UIUtils.TweenPulse(card.transform, scaleMax: 1.05f, loops: -1, duration: 0.5f);
+            UIUtils.TweenPulse(card.transform, scale: 1.05f, loops: -1, duration: 0.5f);
         } else
         {
             UIUtils.TweenShake(card.transform, 2, 3, 0.1f, false, -1);

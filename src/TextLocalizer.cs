@@ -92,7 +92,7 @@ public class TextLocalizer : MonoBehaviour
 		_myText.text = _localisation.GetText(key).Replace("{n}", numberWildCardReplacement);
 		if (_parentBanner != null)
 		{
-			_parentBanner.UpdateText(doSpacingAdjustment: false);
+			_parentBanner.UpdateText(sameFrame: false);
 		}
 		initRun = true;
 	}

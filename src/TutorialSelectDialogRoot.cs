@@ -4,7 +4,6 @@ using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
 using DG.Tweening;
 using Shared.Scripts;
-using Shared.Scripts.Canvas;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using Zenject;

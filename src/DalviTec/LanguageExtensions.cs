@@ -1,3 +1,5 @@
+using TorteVia = DalviTec.NMSystemLanguage;
+
 namespace DalviTec
 {
 	public static class LanguageExtensions

@@ -1,13 +1,9 @@
 using System.Collections;
 using CatGame.Scenes.Dialogs;
 using CatGame.Scripts.Achievements;
-using CatGame.Scripts.Addressable;
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
-using CatGame.Scripts.Services.Informer;
-using CatGame.Scripts.Services.Localisation;
 using CatGame.Scripts.Tutorial;
-using CatGame.Scripts.UI.CatTitle;
 using DragonBones;
 using DG.Tweening;
 using Shared.Scripts;
@@ -29,7 +25,7 @@ namespace CatGame.Scripts {
     [Inject] protected CatSFXService _sfx;
     [Inject] protected BackButtonManager _backBtnMgr;
     [Inject] protected AchievementService _achievements;
-    [Inject] protected FacebookService _facebook;
+    [Inject] protected Shared.Scripts.Services.FacebookService _facebook;
     [Inject] public INBSService _nbs;
     [Inject] protected LocalisationService _localisation;
 

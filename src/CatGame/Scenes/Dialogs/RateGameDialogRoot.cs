@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using AiUnity.Common.Attributes;
-using CatGame.Scripts.Logic.Scenario;
 using DG.Tweening;
 using UnityEngine;
 using Zenject;

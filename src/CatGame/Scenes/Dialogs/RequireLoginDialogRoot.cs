@@ -38,7 +38,7 @@ namespace CatGame.Scenes.Dialogs
 		void ShowAvailable()
 		{
 			var googlePlay = _socialLogins.GetService<IGooglePlayService>();
-			var fb = _socialLogins.GetService<FacebookService>();
+			var fb = _socialLogins.GetService<Shared.Scripts.Services.FacebookService>();
 			
 			_googlePlayLoginButton.SetActive(googlePlay != null && !googlePlay.IsLoggedIn);
 			_facebookLoginButton.SetActive(fb != null && !fb.IsLoggedIn);
@@ -87,7 +87,7 @@ namespace CatGame.Scenes.Dialogs
 
 		IEnumerator FacebookLoginRoutine()
 		{
-			var facebook = _socialLogins.GetService<FacebookService>();
+			var facebook = _socialLogins.GetService<Shared.Scripts.Services.FacebookService>();
 			var result = facebook.Authenticate();
 			
 			yield return HandleLoginResult(result);
@@ -97,7 +97,7 @@ namespace CatGame.Scenes.Dialogs
 		{
 			yield return signal;
 
-			if (signal.Result.Status == SocialAuthResult.AuthStatus.Success)
+			if (signal.Result.Status == SocialAuthResult.eStatus.Success)
 			{
 				// Waits for the user refresh so UserType reflects the sign-in before callers read
 				// it.

@@ -168,7 +168,7 @@ namespace CatGame.Scripts.Tutorial
 
             yield return new WaitForSeconds(1);
 
-            _tutorialUI.HighlightFoodCount(CatCardFoodData.FoodType.tuna, pointerToGrid: false);
+            _tutorialUI.HighlightFoodCount(CatCardFoodData.FoodType.tuna, false);
             _tutorialUI.HighlightCardCount(CatCardData.CardType.cat);
             _tutorialUI.MoveDialog(0.25f);
             yield return _tutorialUI.WaitForDialogs(10, 11);
@@ -216,19 +216,19 @@ namespace CatGame.Scripts.Tutorial
             LogCheckpoint("Explain Card Types");
             _tutorialUI.MoveDialog(0.08f);
             yield return _tutorialUI.WaitForDialogs(24, 26);
-            _tutorialUI.HighlightGridCards(pointerToPreview: false, "Chicken-X1", "Milk-X1", "Tuna-X1");
+            _tutorialUI.HighlightGridCards(false, "Chicken-X1", "Milk-X1", "Tuna-X1");
             yield return _tutorialUI.WaitForDialog(27);
             _tutorialUI.StopHighlightGridCards();
 
-            _tutorialUI.HighlightGridCards(pointerToPreview: false, "Chicken-X2");
+            _tutorialUI.HighlightGridCards(false, "Chicken-X2");
             yield return _tutorialUI.WaitForDialog(28);
             _tutorialUI.StopHighlightGridCards();
 
-            _tutorialUI.HighlightGridCards(pointerToPreview: false, "Pumpkin");
+            _tutorialUI.HighlightGridCards(false, "Pumpkin");
             yield return _tutorialUI.WaitForDialog(29);
             _tutorialUI.StopHighlightGridCards();
 
-            _tutorialUI.HighlightGridCards(pointerToPreview: false, "Wild-X1");
+            _tutorialUI.HighlightGridCards(false, "Wild-X1");
             yield return _tutorialUI.WaitForDialog(30);
             _tutorialUI.StopHighlightGridCards();
 
@@ -253,7 +253,7 @@ namespace CatGame.Scripts.Tutorial
 
             yield return new WaitForSeconds(1);
 
-            _tutorialUI.HighlightPlayerTab(1);
+            _tutorialUI.HighlightPlayerTab(1, true);
             yield return WaitForAction<CatterySwitchedTutorialAction>(catterySwitchedAction => catterySwitchedAction.playerIndex == 1);
             _tutorialUI.StopHighlightPlayerTabs();
 
@@ -262,7 +262,7 @@ namespace CatGame.Scripts.Tutorial
             yield return _tutorialUI.WaitForDialog(41);
             _tutorialUI.StopHighlightCatteryScore();
 
-            _tutorialUI.HighlightPlayerTab(0);
+            _tutorialUI.HighlightPlayerTab(0, true);
             _tutorialUI.ShowActionMessage(42, 0.6f);
             yield return WaitForAction<CatterySwitchedTutorialAction>(catterySwitchedAction => catterySwitchedAction.playerIndex == 0);
             _tutorialUI.StopHighlightPlayerTabs();
@@ -410,7 +410,7 @@ namespace CatGame.Scripts.Tutorial
             yield return WaitForGridFocus();
 
             LogCheckpoint("Explain Cat Token");
-            _tutorialUI.HighlightCatToken(pointerToLedger: false);
+            _tutorialUI.HighlightCatToken(false);
             yield return _tutorialUI.WaitForDialogs(43, 44);
             _tutorialUI.StopHighlightCatToken();
             _tutorialUI.HideDialog();
@@ -448,13 +448,13 @@ namespace CatGame.Scripts.Tutorial
             _tutorialUI.ShowDialog();
             yield return WaitForGridFocus();
             AddActionBlocker<SelectRowColTutorialAction>();
-            _tutorialUI.HighlightCatToken(pointerToLedger: false);
+            _tutorialUI.HighlightCatToken(false);
             yield return _tutorialUI.WaitForDialog(54);
             _tutorialUI.StopHighlightCatToken();
             _tutorialUI.HighlightGridCards(false, "LostCat");
             yield return _tutorialUI.WaitForDialog(55);
             _tutorialUI.StopHighlightGridCards();
-            _tutorialUI.HighlightCatToken();
+            _tutorialUI.HighlightCatToken(true);
             yield return _tutorialUI.WaitForDialogs(56, 57);
             _tutorialUI.ShowActionMessage(58, 0.6f);
 
@@ -484,7 +484,7 @@ namespace CatGame.Scripts.Tutorial
             yield return _tutorialUI.WaitForDialogs(62, 63);
             _tutorialUI.StopHighlightStrays();
 
-            _tutorialUI.HighlightStray("Cow");
+            _tutorialUI.HighlightStray("Cow", true);
             _tutorialUI.ShowActionMessage(64, 0.6f);
             yield return WaitForGridPreviewOpened("Cow");
             _tutorialUI.StopHighlightStrays();

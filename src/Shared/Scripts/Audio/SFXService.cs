@@ -7,7 +7,6 @@ using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Audio;
 using Zenject;
-using AssetBundleService = Calmefen.Packager.AssetBundleService;
 using PlayerPrefs = UnityEngine.PlayerPrefs;
 using Random = UnityEngine.Random;
 

@@ -4,7 +4,6 @@ using System.Collections;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Zenject;
 
 namespace Shared.Scripts.Services
@@ -60,7 +59,7 @@ namespace Shared.Scripts.Services
             bool waitingForAuth = true;
             bool authResult = false;
 
-            Social.localUser.Authenticate((success) =>
+            UnityEngine.Social.localUser.Authenticate((success) =>
             {
                 waitingForAuth = false;
                 authResult = success;

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Audio;
 using Zenject;
-using AssetBundleService = Calmefen.Packager.AssetBundleService;
 
 namespace Shared.Scripts.Services
 {

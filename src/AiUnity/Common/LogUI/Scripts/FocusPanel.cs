@@ -1,5 +1,4 @@
 using Shared.Scripts.UI;
-using Shared.Scripts.UI.Workspace;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;

@@ -1,7 +1,6 @@
 using System;
 using CatGame.Scripts.Logic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace CatGame.Scripts.AI.Priorities
 {

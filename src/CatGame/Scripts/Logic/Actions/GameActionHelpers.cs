@@ -1,4 +1,3 @@
-using CatGame.Scripts.Logic.ScriptableObjects;
 
 namespace CatGame.Scripts.Logic.Actions
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using NLog;
 
 namespace CatGame.Scripts.Logic.Actions
 {

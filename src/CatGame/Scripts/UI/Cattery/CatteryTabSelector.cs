@@ -1,5 +1,4 @@
 using UnityEngine;
-using CatGame.Scripts.Utilities;
 using UnityEngine.EventSystems;
 
 namespace CatGame.Scripts.UI.Cattery

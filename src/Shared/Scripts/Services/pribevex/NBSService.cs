@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using Shared.Scripts.Services.pribevex.Core;
 using Shared.Scripts.Services.pribevex.Requests;
 using UnityEngine;
-using UnityEngine.Analytics;
 using Zenject;
 using Random = UnityEngine.Random;
 using Debug = UnityEngine.Debug;
@@ -363,7 +362,7 @@ namespace Shared.Scripts.Services.pribevex
         const string RANDOM_STRING_CHARSET = @"cmnpsdfghkqwrxzv23457";
 
         public IEnumerator RequestRoutine<T>(T genRequest) where T : IBaseResponse, IBaseRequest {
-            var uri = genRequest.UrlType == RequestUrlType.eAPIPath ? this.APIPath(genRequest.APIService, genRequest.APIPath) : this.FullUri(genRequest.Url);
+            var uri = genRequest.UrlType == URLType.Path ? this.APIPath(genRequest.APIService, genRequest.APIPath) : this.FullUri(genRequest.Url);
             Debug.Log("Request: " + uri.AbsoluteUri);
             HTTPRequest req = this.CreateRequest(uri, genRequest.Method);
             genRequest.ApplyParameters(req);
@@ -383,7 +382,7 @@ namespace Shared.Scripts.Services.pribevex
         }
 
         public IEnumerator JsonRequestRoutine(JsonResponse jsonRequest) {
-            var requestUri = jsonRequest.UrlType == RequestUrlType.eAPIPath ? this.APIPath(jsonRequest.APIService, jsonRequest.APIPath) : this.FullUri(jsonRequest.Url);
+            var requestUri = jsonRequest.UrlType == URLType.Path ? this.APIPath(jsonRequest.APIService, jsonRequest.APIPath) : this.FullUri(jsonRequest.Url);
             HTTPRequest req = this.CreateRequest(requestUri, jsonRequest.Method);
             jsonRequest.ApplyParameters(req);
 

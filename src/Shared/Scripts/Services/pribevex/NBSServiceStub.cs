@@ -48,6 +48,11 @@ namespace Shared.Scripts.Services.pribevex
         /// This is never assigned here, so it stays null.
         /// </summary>
         public WaitSignal Ready { get; private set; }
+
+        public IEnumerator LoadService()
+        {
+            yield break;
+        }
     }
 
 }

@@ -1,6 +1,3 @@
-using DG.Tweening;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.Plugins.Core.PathCore;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
 using CatGame.Scenes.Dialogs;
+using CatGame.Scripts;
 using CatGame.Scripts.Logic;
 using Shared.Scripts.Services.pribevex;
 using System.Collections;

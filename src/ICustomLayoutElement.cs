@@ -1,0 +1,7 @@
+/// <summary>
+/// A UI element that lays itself out again after the resolution changes.
+/// </summary>
+public interface ICustomLayoutElement
+{
+    void DoLayout();
+}
