@@ -199,7 +199,7 @@ public class AmplitudeAnalytics : AsyncService, IAnalytics, IApplicationSuspendH
 							{
 								higherPriority = true;
 							}
-							else if (scores[i] == scores[playerIdx]) 
+							else if (scores[i].Score == scores[playerIdx].Score) 
 							{
 								higherPriority = i < playerIdx;
 							}
@@ -219,9 +219,9 @@ public class AmplitudeAnalytics : AsyncService, IAnalytics, IApplicationSuspendH
 				// Position is the index of this score object in the descending order, so 0 means
 				// the highest score.
 				int position = Array.IndexOf( scoresSorted, scores[playerIdx] );
-				// A draw means the same score object appears more than once in the array; it takes
+				// A draw means the same score appears more than once in the array; it takes
 				// precedence over won and lost.
-				bool wasTie = scores.Count( score => score == scores[playerIdx] ) > 1;
+				bool wasTie = scores.Count( score => score.Score == scores[playerIdx].Score ) > 1;
 				String result = String.Empty;
 				if( wasTie ) 
 				{ 

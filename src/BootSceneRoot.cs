@@ -16,6 +16,7 @@ public class BootSceneRoot : SceneRoot
 	/// </summary>
 	protected override IEnumerator GoRoutine()
 	{
+		yield return _config.Ready;
 		yield return _config.SyncConfig();
 		yield return new WaitForSeconds(1f);
 		

@@ -52,10 +52,11 @@ public class CatGameAchievementNotificationRoot : AchievementNotificationRoot
     protected override void TransitionOut(System.Action onComplete)
     {
         _dialog.DOFade(0, 0.3f);
-        // The parent is hidden once the slide-out ends; onComplete is never called here.
+        // The parent is hidden once the slide-out ends; onComplete then lets the next notification show.
         _dialogTransform.DOAnchorPosY(_outY, 0.2f).SetEase(Ease.InSine).OnComplete(() =>
         {
             _dialogTransform.parent.gameObject.SetActive(false);
+            onComplete();
         });
     }
 }

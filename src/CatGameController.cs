@@ -184,7 +184,8 @@ public class CatGameController : IGameActionHandler
 			yield return RunAction();
 		}
 
-		if(placeInitialCatToken)
+		// A resumed game placed its token in its first turn, before it was saved.
+		if(placeInitialCatToken && _gameStateManager.CurrentState.Current.CurrentTurn.TurnId == 0)
 			yield return PlaceInitialCatToken();
 
 		// Play continues while the grid is full or the deck still has cards; once the deck is

@@ -21,7 +21,7 @@ public class CatGameDesktopRoot : CatGameRoot
 
 		// The tutorial flag comes from the config, so it takes precedence over the AI test and
 		// autoplay modes below.
-		CatGameGlobalSettings.RunTutorial = Parameter.Config.IsTutorial;
+		CatGameGlobalSettings.RunTutorial = !Parameter.LoadFromPrefs && Parameter.Config.IsTutorial;
 
 		if (CatGameGlobalSettings.RunTutorial)
 		{
@@ -217,7 +217,7 @@ public class CatGameDesktopRoot : CatGameRoot
 			_analytics.LogGameComplete(_gameStateManager);
 
 		// Submit the local players score to the leaderboard if this is a ranked game
-		var gameConfig = Parameter.Config;
+		var gameConfig = _gameStateManager.CurrentState.Persistent.Config;
 		if ((gameConfig.Ranked && _facebook.IsLoggedIn) || CatGameGlobalSettings.ForceScoreSubmission)
 		{
 			// First throws if every player is AI, so submission assumes at least one non-AI

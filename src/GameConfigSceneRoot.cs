@@ -25,8 +25,8 @@ public class ChangeAIDifficultyMessage : IGameMessage
 }
 
 /// <summary>
-/// Local game setup for 2 to 4 players. Completes with the chosen config, or with the last built
-/// config when dismissed by back.
+/// Local game setup for 2 to 4 players. Completes with the chosen config, or with null when
+/// dismissed by back.
 /// </summary>
 public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 {
@@ -91,6 +91,7 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 
 	private void LoadConfig()
 	{
+		_config = null;
 		_players.Clear();
 		foreach (var entry in _playerEntries)
 		{
@@ -293,7 +294,7 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 		_background.DOFade(0, 0.5f);
 		_menuContainer.transform.DOKill();
 		// Completes only after the slide-out, with _config, which is null unless Complete ran
-		// earlier.
+		// in this dialog.
 		_menuContainer.transform.DOLocalMove(outPos, 0.5f).SetEase(Ease.OutSine).OnComplete(() =>
 		{
 			_result.Complete(_config);

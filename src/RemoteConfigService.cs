@@ -6,7 +6,7 @@ using UnityEngine;
 using Debug = UnityEngine.Debug;
 
 /// <summary>
-/// Copies remote values onto the public fields of TSettingsClass by field name. Only bool, int,
+/// Copies remote values onto the public fields of TSettingsClass by RemotePrefix plus field name. Only bool, int,
 /// float and string fields are updated.
 /// </summary>
 public class RemoteConfigService<TSettingsClass> : AsyncService, IApplicationSuspendHandler
@@ -18,6 +18,8 @@ public class RemoteConfigService<TSettingsClass> : AsyncService, IApplicationSus
 
     protected override IEnumerator LoadRoutine()
     {
+        HandleRemoteUpdate();
+        _configService.ConfigReceived += HandleRemoteUpdate;
         yield return null;
     }
     
@@ -28,12 +30,13 @@ public class RemoteConfigService<TSettingsClass> : AsyncService, IApplicationSus
         //enumerate the settings ourselves
         var fields = typeof(TSettingsClass).GetFields();
         foreach(var field in fields) {
+            if(field.IsInitOnly) continue;
             object updatedKeyValue = null;
             // Reads from the settings instance, which throws for a reference-type TSettingsClass
             // while settings is still null.
             var originalValue = field.GetValue(settings);
 
-            var fieldKey = field.Name;
+            var fieldKey = typeof(TSettingsClass).GetField("RemotePrefix").GetValue(settings) + field.Name;
 
             if(field.FieldType == typeof(bool)) { //native boolean
                 // The current value is the default, so a key missing from the remote config leaves

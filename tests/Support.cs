@@ -24,8 +24,15 @@ public static class TestEngine
 	/// <summary>A fresh engine reading PlayerPrefs from the given folder (a "next start").</summary>
 	public static void UseData(string dir)
 	{
-		Environment.SetEnvironmentVariable("ENGINE_PERSISTENT_DATA_PATH", dir);
 		Engine.Reset();
+		Environment.SetEnvironmentVariable("ENGINE_PERSISTENT_DATA_PATH", dir);
+	}
+
+	/// <summary>A service of the running program, from the project context's container.</summary>
+	public static T Resolve<T>()
+	{
+		var resolve = typeof(Zenject.DiContainer).GetMethod("Resolve", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, new[] { typeof(Type) });
+		return (T)resolve.Invoke(Zenject.ProjectContext.Instance.Container, new object[] { typeof(T) });
 	}
 
 	/// <summary>The program's start: project context, scene table, start scene; then frames until done.</summary>
@@ -50,7 +57,7 @@ public sealed class NbsServerFixture : IDisposable
 		listener.Stop();
 		Url = "http://127.0.0.1:" + port;
 		var outDir = new DirectoryInfo(AppContext.BaseDirectory);
-		var dll = Path.Combine(outDir.Parent.Parent.Parent.Parent.FullName, "stubs", "NbsServer", "bin", outDir.Parent.Parent.Name, outDir.Name, "NbsServer.dll");
+		var dll = Path.Combine(outDir.Parent.Parent.Parent.Parent.FullName, "stubs", "NbsServer", "bin", outDir.Parent.Name, outDir.Name, "NbsServer.dll");
 		var start = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
 		start.Environment["NBS_PORT"] = port.ToString();
 		_server = Process.Start(start);

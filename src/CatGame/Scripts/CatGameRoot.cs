@@ -133,7 +133,7 @@ namespace CatGame.Scripts {
       _music.PlayTrack(MusicService.Track.Ingame);
       // The tutorial flag is taken from the config, so a tutorial config overrides the AITest and
       // AutoPlay settings below.
-      CatGameGlobalSettings.RunTutorial = Parameter.Config.IsTutorial;
+      CatGameGlobalSettings.RunTutorial = !Parameter.LoadFromPrefs && Parameter.Config.IsTutorial;
       if (CatGameGlobalSettings.RunTutorial) {
         _gameStateManager = CreateTutorialGameState(Parameter.Config);
       } else if (CatGameGlobalSettings.AITest) {
@@ -281,7 +281,7 @@ namespace CatGame.Scripts {
         _analytics.LogGameComplete(_gameStateManager);
       }
 
-      GameConfig gameConfig = Parameter.Config;
+      GameConfig gameConfig = _gameStateManager.CurrentState.Persistent.Config;
       // Submits the score of the first non-AI entry in the sorted results; First throws if every
       // player is AI.
       if ((gameConfig.Ranked && _facebook.IsLoggedIn) || CatGameGlobalSettings.ForceScoreSubmission) {

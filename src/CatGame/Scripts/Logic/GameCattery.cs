@@ -165,13 +165,26 @@ namespace CatGame.Scripts.Logic
         
         public void ApplyDiff(CatteryDiff diff)
         {
-            foreach (var change in diff.Updates)
+            // Food taken back goes first, as a turn's feeding reclaims before it assigns.
+            foreach (var change in diff.Updates.OrderBy(u => u.Amount > GetCardById(new CardDataId(u.CatID)).GetFoodCount(u.FoodType)))
             {
                 var foodType = change.FoodType;
                 var card = GetCardById(new CardDataId(change.CatID));
 
                 // Fails when the id is not in this cattery, since GetCardById then returns null.
-                card.SetFood(foodType, change.Amount);
+                // Food is taken and given as ReclaimFood and AssignFood do it, so the card's handler
+                // runs as it did in the live game.
+                var handler = card.Data.GetComponent<ICatCardEventHandler>();
+                if (change.Amount < card.GetFoodCount(foodType))
+                {
+                    card.SetFood(foodType, change.Amount);
+                    handler?.OnFoodRemoved(card, this);
+                }
+                while (card.GetFoodCount(foodType) < change.Amount)
+                {
+                    card.SetFood(foodType, card.GetFoodCount(foodType) + 1);
+                    handler?.OnFoodAssigned(card, this, foodType);
+                }
             }
 
             var counterLength = 4;

@@ -30,6 +30,7 @@ namespace CatGame.Scripts.Logic
 			Players = players;
 		}
 
+		[Newtonsoft.Json.JsonConstructor]
 		public GameConfig (GamePlayerConfig[] players, bool ranked)
 		{
 			Players = players;

@@ -78,6 +78,7 @@ namespace Shared.Scripts.Services
                 var assetLoad = _assetBundles.LoadAssetAsync<AudioMixer>("audio", "MusicMixer");
                 yield return assetLoad;
                 _mixer = assetLoad.Asset;
+                SetNormalVolume(CurrentVolume);
             }
 
             {

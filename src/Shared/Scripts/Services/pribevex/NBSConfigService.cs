@@ -56,7 +56,9 @@ namespace Shared.Scripts.Services.pribevex
             _currentConfig = _currentConfig != null ? _currentConfig : new JObject();
         }
 
-        void OnConfigReceieved() { }
+        public event System.Action ConfigReceived;
+
+        void OnConfigReceieved() { if (ConfigReceived != null) ConfigReceived(); }
 
         private string MakeKey(string configName)
         {

@@ -1,0 +1,94 @@
+using System.Linq;
+using System.Reflection;
+using CatGame.Scripts.Audio;
+using Shared.Scripts.Services;
+using UnityEngine;
+using UnityEngine.Audio;
+using Xunit;
+using Zenject;
+
+public class AudioTests
+{
+	private static T Resolve<T>()
+	{
+		var resolve = typeof(DiContainer).GetMethod("Resolve", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, new[] { typeof(System.Type) });
+		return (T)resolve.Invoke(ProjectContext.Instance.Container, new object[] { typeof(T) });
+	}
+
+	private static (MusicService, CatSFXService) StartServices()
+	{
+		Host.CreateProjectContext();
+		var music = Resolve<MusicService>();
+		var sfx = Resolve<CatSFXService>();
+		Assert.True(Engine.RunUntil(() => music.Ready.Triggered && sfx.Ready.Triggered, 600), "the audio services never became Ready");
+		return (music, sfx);
+	}
+
+	private static float MasterVolume(string mixer)
+	{
+		Assert.True(Resolve<AssetBundleService>().LoadAsset<AudioMixer>("audio", mixer).GetFloat("masterVolume", out float value));
+		return value;
+	}
+
+	private static AudioSource[] Sources(string objectName)
+	{
+		return Object.FindObjectsOfType<AudioSource>().Where(s => s.gameObject.name == objectName).ToArray();
+	}
+
+	[Fact]
+	public void VolumeControlsSetBothMixersAndPrefsAndTheNextStartReadsThemBack()
+	{
+		string data = TestEngine.Fresh();
+		var (music, sfx) = StartServices();
+		var template = new GameObject("PauseMenu");
+		template.SetActive(false);
+		template.AddComponent<PauseMenuUI>();
+		var pauseMenu = ProjectContext.Instance.Container.InstantiatePrefab(template, null).GetComponent<PauseMenuUI>();
+
+		pauseMenu.ChangeMusicVolume(0.9f);
+		pauseMenu.ChangeFXVolume(0f);
+		Assert.Equal(15f, MasterVolume("MusicMixer"), 3);
+		Assert.Equal(-80f, MasterVolume("SFXMixer"), 3);
+		Assert.Equal(0.9f, PlayerPrefs.GetFloat("music_volume"));
+		Assert.Equal(0f, PlayerPrefs.GetFloat("sfx_volume", 0.5f));
+
+		TestEngine.UseData(data);
+		(music, sfx) = StartServices();
+		Assert.Equal(0.9f, music.CurrentVolume);
+		Assert.Equal(0f, sfx.CurrentVolume);
+		Assert.Equal(15f, MasterVolume("MusicMixer"), 3);
+		Assert.Equal(-80f, MasterVolume("SFXMixer"), 3);
+	}
+
+	[Fact]
+	public void PlayTrackSwitchesTracksAndPlayEffectPlaysClipsOnPooledSources()
+	{
+		TestEngine.Fresh();
+		var (music, sfx) = StartServices();
+		var title = Sources("title(Clone)").Single();
+		var ingame = Sources("ingame(Clone)").Single();
+		Assert.Equal("music_title", title.clip.name);
+		Assert.Equal("music_ingame", ingame.clip.name);
+
+		music.PlayTrack(MusicService.Track.Title);
+		Assert.True(title.isPlaying && !ingame.isPlaying);
+		music.PlayTrack(MusicService.Track.Ingame);
+		Assert.True(!title.isPlaying && ingame.isPlaying);
+
+		sfx.PlayEffect(CatSFXRepo.EventSoundEffect.CardDraw);
+		sfx.PlayEffect(CatSFXRepo.EventSoundEffect.CatAssignedFood);
+		Engine.RunFrame();
+		Engine.RunFrame();
+		var pool = Sources("SFXAudioSources");
+		Assert.Equal(new[] { "sfx_CardDraw", "sfx_CatPositive" }, pool.Where(s => s.isPlaying).Select(s => s.clip.name).OrderBy(n => n));
+		var sfxGroup = Resolve<AssetBundleService>().LoadAsset<AudioMixer>("audio", "SFXMixer").FindMatchingGroups("Master")[0];
+		Assert.All(pool, s => Assert.Same(sfxGroup, s.outputAudioMixerGroup));
+
+		Assert.True(Engine.RunUntil(() => pool.All(s => !s.isPlaying), 120));
+		sfx.PlayEffect(CatSFXRepo.EventSoundEffect.MenuSelect);
+		Engine.RunFrame();
+		Engine.RunFrame();
+		Assert.Equal(2, Sources("SFXAudioSources").Length);
+		Assert.Equal("sfx_MenuSelect", Sources("SFXAudioSources").Single(s => s.isPlaying).clip.name);
+	}
+}

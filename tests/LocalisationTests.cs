@@ -1,0 +1,48 @@
+using System.Reflection;
+using DalviTec;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+public class LocalisationTests
+{
+	private static LocalisationService StartServices()
+	{
+		Host.CreateProjectContext();
+		var container = ProjectContext.Instance.Container;
+		var resolve = typeof(DiContainer).GetMethod("Resolve", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, new[] { typeof(System.Type) });
+		var localisation = (LocalisationService)resolve.Invoke(container, new object[] { typeof(LocalisationService) });
+		Assert.True(Engine.RunUntil(() => localisation.Ready.Triggered, 600), "LocalisationService never became Ready");
+		return localisation;
+	}
+
+	[Fact]
+	public void SetLanguageSwitchesStoresAndIsLoadedOnTheNextStart()
+	{
+		string data = TestEngine.Fresh();
+		var localisation = StartServices();
+		Assert.Equal(NMSystemLanguage.English, localisation.CurrentLanguage);
+		Assert.Equal("Achievement Earned", localisation.GetText("achievement_earned"));
+
+		localisation.SetLanguage(NMSystemLanguage.French);
+		Assert.Equal(NMSystemLanguage.French, localisation.CurrentLanguage);
+		Assert.Equal((int)NMSystemLanguage.French, PlayerPrefs.GetInt("current_language"));
+
+		TestEngine.UseData(data);
+		localisation = StartServices();
+		Assert.Equal(NMSystemLanguage.French, localisation.CurrentLanguage);
+		Assert.Equal("Achievement Earned", localisation.GetText("achievement_earned"));
+	}
+
+	[Fact]
+	public void GetTextMarksMissingKeysAndFillsNewlinesAndParams()
+	{
+		TestEngine.Fresh();
+		var localisation = StartServices();
+		localisation.m_currentLanguage.m_dictionary["test_lines"] = "Round [[n]] of [[max]]\\nPlayer [[n]]";
+
+		Assert.Equal("*no_such_key*", localisation.GetText("no_such_key"));
+		Assert.Equal("Round [[n]] of [[max]]\nPlayer [[n]]", localisation.GetText("test_lines"));
+		Assert.Equal("Round 2 of 5\nPlayer 2", localisation.GetText("test_lines", new LocaleParam("n", 2), new LocaleParam("max", 5)));
+	}
+}
