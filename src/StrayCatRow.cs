@@ -167,6 +167,7 @@ public class StrayCatRow : MonoBehaviour, IGameMessageHandler
             card.transform.SetParent(transform, false);
             card.transform.localPosition = pos;
             card.transform.localScale = Vector3.one;
+            card.PreInit();
             card.Init(i, 0, cardState.Data, _gameState, _localisation, _sfx);
             card.SetFacing(true);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CatGame.Scripts.Achievements;
 using CatGame.Scripts.Logic;
 using CatGame.Scripts.Logic.Actions;
@@ -14,28 +13,10 @@ using Xunit;
 using Zenject;
 
 [Collection("nbs")]
-public class AchievementTests : IDisposable
+public class AchievementTests
 {
 	// Frames are not paced while the server answers in wall-clock time: waits for a reply allow many frames.
 	private const int Frames = 200000;
-
-	// A running program quits into its own PlayerPrefs folder (its services save there as they are disposed) before
-	// TestEngine.Fresh points the engine at a new one: before each test and after it.
-	public AchievementTests()
-	{
-		Engine.Reset();
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-	}
-
-	private static T Resolve<T>()
-	{
-		var resolve = typeof(DiContainer).GetMethod("Resolve", BindingFlags.Instance | BindingFlags.NonPublic);
-		return (T)resolve.Invoke(ProjectContext.Instance.Container, new object[] { typeof(T) });
-	}
 
 	/// <summary>The ETag this device last saved for the "achievements" bucket (null before the first cloud write).</summary>
 	private static string CloudEtag()
@@ -51,7 +32,7 @@ public class AchievementTests : IDisposable
 		var etag = CloudEtag();
 		Host.FillSceneTable();
 		Host.CreateProjectContext();
-		var achievements = Resolve<AchievementService>();
+		var achievements = TestEngine.Resolve<AchievementService>();
 		Assert.True(Engine.RunUntil(() => achievements.Ready.Triggered && CloudEtag() != etag, Frames), "achievements did not load and sync");
 		return achievements;
 	}
@@ -80,9 +61,9 @@ public class AchievementTests : IDisposable
 		var game = new GameStateManager(repo, new GameState(1, GameConfig.DefaultConfig, repo));  // one seed: the same deal each run
 		game.EnqueAction(new StartGame());
 		var controller = new CatGameController();
-		controller.Init(game, new CatGameNullUIDelegate(), Resolve<DialogService>(), Resolve<LocalisationService>(), Resolve<AmplitudeAnalytics>());
+		controller.Init(game, new CatGameNullUIDelegate(), TestEngine.Resolve<DialogService>(), TestEngine.Resolve<LocalisationService>(), TestEngine.Resolve<AmplitudeAnalytics>());
 		new AchievementEventListener(achievements, game, controller);
-		Resolve<CoroutineRunner>().Run(controller.RunGame());
+		TestEngine.Resolve<CoroutineRunner>().Run(controller.RunGame());
 		Assert.True(Engine.RunUntil(() => log.Contains("New Turn: 0"), 2000), "the human's turn did not come");
 
 		// The human takes a line holding food; earlier games brought that food's collection to one short of its target.
@@ -151,7 +132,7 @@ public class AchievementTests : IDisposable
 		var other = CopyDevice(device);
 		var third = CopyDevice(device);
 		// This device progresses and quits before its cloud write (a second save waits 30 s): only local has it.
-		Progress(Resolve<AchievementService>(), localCount, localDone);
+		Progress(TestEngine.Resolve<AchievementService>(), localCount, localDone);
 		Engine.Reset();
 
 		// Another device's progress reaches the cloud.

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using CatGame.Scripts.Audio;
 using Shared.Scripts.Services;
 using UnityEngine;
@@ -9,24 +8,18 @@ using Zenject;
 
 public class AudioTests
 {
-	private static T Resolve<T>()
-	{
-		var resolve = typeof(DiContainer).GetMethod("Resolve", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, new[] { typeof(System.Type) });
-		return (T)resolve.Invoke(ProjectContext.Instance.Container, new object[] { typeof(T) });
-	}
-
 	private static (MusicService, CatSFXService) StartServices()
 	{
 		Host.CreateProjectContext();
-		var music = Resolve<MusicService>();
-		var sfx = Resolve<CatSFXService>();
+		var music = TestEngine.Resolve<MusicService>();
+		var sfx = TestEngine.Resolve<CatSFXService>();
 		Assert.True(Engine.RunUntil(() => music.Ready.Triggered && sfx.Ready.Triggered, 600), "the audio services never became Ready");
 		return (music, sfx);
 	}
 
 	private static float MasterVolume(string mixer)
 	{
-		Assert.True(Resolve<AssetBundleService>().LoadAsset<AudioMixer>("audio", mixer).GetFloat("masterVolume", out float value));
+		Assert.True(TestEngine.Resolve<AssetBundleService>().LoadAsset<AudioMixer>("audio", mixer).GetFloat("masterVolume", out float value));
 		return value;
 	}
 
@@ -81,7 +74,7 @@ public class AudioTests
 		Engine.RunFrame();
 		var pool = Sources("SFXAudioSources");
 		Assert.Equal(new[] { "sfx_CardDraw", "sfx_CatPositive" }, pool.Where(s => s.isPlaying).Select(s => s.clip.name).OrderBy(n => n));
-		var sfxGroup = Resolve<AssetBundleService>().LoadAsset<AudioMixer>("audio", "SFXMixer").FindMatchingGroups("Master")[0];
+		var sfxGroup = TestEngine.Resolve<AssetBundleService>().LoadAsset<AudioMixer>("audio", "SFXMixer").FindMatchingGroups("Master")[0];
 		Assert.All(pool, s => Assert.Same(sfxGroup, s.outputAudioMixerGroup));
 
 		Assert.True(Engine.RunUntil(() => pool.All(s => !s.isPlaying), 120));

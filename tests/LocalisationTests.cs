@@ -1,17 +1,13 @@
-using System.Reflection;
 using DalviTec;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class LocalisationTests
 {
 	private static LocalisationService StartServices()
 	{
 		Host.CreateProjectContext();
-		var container = ProjectContext.Instance.Container;
-		var resolve = typeof(DiContainer).GetMethod("Resolve", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, new[] { typeof(System.Type) });
-		var localisation = (LocalisationService)resolve.Invoke(container, new object[] { typeof(LocalisationService) });
+		var localisation = TestEngine.Resolve<LocalisationService>();
 		Assert.True(Engine.RunUntil(() => localisation.Ready.Triggered, 600), "LocalisationService never became Ready");
 		return localisation;
 	}

@@ -33,6 +33,7 @@ public class SaveResumeTests
 			CatGameGlobalSettings.specificSeed = specificSeed;
 		}
 		live.EnqueAction(new StartGame());
+		// Frames of one second: each of the AI's waits takes one frame.
 		Run(NewController(live).RunGame());
 		Assert.True(Engine.RunUntil(() => live.CurrentState.Current.CurrentTurn.TurnId == saveTurn && !live.HasPendingAction(), 3000, 1f));
 		PlayerPrefs.SetString("currentGame", live.ToJson());
@@ -161,8 +162,8 @@ public class SaveResumeTests
 		_services.StartCoroutine(routine);
 	}
 
-	/// <summary>Turn, token, grid, strays, decks, and per player the cattery log (scores, cats fed, catnip, food left),
-	/// item counts and each card's food.</summary>
+	/// <summary>Turn, token, grid, strays, decks, and per player the score, the cattery log (cats' scores, fed or
+	/// not, catnip, food left), item counts and each card's food.</summary>
 	private static string Snapshot(GameState state)
 	{
 		var current = state.Current;
@@ -173,7 +174,7 @@ public class SaveResumeTests
 		for (int player = 0; player < current.Players.Length; player++)
 		{
 			var cattery = current.Players[player].Cattery;
-			text.AppendLine(Scoring.LogCattery(state, player));
+			text.AppendLine($"score {Scoring.CalcScore(state, player).Score}, " + Scoring.LogCattery(state, player));
 			text.Append("items " + string.Join(",", Enumerable.Range(0, 3).Select(i => cattery.GetItemCount((CatCardItemData.ItemType)i))));
 			text.AppendLine(", food " + string.Join(" ", cattery.AllCards.Select(c => c.Data.name + ":" + string.Join(",", c.GetAllFoodCounts()))));
 		}

@@ -25,6 +25,8 @@ public static class TestEngine
 	public static void UseData(string dir)
 	{
 		Engine.Reset();
+		// A new start is a new process: the curtains' shared controller (a static) starts empty again.
+		typeof(CurtainsScene<CatCurtainsParams>).GetField("_controllerInstance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 		Environment.SetEnvironmentVariable("ENGINE_PERSISTENT_DATA_PATH", dir);
 	}
 
