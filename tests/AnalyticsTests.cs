@@ -3,16 +3,10 @@ using System.Linq;
 using CatGame.Scripts.Logic;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 [Collection("nbs")]
 public class AnalyticsTests
 {
-	private class AnalyticsUser : MonoBehaviour
-	{
-		[Inject] public AmplitudeAnalytics Analytics;
-	}
-
 	[Fact]
 	public void AGameWhoseAISeatsScoreEquallyReportsDrew()
 	{
@@ -20,8 +14,7 @@ public class AnalyticsTests
 		var log = new List<string>();
 		Application.logMessageReceived += (text, trace, type) => log.Add(text);
 		Host.CreateProjectContext();
-		var holder = new GameObject("AnalyticsUser").AddComponent<AnalyticsUser>();
-		var analytics = ProjectContext.Instance.Container.InstantiatePrefab(holder, null).GetComponent<AnalyticsUser>().Analytics;
+		var analytics = TestEngine.Resolve<AmplitudeAnalytics>();
 		Assert.True(Engine.RunUntil(() => analytics.Ready.Triggered, 600));
 
 		var repo = Host.LoadPrefab("cards", Host.StandardRepository).GetComponent<CatCardDataRepository>();
