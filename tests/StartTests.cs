@@ -30,5 +30,8 @@ public class StartTests
 		Assert.Contains(log, l => l.StartsWith("P0 win rate:"));
 		Assert.Contains(log, l => l.StartsWith("P1 avg:"));
 		Assert.Contains(log, l => l.Contains("2 games completed"));
+		int result = log.FindIndex(l => l.StartsWith("[AI RESULT]"));
+		Assert.Matches(@"^1: \d+$", log[result + 1]);
+		Assert.StartsWith("Player 1 cattery (" + log[result + 1].Substring(3) + "):", log[result + 3]);
 	}
 }

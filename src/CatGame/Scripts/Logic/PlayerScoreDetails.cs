@@ -8,6 +8,10 @@ namespace CatGame.Scripts.Logic
 		public class ScoreCount {
 			public int Score;
 			public int Count;
+
+			public override string ToString() {
+				return Score.ToString();
+			}
 		}
 
 		public ScoreCount Cats;
@@ -21,6 +25,10 @@ namespace CatGame.Scripts.Logic
 			get {
 				return Cats.Score + Toys.Score + Costumes.Score + LostCats.Score + LeftOverFood.Score + CatNip.Score;
 			}
+		}
+
+		public override string ToString() {
+			return Score.ToString();
 		}
 	}
 

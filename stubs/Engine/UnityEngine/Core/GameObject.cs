@@ -94,10 +94,11 @@ namespace UnityEngine
             return null;
         }
 
-        // This object and its descendants, depth first; inactive objects (and what is under them) skipped unless asked.
+        // This object (always) and its descendants, depth first; inactive children (and what is under them) skipped unless asked.
         internal IEnumerable<GameObject> Descendants(bool includeInactive)
         {
-            if (destroyed || (!includeInactive && !activeInHierarchy)) yield break;
+            if (destroyed) yield break;
+            if (!includeInactive && !activeInHierarchy) { yield return this; yield break; }
             var stack = new Stack<Transform>();
             stack.Push(transform);
             while (stack.Count > 0)
