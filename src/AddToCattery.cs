@@ -1,3 +1,5 @@
+using DG.Tweening;
+using DragonBones;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,11 +1,14 @@
 using System;
 using System.Linq;
 using CatGame.Scripts.Logic;
+using CatGame.Scripts.Tutorial;
+using CatGame.Scripts.UI;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
 using Shared.Scripts;
+using Shared.Scripts.Services.pribevex;
 using Zenject;
 using Random = UnityEngine.Random;
 

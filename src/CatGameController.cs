@@ -6,6 +6,8 @@ using CatGame.Scripts.Logic.Actions;
 using static CatGame.Scripts.Logic.GameGrid;
 using UnityEngine;
 using CatGame.Scripts.Logic.Helpers;
+using Sirenix.Utilities;
+using TMPro;
 using Zenject;
 using Debug = UnityEngine.Debug;
 using CatGame.Scripts.AI;

@@ -1,4 +1,5 @@
 using CatGame.Scripts;
+using Shared.Scripts.Social.Leaderboards;
 using Zenject;
 
 public class CatGameLeaderboardsRoot : Shared.Scripts.Social.Leaderboards.LeaderboardsRoot

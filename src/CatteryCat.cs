@@ -1,6 +1,7 @@
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
 using FoodRequirements = CatGame.Scripts.UI.FoodRequirements;
+using CatGame.Scripts.UI;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using TMPro;

@@ -1,4 +1,5 @@
 using CatGame.Scripts.Logic;
+using CatGame.Scripts.UI;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using Zenject;

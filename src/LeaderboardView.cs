@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Shared.Scripts.Services.pribevex.Requests.Leaderboard;
+using Shared.Scripts.Services.pribevex.Requests;
 using UnityEngine;
 
 public class LeaderboardView : MonoBehaviour

@@ -3,6 +3,7 @@ using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
 using CatGame.Scripts.Logic.Actions;
 using DG.Tweening;
+using Facebook.Unity;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;

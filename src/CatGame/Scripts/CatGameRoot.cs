@@ -5,6 +5,7 @@ using CatGame.Scripts.Achievements;
 using CatGame.Scripts.Audio;
 using CatGame.Scripts.Logic;
 using CatGame.Scripts.Tutorial;
+using CatGame.Scripts.UI;
 using CatGame.Scripts.UI.Decks;
 using Shared.Scripts;
 using Shared.Scripts.Achievements;

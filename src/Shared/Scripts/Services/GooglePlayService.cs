@@ -4,6 +4,7 @@ using System.Collections;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Zenject;
 
 namespace Shared.Scripts.Services

@@ -1,6 +1,7 @@
 using System;
 using CatGame.Scripts.Logic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace CatGame.Scripts.AI.Priorities
 {
