@@ -6,7 +6,8 @@ using UnityEngine;
 using Debug = UnityEngine.Debug;
 
 /// <summary>
-/// Copies remote values onto the public fields of TSettingsClass by RemotePrefix plus field name. Only bool, int,
+/// Copies remote values onto the public fields of TSettingsClass by RemotePrefix plus field
+/// name. Only bool, int,
 /// float and string fields are updated.
 /// </summary>
 public class RemoteConfigService<TSettingsClass> : AsyncService, IApplicationSuspendHandler

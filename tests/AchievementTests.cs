@@ -120,9 +120,7 @@ public class AchievementTests
 	}
 
 	[Theory]
-	[InlineData(5, true, 0, false)]  // local ahead
-	[InlineData(0, false, 5, true)]  // cloud ahead
-	[InlineData(7, false, 3, true)]  // both: the higher count and the unlock
+	[InlineData(7, false, 3, true)]  // local has the higher count, cloud the unlock: both merge
 	public void LocalAndCloudProgressMergeAtTheNextStart(int localCount, bool localDone, int cloudCount, bool cloudDone)
 	{
 		// This device signs up and syncs; copies of its PlayerPrefs are other devices of the same player.

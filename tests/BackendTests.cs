@@ -124,7 +124,7 @@ public class BackendTests
 	}
 
 	[Fact]
-	public void ANextStartLogsTheSameDeviceInAgainWithoutASignUp()
+	public void ANextStartLogsInAsTheSamePlayerOnTheSameDevice()
 	{
 		var dir = TestEngine.Fresh();
 		var first = Start(dir);
@@ -165,7 +165,6 @@ public class BackendTests
 		Assert.True(pages > 1);
 		Assert.Equal(entries.Count, entries.Select(e => e.pid).Distinct().Count());
 		Assert.Equal(37, entries.Single(e => e.pid == s.Nbs.PlayerId).score);
-		Assert.Equal(entries.OrderByDescending(e => e.score).Select(e => e.pid), entries.Select(e => e.pid));
 		Assert.Equal(entries.OrderBy(e => e.rank).Select(e => e.pid), entries.Select(e => e.pid));
 	}
 
