@@ -16,7 +16,7 @@ public class StartTests
 		bool aiTest = CatGameGlobalSettings.AITest;
 		int games = CatGameGlobalSettings.NumAIGames;
 		CatGameGlobalSettings.AITest = true;
-		CatGameGlobalSettings.NumAIGames = 2;
+		CatGameGlobalSettings.NumAIGames = 10;
 		try
 		{
 			Host.Start("CatGame");
@@ -29,9 +29,11 @@ public class StartTests
 		}
 		Assert.Contains(log, l => l.StartsWith("P0 win rate:"));
 		Assert.Contains(log, l => l.StartsWith("P1 avg:"));
-		Assert.Contains(log, l => l.Contains("2 games completed"));
-		int result = log.FindIndex(l => l.StartsWith("[AI RESULT]"));
-		Assert.Matches(@"^1: \d+$", log[result + 1]);
-		Assert.StartsWith("Player 1 cattery (" + log[result + 1].Substring(3) + "):", log[result + 3]);
+		Assert.Contains(log, l => l.Contains("10 games completed"));
+		// A game's result is logged when seat 1 scores below seat 0; tests outside this collection
+		// may log in between: find the lines, not their places.
+		string header = log.First(l => l.StartsWith("Player 1 cattery (")).Split('\n')[0];
+		Assert.Matches(@"^Player 1 cattery \(\d+\):$", header);
+		Assert.Contains("1: " + header.Substring(18, header.Length - 20), log);
 	}
 }
