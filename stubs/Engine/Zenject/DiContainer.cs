@@ -13,14 +13,7 @@ namespace Zenject
 	{
 		public InjectContext(DiContainer container, Type memberType)
 		{
-			Container = container;
-			MemberType = memberType;
 		}
-
-		public DiContainer Container { get; }
-
-		/// <summary>The contract type being resolved.</summary>
-		public Type MemberType { get; }
 	}
 
 	/// <summary>One binding: the contract types, how the object is made, and its scope.</summary>

@@ -11,13 +11,6 @@ namespace AiUnity.NLog.Core
         public NLogger(string name) { Name = name; }
 
         public string Name { get; }
-
-        public void Debug(string message) => UnityEngine.Debug.Log(Format(message));
-        public void Info(string message) => UnityEngine.Debug.Log(Format(message));
-        public void Warn(string message) => UnityEngine.Debug.LogWarning(Format(message));
-        public void Error(string message) => UnityEngine.Debug.LogError(Format(message));
-
-        private string Format(string message) => "[" + Name + "] " + message;
     }
 
     public class NLogManager

@@ -10,13 +10,8 @@ public class Amplitude
 
     public static Amplitude Instance => _instance ?? (_instance = new Amplitude());
 
-    public string ApiKey { get; private set; }
-    public string UserId { get; private set; }
-
     public void init(string apiKey, string userId)
     {
-        ApiKey = apiKey;
-        UserId = userId;
     }
 
     public void logEvent(string eventName) => logEvent(eventName, null);

@@ -124,7 +124,6 @@ namespace BestHTTP
         }
 
         public int StatusCode { get; }
-        public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
         public byte[] Data { get; }
         public string DataAsText => System.Text.Encoding.UTF8.GetString(Data);
 

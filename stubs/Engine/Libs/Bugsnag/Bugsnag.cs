@@ -14,9 +14,7 @@ public class Bugsnag : MonoBehaviour
     public static string ReleaseStage { get; set; }
     public static string ApiKey { get; private set; }
     public static string UserId { get; private set; }
-    public static string UserEmail { get; private set; }
     public static string UserName { get; private set; }
-    public static IReadOnlyList<string> Breadcrumbs => _breadcrumbs;
 
     /// <summary>Adds the Bugsnag component to the given object and keeps the API key.</summary>
     public static Bugsnag createBugsnagInstance(GameObject gameObject, string apiKey)
@@ -30,7 +28,6 @@ public class Bugsnag : MonoBehaviour
     public static void SetUser(string userId, string email, string name)
     {
         UserId = userId;
-        UserEmail = email;
         UserName = name;
     }
 

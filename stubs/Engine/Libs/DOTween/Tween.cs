@@ -30,7 +30,6 @@ namespace DG.Tweening
         public TweenCallback onUpdate;
         public TweenCallback onStepComplete;
         public TweenCallback onComplete;
-        public TweenCallback onKill;
 
         internal object target;
         internal float delay;
@@ -124,7 +123,6 @@ namespace DG.Tweening
             active = false;
             KillChildren();
             TweenManager.Remove(this);
-            onKill?.Invoke();
         }
 
         internal virtual void KillChildren() { }
@@ -341,8 +339,6 @@ namespace DG.Tweening
         }
 
         internal static void Remove(Tween t) { _tweens.Remove(t); }
-
-        internal static List<Tween> All => _tweens;
 
         private static void Tick()
         {

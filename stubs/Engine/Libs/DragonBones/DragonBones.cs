@@ -80,8 +80,6 @@ namespace DragonBones
                 return played >= needed;
             }
         }
-
-        public bool isPlaying => !stopped && !isCompleted;
     }
 
     public class Animation
@@ -94,8 +92,6 @@ namespace DragonBones
         private AnimationState _last;
 
         internal Animation(AnimationDataMap animations) { this.animations = animations; }
-
-        public AnimationState lastAnimationState => _last;
 
         public AnimationState Play(string animationName = null, int playTimes = -1) =>
             GotoAndPlayByTime(animationName, 0f, playTimes);

@@ -21,8 +21,6 @@ public class RendererFixup : MonoBehaviour
         }
     }
 
-    public Texture2D texture => _texture;
-
     /// <summary>Finds the canvas renderer again and turns the fixup on.</summary>
     public void Fixup()
     {

@@ -10,13 +10,11 @@ namespace Facebook.Unity
 
     public interface IResult
     {
-        string Error { get; }
         bool Cancelled { get; }
     }
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public class AccessToken
@@ -24,29 +22,24 @@ namespace Facebook.Unity
         public AccessToken(string tokenString, string userId)
         {
             TokenString = tokenString;
-            UserId = userId;
         }
 
         public static AccessToken CurrentAccessToken { get; internal set; }
         public string TokenString { get; }
-        public string UserId { get; }
     }
 
     internal class LoginResult : ILoginResult
     {
-        public string Error { get; set; }
         public bool Cancelled { get; set; }
-        public AccessToken AccessToken { get; set; }
     }
 
     public static class FB
     {
         public const string StandInUserSetting = "FB_STANDIN_USER";
 
-        public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
-        public static void Init(string appId) { IsInitialized = true; }
+        public static void Init(string appId) { }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null,
                                                     FacebookDelegate<ILoginResult> callback = null)
@@ -60,7 +53,6 @@ namespace Facebook.Unity
             else
             {
                 AccessToken.CurrentAccessToken = new AccessToken("standin-" + user, user);
-                result.AccessToken = AccessToken.CurrentAccessToken;
             }
             callback?.Invoke(result);
         }

@@ -7,30 +7,17 @@ namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
-        public IList<string> Scopes { get; private set; } = new List<string>();
-        public bool IsRequestingAuthCode { get; private set; }
-        public bool IsForcingRefresh { get; private set; }
-
         public class Builder
         {
-            private readonly List<string> _scopes = new List<string>();
-            private bool _requestAuthCode;
-            private bool _forceRefresh;
-
-            public Builder AddOauthScope(string scope) { _scopes.Add(scope); return this; }
+            public Builder AddOauthScope(string scope) { return this; }
 
             public Builder RequestServerAuthCode(bool forceRefresh)
             {
-                _requestAuthCode = true;
-                _forceRefresh = forceRefresh;
                 return this;
             }
 
             public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration
             {
-                Scopes = new List<string>(_scopes),
-                IsRequestingAuthCode = _requestAuthCode,
-                IsForcingRefresh = _forceRefresh,
             };
         }
     }

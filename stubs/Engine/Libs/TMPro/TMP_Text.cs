@@ -10,7 +10,6 @@ namespace TMPro
 
     public struct TMP_CharacterInfo
     {
-        public char character;
         public bool isVisible;
         public int vertexIndex;
         public int materialReferenceIndex;
@@ -36,7 +35,6 @@ namespace TMPro
 
         [SerializeField] protected string m_text = string.Empty;
         [SerializeField] protected TMP_FontAsset m_fontAsset;
-        [SerializeField] protected float m_fontSize = 36f;
         private TMP_TextInfo _textInfo;
         private string _builtFor;
 
@@ -50,12 +48,6 @@ namespace TMPro
         {
             get => m_fontAsset;
             set => m_fontAsset = value;
-        }
-
-        public float fontSize
-        {
-            get => m_fontSize;
-            set => m_fontSize = value;
         }
 
         public void SetText(string sourceText) => text = sourceText;
@@ -85,7 +77,6 @@ namespace TMPro
                 float x0 = left + i * GlyphWidth, x1 = x0 + GlyphWidth;
                 info.characterInfo[i] = new TMP_CharacterInfo
                 {
-                    character = s[i],
                     isVisible = !char.IsWhiteSpace(s[i]),
                     vertexIndex = i * 4,
                     materialReferenceIndex = 0,

@@ -26,10 +26,8 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static string productName => "CatGame";
         public static string identifier => "com.catgame.catgame";
-        public static string version => "1.0";
         public static string unityVersion => "stand-in";
         public static int targetFrameRate { get; set; } = -1;
         public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         bool logEnabled { get; set; }
         void Log(LogType logType, object message);
-        void Log(object message);
         void LogException(Exception exception);
         void LogFormat(LogType logType, string format, params object[] args);
     }
@@ -25,7 +24,6 @@ namespace UnityEngine
             Write(logType, ToText(message), logType == LogType.Error || logType == LogType.Assert ? Environment.StackTrace : "");
         }
 
-        public void Log(object message) => Log(LogType.Log, message);
         public void LogFormat(LogType logType, string format, params object[] args) => Log(logType, string.Format(format, args));
 
         public void LogException(Exception exception)
@@ -49,14 +47,9 @@ namespace UnityEngine
         public static ILogger unityLogger { get; } = new ConsoleLogger();
 
         public static void Log(object message) => unityLogger.Log(LogType.Log, message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Log, format, args);
         public static void LogWarning(object message) => unityLogger.Log(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Warning, format, args);
         public static void LogError(object message) => unityLogger.Log(LogType.Error, message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => unityLogger.LogFormat(LogType.Error, format, args);
         public static void LogException(Exception exception) => unityLogger.LogException(exception);
         public static void LogException(Exception exception, Object context) => LogException(exception);
     }

@@ -70,10 +70,6 @@ namespace UnityEngine
             BuildingAsset = Cloning = false;
         }
 
-        // Not real Unity: lets the host tell the behaviours the application was paused/resumed or lost/got focus.
-        public static void SendApplicationPause(bool paused) => SendToAll("OnApplicationPause", paused);
-        public static void SendApplicationFocus(bool focused) => SendToAll("OnApplicationFocus", focused);
-
         // ---- internal state ----
         internal static bool BuildingAsset, Cloning;
         static readonly List<Behaviour> Behaviours = new List<Behaviour>();   // awoken, in Awake order
@@ -364,23 +360,8 @@ namespace UnityEngine
             if (routine != null && routine.owner == owner) routine.done = true;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in Coroutines)
-                if (co.owner == owner && co.routine == routine) co.done = true;
-        }
-
-        internal static void StopAllCoroutines(MonoBehaviour owner)
-        {
-            foreach (var co in Coroutines)
-                if (co.owner == owner) co.done = true;
-        }
-
         // ---- Invoke ----
         internal static void Invoke(MonoBehaviour target, string method, float delay) => Invokes.Add((target, method, Time.time + delay));
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-            => Invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
 
         static void RunInvokes()
         {

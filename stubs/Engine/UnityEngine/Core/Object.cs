@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value ?? ""; }
 
-        public int GetInstanceID() => _id;
-
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override bool Equals(object other) => ReferenceEquals(this, other) || (other == null && destroyed);
         public override int GetHashCode() => _id;
@@ -51,10 +49,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, parent == null);
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
             => (T)Cloner.Clone(original, parent, instantiateInWorldSpace, parent == null);
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, true);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, parent == null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-            => Cloner.Clone(original, parent, instantiateInWorldSpace, parent == null);
 
         // ---- Destroy ----
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -84,8 +79,6 @@ namespace UnityEngine
         // ---- Find ----
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindLive(typeof(T)).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => FindLive(type).FirstOrDefault();
-        public static Object[] FindObjectsOfType(Type type) => FindLive(type).ToArray();
 
         static IEnumerable<Object> FindLive(Type type)
         {

@@ -71,15 +71,6 @@ namespace UnityEngine
                 if (Values.Remove(key)) Write();
         }
 
-        public static void DeleteAll()
-        {
-            lock (Lock)
-            {
-                Values.Clear();
-                Write();
-            }
-        }
-
         public static void Save() { lock (Lock) if (Values != null && _values.Count > 0) Write(); }
 
         internal static void ClearCache() { lock (Lock) { _values = null; _file = null; } }

@@ -25,15 +25,12 @@ namespace UnityEngine.SceneManagement
         public string name => data?.name;
         public bool isLoaded => data != null && data.isLoaded && !data.unloaded;
         public bool IsValid() => data != null && !data.unloaded;
-        public int buildIndex => -1;
         public int rootCount => data?.roots.Count(t => !t.destroyed) ?? 0;
         public GameObject[] GetRootGameObjects() => data?.roots.Where(t => !t.destroyed).Select(t => t.gameObject).ToArray() ?? new GameObject[0];
 
         public bool Equals(Scene other) => data == other.data;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => data?.GetHashCode() ?? 0;
-        public static bool operator ==(Scene a, Scene b) => a.data == b.data;
-        public static bool operator !=(Scene a, Scene b) => a.data != b.data;
     }
 
     public static class SceneManager
@@ -42,16 +39,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<(SceneData scene, LoadSceneMode mode, bool unload, AsyncOperation op)> Pending = new List<(SceneData, LoadSceneMode, bool, AsyncOperation)>();
         static SceneData _active, _dontDestroy;
 
-        public static int sceneCount => Loaded.Count;
-
         public static Scene GetActiveScene() => new Scene(Active);
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded || !Loaded.Contains(scene.data)) return false;
-            _active = scene.data;
-            return true;
-        }
 
         public static Scene GetSceneByName(string name)
             => new Scene(Loaded.Concat(Pending.Where(p => !p.unload).Select(p => p.scene)).LastOrDefault(s => s.name == name && !s.unloaded));
@@ -65,16 +53,12 @@ namespace UnityEngine.SceneManagement
             Pending.Insert(firstAsync < 0 ? Pending.Count : firstAsync, (new SceneData(sceneName), mode, false, null));
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
             Pending.Add((new SceneData(sceneName), mode, false, op));
             return op;
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {

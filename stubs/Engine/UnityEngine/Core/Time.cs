@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)_clock.Elapsed.TotalSeconds;
@@ -20,7 +19,6 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * _timeScale;
             smoothDeltaTime = frameCount == 1 ? deltaTime : smoothDeltaTime + (deltaTime - smoothDeltaTime) * 0.2f;
             time += deltaTime;
@@ -30,7 +28,7 @@ namespace UnityEngine
         {
             _clock = Stopwatch.StartNew();
             _timeScale = 1f;
-            time = deltaTime = unscaledDeltaTime = smoothDeltaTime = 0;
+            time = deltaTime = smoothDeltaTime = 0;
             frameCount = 0;
         }
     }

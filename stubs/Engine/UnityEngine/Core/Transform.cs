@@ -103,7 +103,6 @@ namespace UnityEngine
             set => localQ = _parent != null ? _parent.worldQ.Inverse() * value : value;
         }
 
-        public Quaternion rotation { get => worldQ.ToQuaternion(); set => worldQ = Q.From(value); }
         public Vector3 eulerAngles { get => worldQ.ToEuler(); set => worldQ = Q.FromEuler(value); }
 
         public Vector3 lossyScale

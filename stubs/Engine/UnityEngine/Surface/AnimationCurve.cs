@@ -43,8 +43,6 @@ namespace UnityEngine
 
         public AnimationCurve() : this(new Keyframe[0]) { }
 
-        public int length => keys.Length;
-
         public float Evaluate(float time)
         {
             if (keys.Length == 0) return 0f;

@@ -16,7 +16,6 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
     }
 
     public class Material : Object

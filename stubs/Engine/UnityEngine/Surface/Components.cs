@@ -29,7 +29,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
         public bool blocksRaycasts = true;
     }
 
@@ -50,9 +49,7 @@ namespace UnityEngine
             new System.Collections.Generic.Dictionary<string, object>();
 
         public void SetBool(string name, bool value) { _parameters[name] = value; }
-        public bool GetBool(string name) => _parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public float GetFloat(string name) => _parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
         // A trigger stays set until a state transition consumes it; nothing here consumes it.
         public void SetTrigger(string name) { _parameters[name] = true; }
     }
@@ -128,7 +125,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public Transform transform => collider != null ? collider.transform : null;
     }
 

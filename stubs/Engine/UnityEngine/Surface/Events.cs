@@ -14,8 +14,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<Delegate> _listeners;
 
         protected void AddDelegate(Delegate d) { if (d != null) (_listeners ??= new List<Delegate>()).Add(d); }
-        protected void RemoveDelegate(Delegate d) { _listeners?.Remove(d); }
-        public void RemoveAllListeners() { _listeners?.Clear(); }
 
         // A snapshot, so a listener that adds or removes listeners does not disturb this invocation.
         protected Delegate[] Listeners() => _listeners == null ? Array.Empty<Delegate>() : _listeners.ToArray();
@@ -25,7 +23,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddDelegate(call);
-        public void RemoveListener(UnityAction call) => RemoveDelegate(call);
 
         public void Invoke()
         {
@@ -37,7 +34,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddDelegate(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
 
         public void Invoke(T0 arg0)
         {

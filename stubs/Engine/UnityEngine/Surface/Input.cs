@@ -13,7 +13,5 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => false;
         public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetButtonDown(string buttonName) => false;
-        public static int touchCount => 0;
-        public static Vector3 mousePosition => Vector3.zero;
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private static System.Random _rng = new System.Random();
 
-        public static void InitState(int seed) { _rng = new System.Random(seed); }
-
         // max is exclusive (as the engine's int Range); an empty range gives min.
         public static int Range(int minInclusive, int maxExclusive) =>
             maxExclusive > minInclusive ? _rng.Next(minInclusive, maxExclusive) : minInclusive;

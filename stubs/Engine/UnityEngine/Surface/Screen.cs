@@ -7,7 +7,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi => 96f;
         public static Rect safeArea => new Rect(0, 0, width, height);
 
         public static void SetResolution(int width, int height, bool fullscreen)

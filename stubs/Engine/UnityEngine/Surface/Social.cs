@@ -6,13 +6,11 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
     internal class LocalUser : ILocalUser
     {
-        public bool authenticated => false;
         public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public class AudioSource : Behaviour
@@ -24,7 +22,6 @@ namespace UnityEngine
         [SerializeField] private float _volume = 1f;
         [SerializeField] private float _pitch = 1f;
         [SerializeField] private bool _loop;
-        [SerializeField] private bool _mute;
         private AudioMixerGroup _outputAudioMixerGroup;
 
         // Playback is runtime state, not copied with the object.
@@ -36,8 +33,6 @@ namespace UnityEngine
         public AudioClip clip { get => _clip; set => _clip = value; }
         public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
         public float pitch { get => _pitch; set => _pitch = value; }
-        public bool loop { get => _loop; set => _loop = value; }
-        public bool mute { get => _mute; set => _mute = value; }
         public AudioMixerGroup outputAudioMixerGroup { get => _outputAudioMixerGroup; set => _outputAudioMixerGroup = value; }
 
         // Position in the clip (seconds), advancing with Time.time at the pitch's rate while playing.
@@ -75,13 +70,6 @@ namespace UnityEngine
             _playing = true;
             _startOffset = _pausedTime;
             _startTime = Time.time;
-        }
-
-        public void Pause()
-        {
-            if (!_playing) return;
-            _pausedTime = time;
-            _playing = false;
         }
 
         public void Stop()

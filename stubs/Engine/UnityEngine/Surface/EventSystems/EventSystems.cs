@@ -45,11 +45,6 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        protected readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public struct RaycastResult
@@ -59,16 +54,11 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public int clickCount { get; set; }
         public Camera enterEventCamera { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public InputButton button { get; set; }
     }
 
     public static class ExecuteEvents

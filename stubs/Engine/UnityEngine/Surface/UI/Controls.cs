@@ -18,7 +18,6 @@ namespace UnityEngine.UI
         [SerializeField] private SpriteState m_SpriteState;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
         public SpriteState spriteState { get => m_SpriteState; set => m_SpriteState = value; }
 
@@ -49,8 +48,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         // Setting the value clamps it to the range and tells the listeners when it changed.
         public virtual float value { get => m_Value; set => Set(value); }

@@ -11,7 +11,6 @@ namespace UnityEngine.UI
 
         [SerializeField] protected Color m_Color = Color.white;
         [SerializeField] protected Material m_Material;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public virtual Color color { get => m_Color; set { if (m_Color != value) { m_Color = value; SetVerticesDirty(); } } }
 
@@ -27,7 +26,6 @@ namespace UnityEngine.UI
             set { if (m_Material != value) { m_Material = value; SetMaterialDirty(); } }
         }
 
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
 
         [NonSerialized] protected bool m_VertsDirty;
@@ -54,19 +52,13 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private Type m_Type = Type.Simple;
-        [SerializeField] private bool m_PreserveAspect;
         [SerializeField] private float m_FillAmount = 1f;
         [NonSerialized] private Sprite m_OverrideSprite;
 
         public Sprite sprite { get => m_Sprite; set { if (m_Sprite != value) { m_Sprite = value; SetVerticesDirty(); } } }
         // The sprite shown: the override when one is set, else the sprite.
         public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; set { m_OverrideSprite = value; SetVerticesDirty(); } }
-        public Type type { get => m_Type; set => m_Type = value; }
-        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
         public float fillAmount { get => m_FillAmount; set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
     }
 
@@ -88,9 +80,6 @@ namespace UnityEngine.UI
         private readonly List<Color32> _colors = new List<Color32>();
         private readonly List<Vector2> _uvs = new List<Vector2>();
         private readonly List<int> _indices = new List<int>();
-
-        public int currentVertCount => _positions.Count;
-        public int currentIndexCount => _indices.Count;
 
         public void Clear()
         {

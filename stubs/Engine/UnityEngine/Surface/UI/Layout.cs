@@ -28,8 +28,6 @@ namespace UnityEngine.UI
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
     public class CanvasScaler : UIBehaviour
     {
         [SerializeField] protected Vector2 m_ReferenceResolution = new Vector2(800, 600);
