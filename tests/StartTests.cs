@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +17,7 @@ public class StartTests
 		bool aiTest = CatGameGlobalSettings.AITest;
 		int games = CatGameGlobalSettings.NumAIGames;
 		CatGameGlobalSettings.AITest = true;
-		CatGameGlobalSettings.NumAIGames = 10;
+		CatGameGlobalSettings.NumAIGames = 20;
 		try
 		{
 			Host.Start("CatGame");
@@ -29,11 +30,9 @@ public class StartTests
 		}
 		Assert.Contains(log, l => l.StartsWith("P0 win rate:"));
 		Assert.Contains(log, l => l.StartsWith("P1 avg:"));
-		Assert.Contains(log, l => l.Contains("10 games completed"));
-		// A game's result is logged when seat 1 scores below seat 0; tests outside this collection
-		// may log in between: find the lines, not their places.
-		string header = log.First(l => l.StartsWith("Player 1 cattery (")).Split('\n')[0];
-		Assert.Matches(@"^Player 1 cattery \(\d+\):$", header);
-		Assert.Contains("1: " + header.Substring(18, header.Length - 20), log);
+		Assert.Contains(log, l => l.Contains("20 games completed"));
+		// A game's result and catteries are logged when seat 1 scores below seat 0.
+		Assert.Contains(log, l => Regex.IsMatch(l, @"^1: \d+$"));
+		Assert.Contains(log, l => Regex.IsMatch(l, @"^Player 1 cattery \(\d+\):\nCats \(\d+\):"));
 	}
 }

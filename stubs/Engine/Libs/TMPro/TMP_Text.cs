@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro), not available here: text components that hold their text, font and size,
+// Stand-in for TextMesh Pro (TMPro), not available here: text components that hold their text and font,
 // and a plain text info (one character entry and one quad of four vertices per character) built by ForceMeshUpdate.
 // Nothing is drawn.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random (engine not available here): one seedable System.Random behind every member.
+// Stand-in for UnityEngine.Random (engine not available here): one System.Random behind every member.
 namespace UnityEngine
 {
     public static class Random

@@ -54,7 +54,7 @@ namespace UnityEngine
             }
         }
 
-        // Playing from Play until Stop/Pause, or until the end of the clip when not looping.
+        // Playing from Play until Stop, or until the end of the clip when not looping.
         public bool isPlaying
         {
             get
