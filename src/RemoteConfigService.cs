@@ -33,8 +33,8 @@ public class RemoteConfigService<TSettingsClass> : AsyncService, IApplicationSus
         foreach(var field in fields) {
             if(field.IsInitOnly) continue;
             object updatedKeyValue = null;
-            // Reads from the settings instance, which throws for a reference-type TSettingsClass
-            // while settings is still null.
+            // The settings classes hold static fields, read and set here with the null settings
+            // target; an instance field of a reference-type TSettingsClass would throw.
             var originalValue = field.GetValue(settings);
 
             var fieldKey = typeof(TSettingsClass).GetField("RemotePrefix").GetValue(settings) + field.Name;

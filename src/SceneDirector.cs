@@ -99,7 +99,7 @@ public class SceneDirector : IInitializable
         // On any of these failures the operation is never completed, so a caller yielding on it
         // keeps waiting.
         if(!loadedScene.IsValid()) {
-            Debug.LogError("Failed to load scene: " + loadedScene.name);
+            Debug.LogError("Failed to load scene: " + sceneName);
             yield break;
         }
         
@@ -131,7 +131,7 @@ public class SceneDirector : IInitializable
         yield return _assetBundleManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive, false);
         Scene loadedScene = SceneManager.GetSceneByName(sceneName);
         if(!loadedScene.IsValid()) {
-            Debug.LogError("Failed to load scene: " + loadedScene.name);
+            Debug.LogError("Failed to load scene: " + sceneName);
             yield break;
         }
         

@@ -83,11 +83,15 @@ public class ScreenshotService : AsyncService, ITickable
 			Directory.CreateDirectory(directory);
 		}
 		else {
-			// Counting the files already in the folder gives the next number, so new captures
-			// never overwrite old ones.
+			// Counting the files already in the folder gives the next number; a number still taken
+			// (after an earlier capture was deleted) is stepped past, so new captures never
+			// overwrite old ones.
 			existingFileCount = Directory.GetFiles(directory, "*", SearchOption.TopDirectoryOnly).Length;
 		}
 		string filename = $"{Application.productName}_{language}_{screenRes.x}x{screenRes.y} - {existingFileCount + 1}.png";
+		while(File.Exists($"{directory}/{filename}")) {
+			filename = $"{Application.productName}_{language}_{screenRes.x}x{screenRes.y} - {++existingFileCount + 1}.png";
+		}
 		return $"{directory}/{filename}";
 	}
 }

@@ -38,8 +38,8 @@ public class TextLocalizer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts Init on each enable unless one was already started; Init itself exits once the text
-	/// has been set.
+	/// Starts Init on each enable unless one was already started since the last disable; Init
+	/// itself exits once the text has been set.
 	/// </summary>
 	private void OnEnable()
 	{
@@ -48,6 +48,11 @@ public class TextLocalizer : MonoBehaviour
 			return;
 		}
 		_runningUpdate = StartCoroutine(Init());
+	}
+
+	private void OnDisable()
+	{
+		_runningUpdate = null;
 	}
 
 	/// <summary>

@@ -119,6 +119,25 @@ public class AchievementTests
 		return copy;
 	}
 
+	[Fact]
+	public void MergeDataJoinsTheProgressOfTwoSaves()
+	{
+		TestEngine.Fresh();
+		var repo = Host.LoadPrefab("achievements", "AchievementRepo").GetComponent<AchievementRepo>();
+		string Save(int count, bool oneOffDone)
+		{
+			var data = new AchievementServiceData();
+			data.LoadRepo(repo);
+			((CountableAchievementData)data.GetAchievement(Count).currentStateData).currentCount = count;
+			data.GetAchievement(OneOff).currentStateData.IsComplete = oneOffDone;
+			return data.ToJSON();
+		}
+
+		var merged = AchievementServiceData.CreateDataFromJSON(AchievementServiceData.MergeData(Save(7, false), Save(3, true)));
+		Assert.Equal(7, ((CountableAchievementData)merged.GetAchievement(Count).currentStateData).currentCount);
+		Assert.True(merged.GetAchievement(OneOff).currentStateData.IsComplete);
+	}
+
 	[Theory]
 	[InlineData(7, false, 3, true)]  // local has the higher count, cloud the unlock: both merge
 	public void LocalAndCloudProgressMergeAtTheNextStart(int localCount, bool localDone, int cloudCount, bool cloudDone)

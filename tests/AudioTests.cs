@@ -84,4 +84,53 @@ public class AudioTests
 		Assert.Equal(2, Sources("SFXAudioSources").Length);
 		Assert.Equal("sfx_MenuSelect", Sources("SFXAudioSources").Single(s => s.isPlaying).clip.name);
 	}
+
+	private static CatSFXRepo Repo()
+	{
+		return TestEngine.Resolve<AssetBundleService>().LoadAsset<GameObject>("audio", "SFXRepo").GetComponent<CatSFXRepo>();
+	}
+
+	[Fact]
+	public void StopEffectSkipsALayerMissingFromTheRepoAndFadesOutTheOthers()
+	{
+		TestEngine.Fresh();
+		var (_, sfx) = StartServices();
+		// A repo whose AchievementFill layers a raw effect that the repo lacks.
+		var rawEffects = (System.Collections.IDictionary)typeof(Shared.Scripts.Audio.SFXRepo<CatSFXRepo.EventSoundEffect, CatSFXRepo.RawSoundEffect>)
+			.GetField("_rawEffects", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Repo());
+		rawEffects.Remove(CatSFXRepo.RawSoundEffect.ShortPing);
+		Repo().GetEffect(CatSFXRepo.EventSoundEffect.AchievementFill).layeredEffects = new[] { CatSFXRepo.RawSoundEffect.ShortPing, CatSFXRepo.RawSoundEffect.AchievementFill };
+		sfx.PlayEffect(CatSFXRepo.EventSoundEffect.AchievementFill);
+		Engine.RunFrame();
+		Engine.RunFrame();
+		var source = Sources("SFXAudioSources").Single(s => s.isPlaying);
+
+		sfx.StopEffect(CatSFXRepo.EventSoundEffect.AchievementFill);
+		Engine.RunFrame(0.25f);
+		Assert.False(source.isPlaying);
+	}
+
+	[Fact]
+	public void ASourceReusedWhileItsFadeRunsPlaysTheNewClipToItsEnd()
+	{
+		TestEngine.Fresh();
+		var (_, sfx) = StartServices();
+		sfx.PlayEffect(CatSFXRepo.EventSoundEffect.CardDraw);
+		Engine.RunFrame(0.01f);
+		Engine.RunFrame(0.01f);
+		var source = Sources("SFXAudioSources").Single();
+		Engine.RunFrame(0.4f);
+
+		// The 0.2 s fade outlives the 0.5 s clip; the next effect reuses the source before the fade ends.
+		sfx.StopEffect(CatSFXRepo.EventSoundEffect.CardDraw);
+		Engine.RunFrame(0.1f);
+		Assert.False(source.isPlaying);
+		sfx.PlayEffect(CatSFXRepo.EventSoundEffect.MenuSelect);
+		Engine.RunFrame(0.01f);
+		Engine.RunFrame(0.01f);
+		Engine.RunFrame(0.15f);
+		Assert.Equal("sfx_MenuSelect", Sources("SFXAudioSources").Single().clip.name);
+		Assert.True(source.isPlaying);
+		Assert.Equal(1f, source.volume);
+	}
 }

@@ -213,6 +213,27 @@ public class BackendTests
 	}
 
 	[Fact]
+	public void ASecondSaveMadeWhileTheFirstIsSendingIsSentWithTheFirstsETag()
+	{
+		var s = Start();
+		var merges = 0;
+		IEnumerator Merge(NBSCloudSaveService.MergeBucketResult result, string online, string local)
+		{
+			merges++;
+			result.Cancel();
+			yield break;
+		}
+		var first = s.CloudSave.SyncBucket(Merge, "progress", "{\"a\":1}");
+		var second = s.CloudSave.SyncBucket(Merge, "progress", "{\"a\":2}");
+		// The first write comes back within the second's 30 s delay (no game time passes meanwhile).
+		Assert.True(Engine.RunUntil(() => first.Result != NBSCloudSaveService.SyncBucketResult.Status.InProgress, Frames, 0f));
+		Await(s, second);
+
+		Assert.Equal(0, merges);
+		Assert.Equal(NBSCloudSaveService.SyncBucketResult.Status.Success, second.Result);
+	}
+
+	[Fact]
 	public void SyncConfigStoresTheConfigAndASecondSyncAnswered304KeepsIt()
 	{
 		var s = Start();

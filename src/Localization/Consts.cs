@@ -152,17 +152,16 @@ namespace Localization
         public const string cat_text_Waffle = "cat_text_Waffle";
         public const string cat_text_Zoroaster = "cat_text_Zoroaster";
         /// <summary>
-        /// The food titles use an underscore before the X count, e.g. "cat_title_Tuna_X2". The Keys
-        /// list spells the same items with a hyphen, e.g. "cat_title_Tuna-X2", so the constant and
-        /// the list entry are different strings.
+        /// The food titles have an underscore before the X count in the constant's name, e.g.
+        /// cat_title_Tuna_X2, and a hyphen in its value, "cat_title_Tuna-X2", as the Keys list has it.
         /// </summary>
-        public const string cat_title_Tuna_X2 = "cat_title_Tuna_X2";
-        public const string cat_title_Tuna_X1 = "cat_title_Tuna_X1";
-        public const string cat_title_Milk_X1 = "cat_title_Milk_X1";
-        public const string cat_title_Milk_X2 = "cat_title_Milk_X2";
-        public const string cat_title_Chicken_X1 = "cat_title_Chicken_X1";
-        public const string cat_title_Chicken_X2 = "cat_title_Chicken_X2";
-        public const string cat_title_Wild_X1 = "cat_title_Wild_X1";
+        public const string cat_title_Tuna_X2 = "cat_title_Tuna-X2";
+        public const string cat_title_Tuna_X1 = "cat_title_Tuna-X1";
+        public const string cat_title_Milk_X1 = "cat_title_Milk-X1";
+        public const string cat_title_Milk_X2 = "cat_title_Milk-X2";
+        public const string cat_title_Chicken_X1 = "cat_title_Chicken-X1";
+        public const string cat_title_Chicken_X2 = "cat_title_Chicken-X2";
+        public const string cat_title_Wild_X1 = "cat_title_Wild-X1";
         public const string cat_text_Catnip = "cat_text_Catnip";
         public const string cat_text_LostCat = "cat_text_LostCat";
         public const string cat_text_SprayBottle = "cat_text_SprayBottle";
@@ -328,26 +327,26 @@ namespace Localization
         public const string achievement_name_collect_cat_black = "achievement_name_collect_cat_black";
         public const string achievement_info_collect_cat_black = "achievement_info_collect_cat_black";
         /// <summary>
-        /// The constant uses an underscore ("black_white"). The Keys list holds
-        /// "achievement_info_collect_cat_black-white" with a hyphen, so the two strings differ.
+        /// The constant's name uses an underscore ("black_white"); its value has the hyphen of the
+        /// Keys list, "achievement_info_collect_cat_black-white".
         /// </summary>
-        public const string achievement_info_collect_cat_black_white = "achievement_info_collect_cat_black_white";
+        public const string achievement_info_collect_cat_black_white = "achievement_info_collect_cat_black-white";
         /// <summary>
-        /// Same spelling split as the info key above: this is "black_white" here, while Keys holds
+        /// Same spelling split as the info key above: the name has "black_white", the value
         /// "black-white".
         /// </summary>
-        public const string achievement_name_collect_cat_black_white = "achievement_name_collect_cat_black_white";
+        public const string achievement_name_collect_cat_black_white = "achievement_name_collect_cat_black-white";
         public const string achievement_name_collect_cat_orange = "achievement_name_collect_cat_orange";
         public const string achievement_info_collect_cat_orange = "achievement_info_collect_cat_orange";
         /// <summary>
         /// The orange_black and orange_white pairs, and orange_white_black further down, use
-        /// underscores here. Keys writes them as "orange-black", "orange-white" and
-        /// "orange-white-black".
+        /// underscores in their names. Their values, as Keys, have "orange-black", "orange-white"
+        /// and "orange-white-black".
         /// </summary>
-        public const string achievement_name_collect_cat_orange_black = "achievement_name_collect_cat_orange_black";
-        public const string achievement_info_collect_cat_orange_black = "achievement_info_collect_cat_orange_black";
-        public const string achievement_name_collect_cat_orange_white = "achievement_name_collect_cat_orange_white";
-        public const string achievement_info_collect_cat_orange_white = "achievement_info_collect_cat_orange_white";
+        public const string achievement_name_collect_cat_orange_black = "achievement_name_collect_cat_orange-black";
+        public const string achievement_info_collect_cat_orange_black = "achievement_info_collect_cat_orange-black";
+        public const string achievement_name_collect_cat_orange_white = "achievement_name_collect_cat_orange-white";
+        public const string achievement_info_collect_cat_orange_white = "achievement_info_collect_cat_orange-white";
         public const string achievement_name_collect_cat_white = "achievement_name_collect_cat_white";
         public const string achievement_info_collect_cat_white = "achievement_info_collect_cat_white";
         public const string achievement_name_collect_costume = "achievement_name_collect_costume";
@@ -393,11 +392,11 @@ namespace Localization
         public const string achievement_info_win_toys_costumes = "achievement_info_win_toys_costumes";
         public const string achievement_name_win_toys_costumes = "achievement_name_win_toys_costumes";
         /// <summary>
-        /// The three-colour pair uses underscores in both constants. Keys lists them as
-        /// "orange-white-black".
+        /// The three-colour pair uses underscores in both constants' names. Their values, as Keys,
+        /// have "orange-white-black".
         /// </summary>
-        public const string achievement_info_collect_cat_orange_white_black = "achievement_info_collect_cat_orange_white_black";
-        public const string achievement_name_collect_cat_orange_white_black = "achievement_name_collect_cat_orange_white_black";
+        public const string achievement_info_collect_cat_orange_white_black = "achievement_info_collect_cat_orange-white-black";
+        public const string achievement_name_collect_cat_orange_white_black = "achievement_name_collect_cat_orange-white-black";
         /// <summary>
         /// Tutorial achievements come in four levels: quick, basic, intermediate and full. Each
         /// needs both a name key and an info key.
@@ -545,8 +544,8 @@ namespace Localization
         /// and digits sort as text, so "tut_msg1" comes before "tut_msg10", which comes before
         /// "tut_msg100". It is a public static List that any caller can change at run time, and a
         /// lookup on it is a linear, case-sensitive scan. Some entries use hyphens where the
-        /// matching constants use underscores (the achievement colour pairs and the food X1/X2
-        /// titles), so checking those constants against this list does not find them. Duplicates
+        /// matching constants' names use underscores (the achievement colour pairs and the food
+        /// X1/X2 titles); those constants' values have the hyphens too. Duplicates
         /// are not rejected, and List.Contains is true as soon as one copy matches.
         /// </summary>
         public static List<string> Keys = new List<string> {

@@ -18,10 +18,10 @@ namespace Shared.Scripts.Achievements
 
 		public void Merge(AchievementStateData otherState)
 		{			
-			currentState.Data.Merge(otherState.currentStateData);
+			currentStateData.Merge(otherState.currentStateData);
 			if(otherState.lastViewedStateData != null)
 			{
-				lastViewedState.Data.Merge(otherState.lastViewedStateData);
+				lastViewedStateData.Merge(otherState.lastViewedStateData);
 			}
 		}
     }
@@ -36,10 +36,10 @@ namespace Shared.Scripts.Achievements
 		{
 			foreach(var achievement in _achievements)
 			{
-				UnityEngine.Object.DestroyImmediate(achievement.currentState);
+				UnityEngine.Object.DestroyImmediate(achievement.currentState.gameObject);
 
 				if(achievement.lastViewedState != null)
-					UnityEngine.Object.DestroyImmediate(achievement.lastViewedState);
+					UnityEngine.Object.DestroyImmediate(achievement.lastViewedState.gameObject);
 			}
 		}
 
@@ -121,7 +121,7 @@ namespace Shared.Scripts.Achievements
 		{			
 			foreach(var achievement in _achievements)
 			{				
-				var otherAchievement = otherData.GetAchievement(achievement.currentState.achievementID);
+				var otherAchievement = otherData.GetAchievement(achievement.currentStateData.achievementID);
 
 				if(otherAchievement == null)
 				{					
@@ -141,7 +141,8 @@ namespace Shared.Scripts.Achievements
 		{
 			var settings = new JsonSerializerSettings() 
 			{ 
-				TypeNameHandling = TypeNameHandling.All
+				TypeNameHandling = TypeNameHandling.All,
+				SerializationBinder = new AchievementTypesBinder()
 			};
 
 			return JsonConvert.DeserializeObject<AchievementServiceData>(json, settings);
@@ -155,6 +156,19 @@ namespace Shared.Scripts.Achievements
 			achievementDataA.Merge(achievementDataB);
 
 			return achievementDataA.ToJSON();
+		}
+
+		// Binds only the types that ToJSON writes; any other type named in the data is refused.
+		private class AchievementTypesBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				var type = base.BindToType(assemblyName, typeName);
+				if(type != typeof(AchievementServiceData) && type != typeof(List<AchievementStateData>) && type != typeof(AchievementStateData)
+					&& type != typeof(AchievementData) && type != typeof(CountableAchievementData))
+					throw new JsonSerializationException("Type not allowed in achievement data: " + typeName);
+				return type;
+			}
 		}
 		#endregion
 	}

@@ -302,7 +302,7 @@ namespace Shared.Scripts.Audio
 
             for (int i = 0; i < compoundSfx.layeredEffects.Length; i++)
             {
-                // GetRawEffect can return null here, and the loop below reads sfx.clips.
+                // GetRawEffect can return null here; the loop below skips those layers.
                 rawSFXList[i] = _repo.GetRawEffect(compoundSfx.layeredEffects[i]);
             }
             
@@ -312,6 +312,7 @@ namespace Shared.Scripts.Audio
                     continue;
                 foreach (var sfx in rawSFXList)
                 {
+                    if (sfx == null) continue;
                     if (sfx.clips.Count(clip => clip.name == audioSource.clip.name) > 0)
                     {
                         audioSource
@@ -356,10 +357,11 @@ namespace Shared.Scripts.Audio
         }
 
         /// <summary>
-        /// Clears settings left over from a previous play, including volume left by a fade.
+        /// Clears settings left over from a previous play, including a running fade and its volume.
         /// </summary>
         private void ResetAudioSource(AudioSource audioSource)
         {
+            audioSource.DOKill();
             audioSource.pitch = 1.0f;
             audioSource.volume = 1;
             audioSource.time = 0;

@@ -124,7 +124,7 @@ namespace Shared.Scripts.Services
 					{
 						el.LogException( e.Name, e.Reason, e.StackTrace );
 					}
-					foreach( var ev in _exceptionViewer )
+					foreach( var ev in _exceptionViewer.ToArray() )
 					{
 						ev(e);
 					}

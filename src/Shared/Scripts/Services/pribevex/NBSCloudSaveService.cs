@@ -231,15 +231,18 @@ namespace Shared.Scripts.Services.pribevex
         public delegate IEnumerator                      MergeHandler(MergeBucketResult mergeResult, string online, string local);
         private IEnumerator SyncBucketRoutine(SyncBucketResult result, MergeHandler mergeHandler, string bucketName, string data, MergeType mergeType, int delaySeconds)
         {
+            // The debounce delay is waited before the ETag is read, so the ETag of a save that
+            // finished meanwhile is the one sent.
+            yield return new WaitForSeconds(delaySeconds);
             var bucketData = LoadBucketData(bucketName);
-            yield return SyncBucketRoutine(result, mergeHandler, bucketData, bucketName, data, mergeType, delaySeconds);
+            yield return SyncBucketRoutine(result, mergeHandler, bucketData, bucketName, data, mergeType, 0);
         }
 
         private IEnumerator SyncBucketRoutine(SyncBucketResult result, MergeHandler mergeHandler, BucketData bucketData, string bucketName, string data, MergeType mergeType, int delaySeconds)
         {
 
-            // The wait is the debounce delay. A first save passes 0, and a retry after a merge
-            // passes 1.
+            // A first save passes 0 (its debounce delay is already waited), and a retry after a
+            // merge passes 1.
             yield return new WaitForSeconds(delaySeconds);
 
             // Sending a placeholder ETag for Always, or when no ETag is known, is meant to make
