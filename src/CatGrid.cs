@@ -155,12 +155,12 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
         
         // The template is destroyed once the pool exists. After this, the container holds only
         // pooled cards.
-        Destroy(CardTemplate.gameObject);
+        DestroyImmediate(CardTemplate.gameObject);
     }
 
     /// <summary>
     /// Each new card is active for one frame, so it can run its setup, and is then hidden at the
-    /// end of that frame.
+    /// end of that frame, unless the grid has taken it by then.
     /// </summary>
     private void CreateEmptyCard()
     {
@@ -175,7 +175,8 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
     IEnumerator DeactivateNextFrame(GameObject target)
     {
         yield return new WaitForEndOfFrame();
-        target.SetActive(false);
+        if (!_cards.Cast<CatGridCard>().Contains(target.GetComponent<CatGridCard>()))
+            target.SetActive(false);
     }
 
     /// <summary>
@@ -352,7 +353,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
     /// </summary>
     public void PlayCardSelectSound(CatGridCard[] selectedColRow, bool selecting)
     {
-        var totalGridSelected = selectedColRow.Count(card => card.isSelected);
+        var totalGridSelected = selectedColRow.Count(card => card != null && card.isSelected);
         var delayMultiplier = totalGridSelected - 1;
         
         if (!selecting)
@@ -385,7 +386,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
         // The first card hit becomes the anchor for the rest of the drag.
         if (line.StartCard == null)
         {
-            line.StartCard = raycastHits[0].transform.GetComponentInParent<CatGridCard>();
+            line.StartCard = raycastHits.Select(hit => hit.transform.GetComponentInParent<CatGridCard>()).FirstOrDefault(card => card != null);
         }
         
         CatGridCard detectedNextCard = null;
@@ -457,7 +458,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
         {
             var overLapOffset = 0;
             
-            if (toSelectCardObjects[index] == selectedCard)
+            if (toSelectCardObjects[index] == selectedCard || toSelectCardObjects[index] == null)
             {
                 continue;
             }
@@ -607,8 +608,9 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
                     var blockedByCatToken = GridHelpers.BlockedByCatToken(_gameState.CurrentState, _currentColRow, _currentStartCard.Coord);
                     if (blockedByCatToken)
                     {
+                        var blockedColRow = _currentColRow;
                         ClearSelect();
-                        StartCoroutine(_controller.GetDelegate().HighlightInvalidMove(_currentColRow));
+                        StartCoroutine(_controller.GetDelegate().HighlightInvalidMove(blockedColRow));
                         return true;
                     }
                     

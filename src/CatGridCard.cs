@@ -232,7 +232,7 @@ public class CatGridCard :
                 }
 
                 // Only a selected card can be faded. Clearing the selection alone brings alpha
-                // back to 1 once UpdateFade runs again.
+                // back to 1.
                 _canvasGroup.alpha = (isSelected && _isFaded) ? 0.3f : 1f;
         }
 
@@ -245,6 +245,7 @@ public class CatGridCard :
                 {
                         isSelected = selected;
                         TransitionSelected(distance);
+                        UpdateFade();
                 }
 
                 if (faded != _isFaded)

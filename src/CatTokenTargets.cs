@@ -102,6 +102,7 @@ public class CatTokenManager : MonoBehaviour, IGameMessageHandler
 
     public void HighlightCatToken(bool highlightInteract)
     {
+        tokenHighlightTween.Kill();
         if (highlightInteract)
         {
             // make cat pulse

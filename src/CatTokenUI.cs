@@ -21,9 +21,9 @@ public class CatTokenUI : MonoBehaviour, IPointerClickHandler
     public GameGrid.ColRow ColRow { get; private set; }
 
     /// <summary>
-    /// Column targets sit 100 units above grid row 0, and row targets sit 85 units left of grid
-    /// column 0. For example, Col 1 becomes grid (1,0) plus (0,100), and Row 2 becomes grid (0,2)
-    /// plus (-85,0).
+    /// Column targets sit 100 units above grid row 2, the top row, and row targets sit 85 units
+    /// left of grid column 0. For example, Col 1 becomes grid (1,2) plus (0,100), and Row 2 becomes
+    /// grid (0,2) plus (-85,0).
     /// </summary>
     public static Vector3 CalculatePosition(GameGrid.ColRow colRow, int colRowIndex)
     {
