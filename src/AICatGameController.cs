@@ -16,6 +16,8 @@ public class AICatGameController : CatGameController
 {
     public int numGames = 1;
 
+    bool _seatsSwapped;
+
     public AICatGameController(int numGames)
     {
         this.numGames = numGames;
@@ -32,12 +34,15 @@ public class AICatGameController : CatGameController
         bool silentAI = false;
 
         // The seat index passed to each bot must match its array slot, because turns are
-        // dispatched by indexing this array with the current player id.
+        // dispatched by indexing this array with the current player id. Setup runs again for every
+        // game, so the bots are built here for the seats they hold after the swap.
         _aiPlayers = new CatGameAI[]
         {
-            new AdaptiveAI(this, _gameStateManager, 0, !CatGameGlobalSettings.AITestNoUI, silentAI),
-            new AdaptiveAI_Tweaks(this, _gameStateManager, 1, !CatGameGlobalSettings.AITestNoUI, silentAI),
+            new AdaptiveAI(this, _gameStateManager, _seatsSwapped ? 1 : 0, !CatGameGlobalSettings.AITestNoUI, silentAI),
+            new AdaptiveAI_Tweaks(this, _gameStateManager, _seatsSwapped ? 0 : 1, !CatGameGlobalSettings.AITestNoUI, silentAI),
         };
+        if (_seatsSwapped)
+            Array.Reverse(_aiPlayers);
     }
 
     public override IEnumerator RunGame()
@@ -55,8 +60,8 @@ public class AICatGameController : CatGameController
         for (int i = 0; i < numGames; i++)
         {
             // Seats are swapped once, at game numGames/2; with 10 games the swap happens before
-            // game 5, so each bot plays five games from each seat. With one game the swap happens
-            // before game 0.
+            // game 5, so each bot plays five games from each seat. With one game there is no swap, as
+            // no bots exist before game 0.
             if (_aiPlayers != null && _aiPlayers.Length == 2 && i == numGames/2)
             {
                 // Logging is forced on just for this message and then restored, so the seat swap
@@ -65,10 +70,9 @@ public class AICatGameController : CatGameController
                 UnityEngine.Debug.Log("Switching AI places at game " + i);
                 UnityEngine.Debug.unityLogger.logEnabled = logEnabled;
 
-                // Switch player ids
-                CatGameAI temp = _aiPlayers[0];
-                _aiPlayers[0] = _aiPlayers[1];
-                _aiPlayers[1] = temp;
+                // Switch player ids; the StartGame below runs SetupGame, which builds the bots
+                // for the swapped seats
+                _seatsSwapped = true;
             }
 
             UnityEngine.Debug.unityLogger.logEnabled = true;

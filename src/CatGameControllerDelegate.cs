@@ -346,8 +346,8 @@ public class CatGameControllerDelegate : ICatGameUIDelegate
 
 	public IEnumerator AutoPlay_ShowHideGridPreview()
 	{
-		// Range(0, 2) on ints gives 0 or 1, so only the top-left 2x2 cards are previewed.
-		CatGridCard card = _catGrid._cards[UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(0, 2)];
+		// Range(0, 3) on ints gives 0 to 2, so any card of the 3x3 grid can be previewed.
+		CatGridCard card = _catGrid._cards[UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(0, 3)];
 		_catGrid.HandleMessage(new PreviewGridCardMsg(card.gameObject, card.CardData));
 		yield return new WaitForSeconds(1f);
 		_catGrid._cardPreview.Cancel();
@@ -357,8 +357,8 @@ public class CatGameControllerDelegate : ICatGameUIDelegate
 	{
 		_cattery.ToggleCattery();
 		yield return new WaitForSeconds(1f);
-		// The int Range excludes the upper bound, so the last seat's tab is never shown.
-		_cattery.SwitchTabs(UnityEngine.Random.Range(0, _gameState.CurrentState.Persistent.PlayerCount - 1));
+		// The int Range excludes the upper bound, so this picks any seat's tab.
+		_cattery.SwitchTabs(UnityEngine.Random.Range(0, _gameState.CurrentState.Persistent.PlayerCount));
 		yield return new WaitForSeconds(1f);
 		_cattery.ToggleCattery();
 		yield return new WaitForSeconds(1f);

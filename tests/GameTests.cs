@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using CatGame.Scripts.AI;
+using CatGame.Scripts.AI.Priorities;
 using CatGame.Scripts.Logic;
 using CatGame.Scripts.Logic.Actions;
 using UnityEngine;
@@ -253,5 +255,82 @@ public class GameTests : IDisposable
 		var sync = _gsm.CurrentState.Persistent.Actions.OfType<SyncCattery>().Last(s => s.PlayerIdx == 0);
 		Assert.Contains(sync.Diff.Updates, u => u.CatID == catData.Id.Id && u.FoodType == tuna && u.Amount == 1);
 		Assert.Equal(Human.GetFoodCount(tuna), sync.Diff.FoodCounters[(int)tuna]);
+	}
+
+	/// <summary>A two-seat state as the game builds it, before its first turn, with seat 0 holding the named cards
+	/// and food.</summary>
+	private GameStateManager NewState(string[] cards, params CatCardFoodData.FoodType[] food)
+	{
+		TestEngine.Fresh();
+		CatGameGlobalSettings.RunTutorial = false;
+		var ai = new GamePlayerConfig(GameConfig.PlayerType.AI, GameConfig.AIDifficulty.Hard);
+		var state = new GameStateManager(new GameConfig(new[] { ai, ai }), Host.LoadPrefab("cards", Host.StandardRepository).GetComponent<CatCardDataRepository>());
+		var cattery = state.CurrentState.Current.Players[0].Cattery;
+		foreach (var name in cards) cattery.AddCard(Card(name));
+		foreach (var type in food) cattery.AddFood(type);
+		return state;
+	}
+
+	/// <summary>A card made from the shipped card asset, as the decks make them.</summary>
+	private static GameCard Card(string name)
+	{
+		var data = UnityEngine.Object.Instantiate(Host.LoadPrefab("cards", name).GetComponent<CatCardData>());
+		data.name = name;
+		return new GameCard(data);
+	}
+
+	private static GameCard[] Line(params string[] cards) => cards.Select(Card).ToArray();
+
+	private class SortingAI : BasicAI
+	{
+		public SortingAI(GameStateManager state) : base(null, state, 0, false, true) { }
+		public List<GameCatteryCard> Sorted() => GetSortedCats();
+	}
+
+	[Fact]
+	public void TheAIFeedsCowBeforeOtherCats()
+	{
+		var state = NewState(new[] { "Bell", "Cow" });
+		Assert.Equal("Cow", new SortingAI(state).Sorted()[0].Data.Id.Id);
+	}
+
+	[Fact]
+	public void ACatWhoseFoodIsHeldCountsAsFedWhileWildFoodIsHeld()
+	{
+		// Six unfed cats reach the cap at which a cat that can be fully fed scores medium.
+		var state = NewState(new[] { "Bell", "Blackberry", "Bronte", "Chester", "Cooper", "CuddleFace" }, CatCardFoodData.FoodType.meat, CatCardFoodData.FoodType.wild);
+		Assert.Equal(2, new CatPriorityAdaptive(1f).GetBaseWeight(state, Line("Jazz"), 0));
+	}
+
+	[Fact]
+	public void AShortfallThatWildFoodCoversIsNotCountedAsMissing()
+	{
+		// Four unfed cats, two of them short of tuna; the row cat's two tuna are covered by two wild food.
+		var state = NewState(new[] { "Shadow", "Sparkle", "Jazz", "Lily" }, CatCardFoodData.FoodType.wild, CatCardFoodData.FoodType.wild);
+		Assert.Equal(3, new CatPriorityAdaptive_Tweaks(1f).GetBaseWeight(state, Line("Gershon"), 0));
+	}
+
+	[Fact]
+	public void OneNeedScoresOnlyOneWildFoodCard()
+	{
+		var state = NewState(new[] { "Shadow" });
+		Assert.Equal(3, new FoodForCatsPriority(1f).GetBaseWeight(state, Line("Wild-X1", "Wild-X1"), 0));
+	}
+
+	[Fact]
+	public void TheSecondLostCatOfALineCompletesAPairAndScoresHigh()
+	{
+		var state = NewState(new string[0]);
+		state.CurrentState.Current.Strays.ReplaceEmpty();
+		// Medium for the first, high for the second.
+		Assert.Equal(5, new LostCatPriorityAdaptive(1f).GetBaseWeight(state, Line("LostCat", "LostCat"), 0));
+	}
+
+	[Fact]
+	public void AClonedDeckKeepsItsRemainingShare()
+	{
+		var deck = NewState(new string[0]).CurrentState.Current.GridDeck;
+		deck.DrawCard();
+		Assert.Equal(deck.PercentRemaining, deck.Clone().PercentRemaining);
 	}
 }

@@ -79,6 +79,21 @@ public class SaveResumeTests
 	}
 
 	[Fact]
+	public void TheSaveHoldsTheNewestGame()
+	{
+		TestEngine.Fresh();
+		var players = new[] { new GamePlayerConfig(GameConfig.PlayerType.AI, GameConfig.AIDifficulty.Medium), new GamePlayerConfig(GameConfig.PlayerType.AI, GameConfig.AIDifficulty.Hard) };
+		var live = new GameStateManager(new GameConfig(players), StandardRepository());
+		// What the AI match batch does before each game.
+		live.CreateNewState(4321);
+		live.EnqueAction(new StartGame());
+
+		var resumed = GameStateManager.FromJson(live.ToJson(), StandardRepository());
+		Assert.Equal(4321, resumed.CurrentState.Persistent.GridDeckSeed);
+		Assert.IsType<StartGame>(Assert.Single(resumed.CurrentState.Persistent.Actions));
+	}
+
+	[Fact]
 	public void AResumedCatteryTakesFoodBackBeforeItFeeds()
 	{
 		TestEngine.Fresh();

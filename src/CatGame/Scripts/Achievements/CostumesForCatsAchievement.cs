@@ -20,8 +20,8 @@ namespace CatGame.Scripts.Achievements {
             for (var i = 0; i < gameState.CurrentState.Persistent.PlayerCount; ++i) {
                 if (gameState.CurrentState.Current.IsAI(i)) { continue; }
                 var cattery = gameState.CurrentState.Current.Players[i].Cattery;
-                // A player with zero cats passes this check with zero costumes.
-                if (cattery.GetCardCount(CatCardData.CardType.costume) >= cattery.Cats.Count) {
+                // A player with zero cats does not pass this check.
+                if (cattery.Cats.Count > 0 && cattery.GetCardCount(CatCardData.CardType.costume) >= cattery.Cats.Count) {
                     Data.IsComplete = true;
                     return Data.IsComplete;
                 }

@@ -85,6 +85,7 @@ namespace CatGame.Scripts.Logic
 			var newDeck = new GameDeck();
 
 			newDeck._cards = _cards.ConvertAll(e => e);
+			newDeck.InitialSize = InitialSize;
 			
 			return newDeck;
 		}

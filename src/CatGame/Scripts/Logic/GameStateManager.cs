@@ -98,7 +98,7 @@ namespace CatGame.Scripts.Logic
 				TypeNameHandling = TypeNameHandling.All
 			};
 			
-			string serializeObject = JsonConvert.SerializeObject(_gameStates[0].Persistent, Settings);
+			string serializeObject = JsonConvert.SerializeObject(CurrentState.Persistent, Settings);
 			
 			return serializeObject;
 		}

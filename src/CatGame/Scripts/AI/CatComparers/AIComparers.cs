@@ -31,19 +31,20 @@ namespace CatGame.Scripts.AI.CatComparers
     public class CatComparerSpecialCatsFirst : Comparer<GameCatteryCard>
     {
         /// <summary>
-        /// Each function scores the named cat against the other cat passed in. -1 puts the named
-        /// cat earlier, 1 puts it later, and 0 means no order.
+        /// Each function scores the named cat against the other cat passed in. The AIs sort by this
+        /// comparer descending, so 1 puts the named cat earlier, -1 puts it later, and 0 means no
+        /// order.
         /// </summary>
         private Dictionary<string, System.Func<GameCatteryCard, int>> catComparers =
                 new Dictionary<string, System.Func<GameCatteryCard, int>>
                 {
                     {  // Cow should be fed first - + score
                         "Cow",
-                        otherCat => -1
+                        otherCat => 1
                     },
                     {  // Waffle should be fed first - + score
                         "Waffle",
-                        otherCat => -1
+                        otherCat => 1
                     },
                     {  // Special truffle behaviour
                         "Truffle",
@@ -86,7 +87,7 @@ namespace CatGame.Scripts.AI.CatComparers
                     return 0;
                 // If both cats have a rule and the scores differ, a's score wins. If only b has a
                 // rule, its score is from b's side, so it is negated. Example: plain cat vs Cow
-                // gives bScore -1, so the result is 1 and Cow comes first.
+                // gives bScore 1, so the result is -1 and Cow comes first in a descending sort.
                 return aScore != -2 ? aScore : bScore * -1;
             }
 

@@ -52,6 +52,7 @@ namespace CatGame.Scripts.AI.Priorities
                         bool fullyFed = true;
                         int foodMissing = 0;
                         int unfedPriority = 0;
+                        int[] cardFoodCounters = (int[])foodCounters.Clone();
                         foreach (GameCatteryCard cattery_catdata in ownedCattery.Cats)
                         {
                             if (!cattery_catdata.CatData.hasEffect)
@@ -61,9 +62,8 @@ namespace CatGame.Scripts.AI.Priorities
                                     for (int i = 0; i < ownedCattery.foodCounters.Length; i++)
                                     {
                                         // Food on lower-scoring owned cats counts toward the new
-                                        // cat, and this total carries over to later cards in the
-                                        // row.
-                                        foodCounters[i] += cattery_catdata.GetFoodCount((CatCardFoodData.FoodType)i);
+                                        // cat; each row card starts again from the cattery's food.
+                                        cardFoodCounters[i] += cattery_catdata.GetFoodCount((CatCardFoodData.FoodType)i);
                                     }
                                     
                                     // A fed cat that would give up its food counts once here; an
@@ -83,9 +83,9 @@ namespace CatGame.Scripts.AI.Priorities
 
                         for (int i = 0; i < 3; i++)
                         {
-                            int difference = catData.GetFoodRequirement((CatCardFoodData.FoodType)i) - foodCounters[i];
+                            int difference = catData.GetFoodRequirement((CatCardFoodData.FoodType)i) - cardFoodCounters[i];
                             
-                            if (difference + wildFoodCount > 0)
+                            if (difference - wildFoodCount > 0)
                             {
                                 fullyFed = false;
                                 foodMissing += difference;

@@ -86,14 +86,15 @@ namespace CatGame.Scripts.AI.Priorities
                         continue;
                     }
                     
-                    // This is reset for each row card, while foodCounters and foodMissingPriority
-                    // keep adding up across the row's cats.
+                    // These are reset for each row card, so the food and shortfalls of owned cats
+                    // count once per row card; the row's food and the wild food stay shared.
                     unfedPriority = 0;
+                    int[] cardFoodCounters = (int[])foodCounters.Clone();
+                    foodMissingPriority = new int[4];
                     foreach (GameCatteryCard cattery_catdata in ownedCattery.Cats)
                     {
-                        // This checks the row card, not the owned cat, so when fedRequirement is
-                        // above -1 the whole loop over owned cats is skipped.
-                        if (catData.fedRequirement > -1)
+                        // Owned cats fed by a food total rather than by food types are skipped.
+                        if (cattery_catdata.CatData.fedRequirement > -1)
                         {
                             continue;
                         }
@@ -110,7 +111,7 @@ namespace CatGame.Scripts.AI.Priorities
                                     // Food on an owned cat that scores lower, or on any cat when
                                     // the row card has an effect, counts as food that could be
                                     // moved onto the new cat.
-                                    foodCounters[i] += cattery_catdata.GetFoodCount(type);
+                                    cardFoodCounters[i] += cattery_catdata.GetFoodCount(type);
                                     foodMissingPriority[i] += cattery_catdata.GetFoodCount(type);
                                     hasFedPriorityMove = true;
                                 }
@@ -138,11 +139,11 @@ namespace CatGame.Scripts.AI.Priorities
                             continue;
                         }
 
-                        int difference = catData.GetFoodRequirement((CatCardFoodData.FoodType)catFoodType) - foodCounters[catFoodType];
+                        int difference = catData.GetFoodRequirement((CatCardFoodData.FoodType)catFoodType) - cardFoodCounters[catFoodType];
                         
                         // Wild food is shared between the food types in order. For example, with 2
                         // wild food and a shortfall of 1, wild falls to 1 for the types after it.
-                        if (difference + wildFoodCount > 0)
+                        if (difference - wildFoodCount > 0)
                         {
                             card_foodMissingPriority[catFoodType] += difference + foodMissingPriority[catFoodType];
                             wildFoodCount = Mathf.Max(0, wildFoodCount - difference);

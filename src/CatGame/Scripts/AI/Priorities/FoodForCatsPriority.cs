@@ -75,7 +75,7 @@ namespace CatGame.Scripts.AI.Priorities
 						if(totalFoodRequirements[i] > 0)
 						{
 							// set the requirement for the typing the wild card will be set
-							totalFoodRequirements[(int)foodData.Type] -= foodData.Amount;
+							totalFoodRequirements[i] -= foodData.Amount;
 							weight += highPriority;
 							break;
 						}

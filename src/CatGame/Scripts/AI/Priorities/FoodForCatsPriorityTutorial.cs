@@ -67,13 +67,17 @@ namespace CatGame.Scripts.AI.Priorities
 					// check to see of there is a need for any food at all
 					for(int i = 0; i < totalFoodRequirements.Length; ++i)
 					{
-						// Each positive need takes wild food off the wild slot again, and the
-						// weight never changes, so wild cards always score zero here.
+						// The wild card is set to the first needed type and scores as food of that
+						// type would.
 						if(totalFoodRequirements[i] > 0)
 						{
 							// set the requirement for the typing the wild card will be set
-							totalFoodRequirements[(int)foodData.Type] -= foodData.Amount;
-							weight += noPriority;
+							totalFoodRequirements[i] -= foodData.Amount;
+							if (totalFoodRequirements[i] > 0)
+							{
+								weight += medPriority;
+							}
+							break;
 						}
 					}
 				}

@@ -45,7 +45,7 @@ namespace CatGame.Scripts.AI.Priorities
                 }
                 else if (!hasStrays && (numItems % 2 == 1))
                 {
-                    weight += medPriority;
+                    weight += lowPriority;
 
                 }
                 else

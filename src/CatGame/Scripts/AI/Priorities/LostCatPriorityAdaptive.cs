@@ -48,6 +48,7 @@ namespace CatGame.Scripts.AI.Priorities
 					{
 						numItems++;
 						weight += medPriority;
+						continue;
 					}
 					else if (!hasStrays && (numItems % 2 == 1))
 					{
