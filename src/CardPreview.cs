@@ -166,12 +166,12 @@ public class CardPreview : MonoBehaviour, IPointerClickHandler
 
     /// <summary>
     /// Sets the preview up from the card's data and animates it out of the board card's position.
-    /// Every call pushes Hide onto the back-button stack, and Hide pops it again.
+    /// Every call pushes Cancel onto the back-button stack, and Hide pops it again.
     /// </summary>
     protected void Show(GameObject cardObject, CatCardData cardData, System.Action onHide = null, System.Action OnAccept = null)
     {
         _shown = true;
-        _backBtnMgr.Push(Hide);
+        _backBtnMgr.Push(Cancel);
 
         _onHide = onHide;
         _currentCard = cardObject;
@@ -292,13 +292,14 @@ public class CardPreview : MonoBehaviour, IPointerClickHandler
 
         // Kills any running tweens so a reopen during a close does not fight the old animation.
         _cardContent.transform.DOKill();
+        _hideInProgress = false;
 
         _minimisedPos = cardObject.transform.position;
         _cardContent.transform.position = _minimisedPos;
         // Starts at one third of full size at the board card's position, then grows to 1 with
         // overshoot.
         _cardContent.transform.localScale = Vector3.one * 0.33f;
-        _cardContent.transform.eulerAngles = _cardContent.transform.eulerAngles;
+        _cardContent.transform.eulerAngles = cardObject.transform.eulerAngles;
 
         _cardContent.transform.DOScale(1, 0.45f).SetEase(Ease.OutBack);
         _cardContent.transform.DORotate(Vector3.zero, 0.22f).SetEase(Ease.OutSine);

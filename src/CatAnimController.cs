@@ -24,6 +24,7 @@ public class CatAnimController : MonoBehaviour
 	public void Show() 
 	{
 		gameObject.SetActive(true);
+		if (CurrentState == State.Hidden) CurrentState = State.None;
 	}
 
 	public void SetTexture(Texture2D animAtlas)

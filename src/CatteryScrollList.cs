@@ -517,9 +517,8 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
     //	a reordering error (beyond just inserting and removing blank cards)
     public void SyncCatsFromLogic()
     {
-        // Walks the logic order and moves each matching active card to sibling index i. Sibling
-        // indices also count inactive pool children, so the final layout comes from the rebuild
-        // below.
+        // Walks the logic order and moves each matching active card to the end, so the active
+        // cards follow the inactive pool children in logic order.
         for (int i = 0; i < MyCattery.Cats.Count; i++)
         {
             GameCatteryCard logicCard = MyCattery.Cats[i];
@@ -536,7 +535,7 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
                 CatteryCat thisCard = trans.gameObject.GetComponent<CatteryCat>();
                 if (thisCard.CardData == logicCard.Data)
                 {
-                    _catContainer.transform.GetChild(j).SetSiblingIndex(i);
+                    _catContainer.transform.GetChild(j).SetAsLastSibling();
                     break;
                 }
             }

@@ -454,6 +454,8 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
             gameEndObj.transform.DOKill();
             gameEndObj.transform.DOScale(Vector3.one, 0.1f);
         }
+        _commitScoreButtonHighlight.DOKill();
+        _commitScoreButtonHighlight.DOFade(0, 0.2f);
     }
 
     public void HighlightScore()
@@ -523,10 +525,10 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
         int anchor = i_catteryShown ? 1 : 0;
 
         _movablePanel.DOKill();
-        // Both anchor ends use anchorMin.x on purpose, so the panel stays pinned to a single x
-        // anchor while its y anchor moves between bottom (0) and top (1).
+        // Each anchor end keeps its own x, so the panel keeps its width while its y anchor moves
+        // between bottom (0) and top (1).
         _movablePanel.DOAnchorMin(new Vector2(_movablePanel.anchorMin.x, anchor), 0.5f);
-        _movablePanel.DOAnchorMax(new Vector2(_movablePanel.anchorMin.x, anchor), 0.5f);
+        _movablePanel.DOAnchorMax(new Vector2(_movablePanel.anchorMax.x, anchor), 0.5f);
         // The list is hidden only once the slide-out finishes, so pooled items stay visible while
         // the panel moves. CatteryVisible is read at completion, so a reopen during the tween
         // keeps them.
@@ -693,7 +695,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
             UIUtils.TweenPunch(targetTransform, 0.4f, 1.2f);
             ParticleSystem collect = null;
             // At most three collect effects play at once. A fourth overlapping collect finds no
-            // free system and leaves collect null.
+            // free system and plays no burst.
             for (int i = 0; i < _collectParticles.Length; i++) {
                 if (_collectParticles[i].isPlaying) continue;
                 collect = _collectParticles[i];
@@ -701,10 +703,12 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
             }
             // The particle moves under the target so the burst plays where the card landed, not
             // where the pool was instantiated.
-            collect.transform.SetParent(targetTransform, false);
-            collect.transform.localPosition = Vector3.zero;
-            collect.gameObject.SetActive(true);
-            collect.Play();
+            if (collect != null) {
+                collect.transform.SetParent(targetTransform, false);
+                collect.transform.localPosition = Vector3.zero;
+                collect.gameObject.SetActive(true);
+                collect.Play();
+            }
 
             if (labelUpdateCallback != null) {
                 labelUpdateCallback();

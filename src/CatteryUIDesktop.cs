@@ -69,7 +69,7 @@ public class CatteryUIDesktop : CatteryUI
 		// Kills running tweens so that quick toggles do not fight over the position.
 		_movablePanel.DOKill();
 		_movablePanel.DOAnchorMin(new Vector2(_movablePanel.anchorMin.x, a), 0.5f);
-		_movablePanel.DOAnchorMax(new Vector2(_movablePanel.anchorMin.x, a), 0.5f);
+		_movablePanel.DOAnchorMax(new Vector2(_movablePanel.anchorMax.x, a), 0.5f);
 
 		_movablePanel.DOAnchorPosY(y, 0.5f).SetEase(Ease.OutCubic).OnComplete(() =>
 		{

@@ -320,11 +320,10 @@ public class FoodPanel : MonoBehaviour, IGameMessageHandler
         milkIcon.transform.DOScale(1, 0.1f);
         wildIcon.transform.DOScale(1, 0.1f);
 
-        // Vector3.one is used as the target rotation in degrees.
-        tunaIcon.transform.DOLocalRotate(Vector3.one, 0.1f);
-        meatIcon.transform.DOLocalRotate(Vector3.one, 0.1f);
-        milkIcon.transform.DOLocalRotate(Vector3.one, 0.1f);
-        wildIcon.transform.DOLocalRotate(Vector3.one, 0.1f);
+        tunaIcon.transform.DOLocalRotate(Vector3.zero, 0.1f);
+        meatIcon.transform.DOLocalRotate(Vector3.zero, 0.1f);
+        milkIcon.transform.DOLocalRotate(Vector3.zero, 0.1f);
+        wildIcon.transform.DOLocalRotate(Vector3.zero, 0.1f);
     }
 
     public void TransitionGridView()
@@ -370,6 +369,7 @@ public class FoodPanel : MonoBehaviour, IGameMessageHandler
         {
             return;
         }
+        _dragging = false;
 
         if (_activeDragDummy != null && _currentDragTarget != null)
         {

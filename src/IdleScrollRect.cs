@@ -129,6 +129,7 @@ public class IdleScrollRect : ScrollRect
 
     public override void OnScroll( PointerEventData data )
     {
+        StopScroll();
         StartScroll();
 
         base.OnScroll( data );

@@ -119,7 +119,7 @@ public class UIUtils
     /// </summary>
     public static Tweener TweenShake( Transform transform, float minRotation, float maxRotation, float speed, bool speedBased = true, int loops = -1 )
     {
-        Quaternion startRot = transform.localRotation;
+        Vector3 startRot = transform.localEulerAngles;
         int currentLoop = 0;
 
         float rotAmount = UnityEngine.Random.Range( minRotation, maxRotation );

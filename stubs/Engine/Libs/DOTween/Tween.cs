@@ -289,6 +289,8 @@ namespace DG.Tweening
 
         public override Tweener ChangeEndValue(object newEndValue, bool snapStartValue = false)
         {
+            // As in DOTween, an end value of another type than the tween's is rejected and the tween left as it was.
+            if (!(newEndValue is T)) { Debug.LogError("ChangeEndValue: incorrect newEndValue type"); return this; }
             _end = _math.Convert(newEndValue);
             if (snapStartValue) { _start = _getter(); _startSet = true; }
             if (started)

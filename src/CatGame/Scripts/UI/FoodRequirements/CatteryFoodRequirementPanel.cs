@@ -338,11 +338,12 @@ namespace CatGame.Scripts.UI.FoodRequirements
             bool isWildFood = CatData.GetWildFoodAssigned(_currentDragTarget.foodType) != 0;
             var targetFoodIcon = GetFoodPanelIcon(isWildFood ? CatCardFoodData.FoodType.wild : _currentDragTarget.foodType);
             
-            // The same dummy may already be tweening back to its slot. DOMove here starts a second
-            // tween toward the panel, and the earlier OnComplete also still runs.
+            // The same dummy may already be tweening back to its slot. That tween is killed, so
+            // the copy flies only to the panel.
             if (_activeDragDummy != null)
             {
                 var dummy = _activeDragDummy;
+                dummy.transform.DOKill();
                 dummy.transform.DOMove(targetFoodIcon.position, 0.2f).SetEase(Ease.OutQuad)
                     .OnComplete(() =>
                     {
@@ -384,8 +385,8 @@ namespace CatGame.Scripts.UI.FoodRequirements
             switch (msg)
             {
                 case TapFoodMsg foodMsg:
-                    // Taps return food only for human seats. The message is still consumed for
-                    // computer seats so it goes no further.
+                    // Taps and drags return food only for human seats. The messages are still
+                    // consumed for computer seats so they go no further.
                     if (!_gameState.CurrentState.Current.IsAI(_playerIdx))
                     {
                         ReturnFood(foodMsg.foodItem);
@@ -393,7 +394,10 @@ namespace CatGame.Scripts.UI.FoodRequirements
                     return true;
                 case CatteryPreviewBeginFoodDragMsg beginDragMsg:
                     _currentDragTarget = beginDragMsg.foodItem;
-                    OnBeginFoodDrag(beginDragMsg.eventData);
+                    if (!_gameState.CurrentState.Current.IsAI(_playerIdx))
+                    {
+                        OnBeginFoodDrag(beginDragMsg.eventData);
+                    }
                     return true;
                 case CatteryPreviewOnFoodDragMsg onFoodDrag:
                     OnFoodDrag(onFoodDrag.eventData);
