@@ -77,6 +77,8 @@ public class EarnedAchievementsDialog : SerializedMonoBehaviour
 	public IEnumerator RunDialog()
 	{
 		gameObject.SetActive(true);
+		GetComponent<CanvasGroup>().alpha = 1f;
+		complete = false;
 		_dialogPanel.gameObject.SetActive(false);
 		_dialogFade.gameObject.SetActive(true);
 		
@@ -131,6 +133,10 @@ public class EarnedAchievementsDialog : SerializedMonoBehaviour
 			_sfx.PlayEffect(CatSFXRepo.EventSoundEffect.DialogueTransition);
 
 			//Animate the earned achievements into place, one-by-one
+			foreach (var oldEntry in _earnedAchievementsList.GetComponentsInChildren<EarnedAchievementEntry>(true))
+			{
+				if (oldEntry != _earnedAchievementTemplate) Destroy(oldEntry.gameObject);
+			}
 			for (var i = 0; i < newAchievements.Count; i++)
 			{
 				var entry = Instantiate(_earnedAchievementTemplate, _earnedAchievementsList);
@@ -190,6 +196,8 @@ public class EarnedAchievementsDialog : SerializedMonoBehaviour
 		//We know this is valid due to the check in the method that calls this one
 		var rosetteAnim = _rosetteAnimations[completionAchievement.achievementID];
 		rosetteAnim.gameObject.SetActive(true);
+		_dismissRosette = false;
+		rosetteAnim.dbanimation.timeScale = 1f;
 		var zoomAnim = rosetteAnim.dbanimation.Play("CatLady01Zoom", 1);
 		_rosetteBanner.gameObject.SetActive(true);
 		_rosetteBannerStar.gameObject.SetActive(true);

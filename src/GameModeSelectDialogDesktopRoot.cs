@@ -1,9 +1,10 @@
 using System.Collections;
+using CatGame.Scenes.Dialogs;
 using CatGame.Scripts.Logic;
 using UnityEngine;
 
 /// <summary>
-/// Desktop mode-select dialog that also preloads the tutorial select dialog.
+/// Desktop mode-select dialog that also preloads the tutorial select and login dialogs.
 /// </summary>
 public class GameModeSelectDialogDesktopRoot : GameModeSelectDialogRoot
 {
@@ -19,5 +20,9 @@ public class GameModeSelectDialogDesktopRoot : GameModeSelectDialogRoot
 		yield return tutorialLoad; 
 		yield return tutorialLoad.Root.Ready;
 		_tutorialDialog = tutorialLoad.Root;	
+
+		var loadLoginDialog = _director.AddNewScene<RequireLoginDialogRoot>();
+		yield return loadLoginDialog;
+		_loginRoot = loadLoginDialog.Root;
 	}
 }

@@ -29,7 +29,7 @@ public class GameModeSelectDialogRoot : SceneRoot
 	[SerializeField] [Required] private Transform[] _punchElements;
 
 	protected TutorialSelectDialogRoot _tutorialDialog;
-	RequireLoginDialogRoot _loginRoot;
+	protected RequireLoginDialogRoot _loginRoot;
 
 	protected Vector2 _outPos = new Vector2(0, 255);
 	Vector2 _inPos = new Vector2(0, 20);

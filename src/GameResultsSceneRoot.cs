@@ -97,7 +97,7 @@ public class GameResultsSceneRoot : SceneRoot
             instance.gameObject.SetActive(true);
             // Sibling order follows playerIndex, not finishing position, so rows list players in
             // seat order.
-            instance.transform.SetSiblingIndex(playerResultData[i].playerIndex);
+            instance.transform.SetSiblingIndex(playerResultData.Take(i).Count(d => d.playerIndex < playerResultData[i].playerIndex));
             instance.Init(playerResultData[i], gameState);
             resultEntries[i] = instance;
         }

@@ -49,6 +49,7 @@ namespace CatGame.Scenes.Dialogs
 			}
 			
 			_loginSpinner.SetActive(false);
+			_loginSpinner.transform.DOKill();
 		}
 
 		void HideAll()
@@ -59,7 +60,7 @@ namespace CatGame.Scenes.Dialogs
 			}
 			
 			_loginSpinner.SetActive(true);
-			// Spins in 90-degree steps forever; the loop is never killed here.
+			// Spins in 90-degree steps until ShowAvailable hides the spinner again.
 			_loginSpinner.transform.DORotate(Vector3.back * -90f, 0.45f).SetLoops(-1, LoopType.Incremental);
 		}
 

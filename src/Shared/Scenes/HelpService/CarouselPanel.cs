@@ -18,7 +18,7 @@ namespace Shared.Scenes.HelpService
 
 			if(tweenTime != 0f)
 			{
-				GetComponent<RectTransform>().DOLocalMoveX(position.x, 0.35f).SetEase(Ease.OutCubic);
+				GetComponent<RectTransform>().DOLocalMoveX(position.x, tweenTime).SetEase(Ease.OutCubic);
 			}
 			else
 			{

@@ -41,7 +41,7 @@ namespace Shared.Scripts.UI {
         /// </summary>
         public Vector2 ClampSize(Vector2 targetPos) {
             var originalPos = _targetTransform.localPosition;
-            var clampedPos = originalPos;
+            var clampedPos = (Vector3)targetPos;
             
             _targetTransform.localPosition = targetPos;
             foreach(var component in _sizeControllingComponents) {

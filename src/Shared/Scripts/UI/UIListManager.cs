@@ -45,7 +45,7 @@ namespace Shared.Scripts.UI
             ClearItems();
 
             Transform parent = _template.transform.parent;
-            int siblingIndex = parent.transform.GetSiblingIndex();
+            int siblingIndex = _template.transform.GetSiblingIndex();
 
             foreach( var d in data )
             {

@@ -39,6 +39,8 @@ namespace Shared.Scenes.HelpService.FAQPanels
 		public void ResetThankYou()
 		{			
 			// Reset initial state
+			_wasThisHelpful.DOKill();
+			_thankYou.DOKill();
 			_wasThisHelpful.gameObject.SetActive(true);
 			_wasThisHelpful.alpha = 1;
 
