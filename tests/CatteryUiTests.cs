@@ -15,11 +15,6 @@ public class CatteryUiTests
 		for (int i = 0; i < count; i++) Engine.RunFrame();
 	}
 
-	private static void SetField(object target, string name, object value)
-	{
-		target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	[Fact]
 	public void ShakeWithALoopCountEndsBackAtTheStartRotation()
 	{
@@ -58,8 +53,8 @@ public class CatteryUiTests
 		var cattery = holder.AddComponent<CatteryUI>();
 		var highlight = new GameObject("CommitHighlight").AddComponent<CanvasGroup>();
 		highlight.alpha = 0f;
-		SetField(cattery, "_GameEndUI", new GameObject[0]);
-		SetField(cattery, "_commitScoreButtonHighlight", highlight);
+		Host.SetField(cattery, "_GameEndUI", new GameObject[0]);
+		Host.SetField(cattery, "_commitScoreButtonHighlight", highlight);
 
 		cattery.HighlightCommitScoreButton();
 		Frames(20);
@@ -82,15 +77,15 @@ public class CatteryUiTests
 		holder.SetActive(false);
 		var list = holder.AddComponent<CatteryScrollList>();
 		var container = new GameObject("Cats").transform;
-		SetField(list, "_catContainer", container);
-		SetField(list, "_gameStateManager", game);
+		Host.SetField(list, "_catContainer", container);
+		Host.SetField(list, "_gameStateManager", game);
 		// Two unused pool cards in front, then the shown cats in the reverse of the logic order.
 		foreach (var card in new GameCatteryCard[] { null, null, cattery.Cats[1], cattery.Cats[0] })
 		{
 			var go = new GameObject("Cat");
 			go.SetActive(false);
 			go.transform.SetParent(container, false);
-			SetField(go.AddComponent<CatteryCat>(), "<Card>k__BackingField", card);
+			Host.SetField(go.AddComponent<CatteryCat>(), "<Card>k__BackingField", card);
 			go.SetActive(card != null);
 		}
 

@@ -18,20 +18,6 @@ public class DialogTests
 	// Frames are not paced while the server answers in wall-clock time: waits for a reply allow many frames.
 	private const int Frames = 200000;
 
-	private static void Set(object target, string name, object value)
-	{
-		for (var type = target.GetType(); type != null; type = type.BaseType)
-		{
-			var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (field != null)
-			{
-				field.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
-	}
-
 	/// <summary>What the scene would hold: every empty serialized field of the game's own classes gets a child object
 	/// (with the field's component, itself filled the same way), and every empty array an empty one.</summary>
 	private static void Fill(Component component)
@@ -97,7 +83,7 @@ public class DialogTests
 			armature.transform.SetParent(root.transform, false);
 			rosettes[earned.currentState.achievementID] = armature.AddComponent<UnityArmatureComponent>();
 		}
-		Set(dialog, "_rosetteAnimations", rosettes);
+		Host.SetField(dialog, "_rosetteAnimations", rosettes);
 		Fill(dialog);
 		typeof(DiContainer).GetMethod("InjectGameObject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ProjectContext.Instance.Container, new object[] { root });
 		root.SetActive(true);
@@ -191,8 +177,8 @@ public class DialogTests
 		rect.anchorMax = Vector2.one;
 		rect.sizeDelta = new Vector2(-200, -200);
 		var clamp = dialog.AddComponent<DialogSizeClamp>();
-		Set(clamp, "_targetTransform", rect);
-		Set(clamp, "_sizeControllingComponents", new MonoBehaviour[0]);
+		Host.SetField(clamp, "_targetTransform", rect);
+		Host.SetField(clamp, "_sizeControllingComponents", new MonoBehaviour[0]);
 
 		Assert.Equal(new Vector2(0, 20), clamp.ClampSize(new Vector2(0, 20)));
 		Assert.Equal(new Vector3(0, 0, 0), rect.localPosition);
