@@ -88,10 +88,10 @@ public class ScreenshotService : AsyncService, ITickable
 			// overwrite old ones.
 			existingFileCount = Directory.GetFiles(directory, "*", SearchOption.TopDirectoryOnly).Length;
 		}
-		string filename = $"{Application.productName}_{language}_{screenRes.x}x{screenRes.y} - {existingFileCount + 1}.png";
-		while(File.Exists($"{directory}/{filename}")) {
-			filename = $"{Application.productName}_{language}_{screenRes.x}x{screenRes.y} - {++existingFileCount + 1}.png";
-		}
+		string filename;
+		do {
+			filename = $"{Application.productName}_{language}_{screenRes.x}x{screenRes.y} - {++existingFileCount}.png";
+		} while(File.Exists($"{directory}/{filename}"));
 		return $"{directory}/{filename}";
 	}
 }
