@@ -42,11 +42,11 @@ public class SceneDirector : IInitializable
         SceneRoot sceneRoot = root.GetComponent<SceneRoot>();
         // Moves the root before SceneInit, so the scene is initialised in the container rather
         // than in the scene that is being unloaded.
-        yield return PossesScene(startScene);
+        yield return PossessScene(startScene);
         yield return sceneRoot.SceneInit();
     }
 
-    private IEnumerator PossesScene(Scene scene)
+    private IEnumerator PossessScene(Scene scene)
     {
         GameObject root = scene.GetRootGameObjects().First();
         // First() throws on an empty scene instead of returning null, so this check only covers
@@ -117,7 +117,7 @@ public class SceneDirector : IInitializable
         }
         
         
-        yield return PossesScene(loadedScene);
+        yield return PossessScene(loadedScene);
         yield return root.SceneInit();
         // Completes only after SceneInit has finished, so Root is ready to use once keepWaiting
         // turns false.
@@ -147,7 +147,7 @@ public class SceneDirector : IInitializable
             yield break;
         }
         
-        yield return PossesScene(loadedScene);
+        yield return PossessScene(loadedScene);
         // Same flow as AddNewSceneRoutine, but the parameter is passed to SceneInitT.
         yield return root.SceneInitT(param);
         result.Complete(root);

@@ -40,11 +40,11 @@ public class ScreenshotService : AsyncService, ITickable
 	public void Tick() {
 		// The in-progress flag blocks a second capture until the current one has finished.
 		if (Input.GetButtonDown("Tools_Screenshot") && !screenshotInProgress) {
-			_runner.Run(TakeScreenShot());
+			_runner.Run(TakeScreenshot());
 		}
 	}
 
-	IEnumerator TakeScreenShot() {
+	IEnumerator TakeScreenshot() {
 		Debug.Log("== Capturing Screenshot ==");
 		screenshotInProgress = true;
 

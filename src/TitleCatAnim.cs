@@ -53,13 +53,13 @@ public class TitleCatAnim : SerializedMonoBehaviour
         try
         {
             // With no achievement service, progress counts as 0.
-            float crowsPct = _achievements != null ? _achievements.GetUnlockedPercent() : 0;
+            float unlockedPct = _achievements != null ? _achievements.GetUnlockedPercent() : 0;
             
             float curKey = 0;
             foreach (float key in _hiddenAnimBones.Keys)
             {
                 // Picks the highest threshold not above the current progress.
-                if (key <= crowsPct && key > curKey)
+                if (key <= unlockedPct && key > curKey)
                     curKey = key;
             }
 

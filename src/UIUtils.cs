@@ -280,16 +280,16 @@ public class UIUtils
 
             // Pivot at the horizontal middle of the glyph quad (vertex 0 bottom-left, vertex 2
             // top-right), on the baseline.
-            Vector3 charMidBasleine = new Vector2( (sourceVertices[vertexIndex + 0].x + sourceVertices[vertexIndex + 2].x) / 2, textInfo.characterInfo[i].baseLine );
+            Vector3 charMidBaseline = new Vector2( (sourceVertices[vertexIndex + 0].x + sourceVertices[vertexIndex + 2].x) / 2, textInfo.characterInfo[i].baseLine );
 
             // The glyph is moved so the pivot is at the origin, then rotated and lifted, then
             // moved back.
-            sourceVertices[vertexIndex + 0] += -charMidBasleine;
-            sourceVertices[vertexIndex + 1] += -charMidBasleine;
-            sourceVertices[vertexIndex + 2] += -charMidBasleine;
-            sourceVertices[vertexIndex + 3] += -charMidBasleine;
+            sourceVertices[vertexIndex + 0] += -charMidBaseline;
+            sourceVertices[vertexIndex + 1] += -charMidBaseline;
+            sourceVertices[vertexIndex + 2] += -charMidBaseline;
+            sourceVertices[vertexIndex + 3] += -charMidBaseline;
 
-            var zeroX = (charMidBasleine.x - boundsMaxX) / (boundsMinX - boundsMaxX);
+            var zeroX = (charMidBaseline.x - boundsMaxX) / (boundsMinX - boundsMaxX);
             // The curve is sampled a tiny step ahead to approximate its slope.
             var zeroXOffset = zeroX + 0.0001f;
 
@@ -297,7 +297,7 @@ public class UIUtils
             var curveYOffset = animCurve.Evaluate( zeroXOffset ) * curveScale;
 
             Vector3 horizontal = new Vector3( 1, 0, 0 );
-            Vector3 tangent = new Vector3( ((zeroXOffset * (boundsMinX - boundsMaxX)) + boundsMaxX), curveYOffset ) - new Vector3( charMidBasleine.x, curveY );
+            Vector3 tangent = new Vector3( ((zeroXOffset * (boundsMinX - boundsMaxX)) + boundsMaxX), curveYOffset ) - new Vector3( charMidBaseline.x, curveY );
 
             // 57.2957795 is degrees per radian. Acos only gives 0 to 180, so the sign of cross.z
             // decides between tilting up and tilting down (360 minus the angle).
@@ -312,10 +312,10 @@ public class UIUtils
             sourceVertices[vertexIndex + 2] = mtx.MultiplyPoint3x4( sourceVertices[vertexIndex + 2] );
             sourceVertices[vertexIndex + 3] = mtx.MultiplyPoint3x4( sourceVertices[vertexIndex + 3] );
 
-            sourceVertices[vertexIndex + 0] += charMidBasleine;
-            sourceVertices[vertexIndex + 1] += charMidBasleine;
-            sourceVertices[vertexIndex + 2] += charMidBasleine;
-            sourceVertices[vertexIndex + 3] += charMidBasleine;
+            sourceVertices[vertexIndex + 0] += charMidBaseline;
+            sourceVertices[vertexIndex + 1] += charMidBaseline;
+            sourceVertices[vertexIndex + 2] += charMidBaseline;
+            sourceVertices[vertexIndex + 3] += charMidBaseline;
         }
 
         // Without this the edited vertices never reach the rendered mesh.

@@ -11,14 +11,14 @@ public class UserService : AsyncService
     /// </summary>
     private static string GenerateId()
     {
-        const string id = "acmnpsdfghkqweruxzv23457";
+        const string alphabet = "acmnpsdfghkqweruxzv23457";
 
-        string fin = string.Empty;
+        string id = string.Empty;
         for(int i = 0; i < 12; i++) {
-            fin += id[Random.Range(0, id.Length)];
+            id += alphabet[Random.Range(0, alphabet.Length)];
         }
 
-        return fin;
+        return id;
     }
 
     protected override IEnumerator LoadRoutine()
