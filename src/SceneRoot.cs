@@ -50,7 +50,7 @@ public class SceneRoot : MonoBehaviour
 	{
 		if (CatGameGlobalSettings.SceneManagerLogs)
 		{
-			Debug.Log((object)("SceneRoot: Start for: " + GetType().Name));
+			Debug.Log("SceneRoot: Start for: " + GetType().Name);
 		}
 		
 		if (_asyncServices != null)

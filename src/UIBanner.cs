@@ -54,7 +54,7 @@ public class UIBanner : MonoBehaviour, ICustomLayoutElement
     {
         // Coroutines cannot be started on an inactive object, so the enumerator is only advanced
         // to its first yield here.
-        if(!this.isActiveAndEnabled )
+        if(!isActiveAndEnabled )
         {
             DoUpdateText().MoveNext();
             return;

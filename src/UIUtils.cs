@@ -38,7 +38,7 @@ public class UIUtils
         Vector2 referenceResolution = canvasScaler.referenceResolution;
         float referenceRatio = referenceResolution.y / referenceResolution.x;
 
-        float currentRatio = (float)Screen.safeArea.height / (float)Screen.width;
+        float currentRatio = Screen.safeArea.height / Screen.width;
 
         return currentRatio > referenceRatio;
     }
