@@ -13,8 +13,6 @@ public class Penny : MonoBehaviour, ICatScore
 		}
 
         // Sums toys of every type that entered the cattery, so duplicate toys count each time.
-        int toyTypes = gameState.Current.Players[owningPlayerIndex].Cattery.toyCounters.Sum();
-
-        return toyTypes;
+        return gameState.Current.Players[owningPlayerIndex].Cattery.toyCounters.Sum();
     }
 }
