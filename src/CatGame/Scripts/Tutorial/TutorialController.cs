@@ -121,7 +121,6 @@ namespace CatGame.Scripts.Tutorial
             yield return new WaitForSeconds(1.5f);
             _tutorialUI.ShowDialog();
 
-            // num 1
             _tutorialUI.ShowActionMessage(109, 0.6f);
             _tutorialUI.HighlightGridRowCol(ColRow.Row, 2);
             ClearActionBlockers();
@@ -157,7 +156,6 @@ namespace CatGame.Scripts.Tutorial
             _tutorialUI.StopHighlightGameDeck();
             yield return _tutorialUI.WaitForDialogs(5, 8);
 
-            // num 1
             _tutorialUI.HighlightGridRowCol(ColRow.Row, 2);
             _tutorialUI.ShowActionMessage(9, 0.6f);
             LogCheckpoint("Take First Row");
@@ -419,8 +417,8 @@ namespace CatGame.Scripts.Tutorial
             // spraybottle
             LogCheckpoint("Wait for Spray Bottle");
             yield return WaitForCardDraw("SprayBottle");
-            // This is captured before the player selects the card. Line 419 reads its GridY, so it
-            // must run after the draw wait.
+            // This is captured before the player selects the card. The forced opponent move below
+            // reads its GridY, so it must run after the draw wait.
             GameCard sprayBottleCard = _gameState.CurrentState.Current.Grid.GetCards().Cast<GameCard>().FirstOrDefault(card => card.Data.Id.Id == "SprayBottle");
             _tutorialUI.ShowDialog();
             yield return WaitForGridFocus();
