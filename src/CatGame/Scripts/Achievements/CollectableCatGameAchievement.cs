@@ -22,13 +22,13 @@ namespace CatGame.Scripts.Achievements {
             if (triggerAction is SelectRowCol selectRowCol) {
                 // Selecting a row uses the start card's Y, and a column its X.
                 var pos     = selectRowCol.CurrentColRow == GameGrid.ColRow.Row ? selectRowCol.StartCardPosition.Y : selectRowCol.StartCardPosition.X;
-                var rowCols = gameState.CurrentState.Current.Grid.GetCards(selectRowCol.CurrentColRow, pos);
-                foreach (var rowCol in rowCols) {
-                    if (IsMatch(rowCol)) {
-                        if (rowCol.Data.Type == CatCardData.CardType.food) {
+                var cards   = gameState.CurrentState.Current.Grid.GetCards(selectRowCol.CurrentColRow, pos);
+                foreach (var card in cards) {
+                    if (IsMatch(card)) {
+                        if (card.Data.Type == CatCardData.CardType.food) {
                             // Food cards count by their Amount, not as one; for example, a 3-food
                             // card adds 3.
-                            matchCount += rowCol.Data.GetComponent<CatCardFoodData>().Amount;
+                            matchCount += card.Data.GetComponent<CatCardFoodData>().Amount;
                         }
                         else {
                             matchCount++;

@@ -20,9 +20,9 @@ namespace CatGame.Scripts.Achievements {
             if (scoringComplete == null) { return false; }
             foreach (var result in scoringComplete.results) {
                 if (gameState.CurrentState.Current.IsAI(result.playerIndex) && !CatGameGlobalSettings.AutoPlay) { continue; }
-                GameCattery c = result.playerCattery;
+                GameCattery cattery = result.playerCattery;
                 // Cats are found by card id; a cattery without "Cow" is skipped.
-                var cowCat = c.Cats.Find(cat => cat.Data.Id.Id == "Cow");
+                var cowCat = cattery.Cats.Find(cat => cat.Data.Id.Id == "Cow");
                 if (cowCat == null) { continue; }
                 if (cowCat.GetAllFoodCounts().Sum() >= targetCount) {
                     Data.IsComplete = true;

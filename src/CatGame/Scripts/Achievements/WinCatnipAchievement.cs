@@ -20,9 +20,9 @@ namespace CatGame.Scripts.Achievements {
             if (scoringComplete == null) { return false; }
             // results[0] is taken as the winner; this needs results to be non-empty.
             if (scoringComplete.results[0].playerIndex != 0) { return false; }
-            GameCattery c = gameState.CurrentState.Current.Players[0].Cattery;
-            if (c.GetItemCount(CatCardItemData.ItemType.catnip) < 4) { return false; }
-            foreach (var cat in c.Cats) {
+            GameCattery cattery = gameState.CurrentState.Current.Players[0].Cattery;
+            if (cattery.GetItemCount(CatCardItemData.ItemType.catnip) < 4) { return false; }
+            foreach (var cat in cattery.Cats) {
                 // A cattery with no cats passes this check.
                 if (!cat.IsFed()) { return false; }
             }
