@@ -59,7 +59,7 @@ namespace Shared.Scripts.Services.pribevex
         private ScheduleResult Schedule(string bucket)
         {
             var result = ScheduleResult.eResult.Scheduled;
-            var sheduledAt = DateTime.Now;
+            var scheduledAt = DateTime.Now;
 
             var delayExists = saveDelay.ContainsKey(bucket);
             if (delayExists)
@@ -71,25 +71,25 @@ namespace Shared.Scripts.Services.pribevex
                 if (wait > 0)
                 {
                     result = ScheduleResult.eResult.Debounced;
-                    sheduledAt = previousSave;
+                    scheduledAt = previousSave;
                 }
                 else
                 {
                     // Saving the future time here is what makes every call in the next 30 seconds
                     // come back as Debounced.
-                    sheduledAt = DateTime.Now + TimeSpan.FromSeconds(30.0);
-                    saveDelay[bucket] = sheduledAt;
+                    scheduledAt = DateTime.Now + TimeSpan.FromSeconds(30.0);
+                    saveDelay[bucket] = scheduledAt;
                 }
             }
             else
             {
-                saveDelay[bucket] = sheduledAt;
+                saveDelay[bucket] = scheduledAt;
             }
 
             return new ScheduleResult
             {
                 Result = result,
-                ScheduledAt = sheduledAt
+                ScheduledAt = scheduledAt
             };
         }
 

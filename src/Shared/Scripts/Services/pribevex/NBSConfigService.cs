@@ -58,7 +58,7 @@ namespace Shared.Scripts.Services.pribevex
 
         public event System.Action ConfigReceived;
 
-        void OnConfigReceieved() { if (ConfigReceived != null) ConfigReceived(); }
+        void OnConfigReceived() { if (ConfigReceived != null) ConfigReceived(); }
 
         private string MakeKey(string configName)
         {
@@ -104,7 +104,7 @@ namespace Shared.Scripts.Services.pribevex
                     PlayerPrefs.SetString(MakeKey("main"), configReq.Response.ToString());
                     PlayerPrefs.Save();
                     ReloadConfig();
-                    OnConfigReceieved();
+                    OnConfigReceived();
                 }
                 else
                 {

@@ -168,7 +168,7 @@ namespace Shared.Scripts.Services.pribevex
             }
         }
 
-        static int CountOccurences(string needle, string haystack)
+        static int CountOccurrences(string needle, string haystack)
         {
             return ((haystack.Length - haystack.Replace(needle, string.Empty).Length) / needle.Length);
         }
@@ -179,7 +179,7 @@ namespace Shared.Scripts.Services.pribevex
         /// </summary>
         bool ValidateServiceURL(string urlStr)
         {
-            if (CountOccurences("//", urlStr) != 1 || CountOccurences("api", urlStr) != 1)
+            if (CountOccurrences("//", urlStr) != 1 || CountOccurrences("api", urlStr) != 1)
             {
                 Debug.LogError("URL looks invalid: "+urlStr);
                 return false;
