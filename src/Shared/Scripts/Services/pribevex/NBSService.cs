@@ -31,11 +31,10 @@ namespace Shared.Scripts.Services.pribevex
 
         private HTTPRequest CreateRequest(Uri url, HTTPMethods method)
         {
-            var request = new HTTPRequest(url, method);
-            return request;
+            return new HTTPRequest(url, method);
         }
 
-        NBSConnectionData ConnectionData => this._connections.GetDefault();
+        NBSConnectionData ConnectionData => _connections.GetDefault();
 
         public NBSService() { }
 
@@ -308,7 +307,7 @@ namespace Shared.Scripts.Services.pribevex
             {
                 var signResult = new NBSOAuthSignResponse();
                 yield return _oauth.SignRequestRoutine(signResult, request);
-                if (signResult.Result == Core.NBSOAuthSignResponse.eResult.Fail)
+                if (signResult.Result == NBSOAuthSignResponse.eResult.Fail)
                 {
                     yield break;
                 }
@@ -362,9 +361,9 @@ namespace Shared.Scripts.Services.pribevex
         const string RANDOM_STRING_CHARSET = @"cmnpsdfghkqwrxzv23457";
 
         public IEnumerator RequestRoutine<T>(T genRequest) where T : IBaseResponse, IBaseRequest {
-            var uri = genRequest.UrlType == URLType.Path ? this.APIPath(genRequest.APIService, genRequest.APIPath) : this.FullUri(genRequest.Url);
+            var uri = genRequest.UrlType == URLType.Path ? APIPath(genRequest.APIService, genRequest.APIPath) : FullUri(genRequest.Url);
             Debug.Log("Request: " + uri.AbsoluteUri);
-            HTTPRequest req = this.CreateRequest(uri, genRequest.Method);
+            HTTPRequest req = CreateRequest(uri, genRequest.Method);
             genRequest.ApplyParameters(req);
 
             yield return APIRequest(req, genRequest.AllowRetry);
@@ -382,8 +381,8 @@ namespace Shared.Scripts.Services.pribevex
         }
 
         public IEnumerator JsonRequestRoutine(JsonResponse jsonRequest) {
-            var requestUri = jsonRequest.UrlType == URLType.Path ? this.APIPath(jsonRequest.APIService, jsonRequest.APIPath) : this.FullUri(jsonRequest.Url);
-            HTTPRequest req = this.CreateRequest(requestUri, jsonRequest.Method);
+            var requestUri = jsonRequest.UrlType == URLType.Path ? APIPath(jsonRequest.APIService, jsonRequest.APIPath) : FullUri(jsonRequest.Url);
+            HTTPRequest req = CreateRequest(requestUri, jsonRequest.Method);
             jsonRequest.ApplyParameters(req);
 
             yield return APIRequest(req, jsonRequest.AllowRetry);
