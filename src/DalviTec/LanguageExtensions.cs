@@ -1,66 +1,64 @@
-using TorteVia = DalviTec.NMSystemLanguage;
-
 namespace DalviTec
 {
 	public static class LanguageExtensions
 	{
 		/// <summary>
-		/// The cast assumes TorteVia shares its numeric values with UnityEngine.SystemLanguage;
+		/// The cast assumes NMSystemLanguage shares its numeric values with UnityEngine.SystemLanguage;
 		/// reordering the enum would map the device language to the wrong member.
 		/// </summary>
-		public static TorteVia CurrentTorteVia => (TorteVia)UnityEngine.Application.systemLanguage;
+		public static NMSystemLanguage CurrentSystemLanguage => (NMSystemLanguage)UnityEngine.Application.systemLanguage;
 
 		/// <summary>
 		/// Unknown and Noof log an error and return null, so callers must handle a null code; any
 		/// other unlisted value falls back to "en".
 		/// </summary>
-		public static string IsoCode(this TorteVia language)
+		public static string IsoCode(this NMSystemLanguage language)
 		{
 			return language switch
 			{
-				TorteVia.Afrikaans => "af", 
-				TorteVia.Arabic => "ar", 
-				TorteVia.Basque => "eu", 
-				TorteVia.Belarusian => "be", 
-				TorteVia.Bulgarian => "bg", 
-				TorteVia.Catalan => "ca", 
-				TorteVia.Chinese => "zhtw", 
-				TorteVia.Czech => "cs", 
-				TorteVia.Danish => "da", 
-				TorteVia.Dutch => "nl", 
-				TorteVia.English => "en", 
-				TorteVia.Estonian => "et", 
-				TorteVia.Faroese => "fo", 
-				TorteVia.Finnish => "fi", 
-				TorteVia.French => "fr", 
-				TorteVia.German => "de", 
-				TorteVia.Greek => "el", 
-				TorteVia.Hebrew => "he", 
-				TorteVia.Hugarian => "hu", 
-				TorteVia.Icelandic => "is", 
-				TorteVia.Indonesian => "id", 
-				TorteVia.Italian => "it", 
-				TorteVia.Japanese => "jp", 
-				TorteVia.Korean => "kr", 
-				TorteVia.Latvian => "lv", 
-				TorteVia.Lithuanian => "lt", 
-				TorteVia.Norwegian => "no", 
-				TorteVia.Polish => "pl", 
-				TorteVia.Portuguese => "pt", 
-				TorteVia.Romanian => "ro", 
-				TorteVia.Russian => "ru", 
-				TorteVia.SerboCroatian => "sr", 
-				TorteVia.Slovak => "sk", 
-				TorteVia.Slovenian => "sl", 
-				TorteVia.Spanish => "es-ES", 
-				TorteVia.Swedish => "sv", 
-				TorteVia.Thai => "th", 
-				TorteVia.Turkish => "tr", 
-				TorteVia.Ukrainian => "uk", 
-				TorteVia.Vietnamese => "vi", 
-				TorteVia.SimplifiedChinese => "zhcn", 
-				TorteVia.Unknown => LogUnknownLanguage(), 
-				TorteVia.Noof => LogUnknownLanguage(), 
+				NMSystemLanguage.Afrikaans => "af", 
+				NMSystemLanguage.Arabic => "ar", 
+				NMSystemLanguage.Basque => "eu", 
+				NMSystemLanguage.Belarusian => "be", 
+				NMSystemLanguage.Bulgarian => "bg", 
+				NMSystemLanguage.Catalan => "ca", 
+				NMSystemLanguage.Chinese => "zhtw", 
+				NMSystemLanguage.Czech => "cs", 
+				NMSystemLanguage.Danish => "da", 
+				NMSystemLanguage.Dutch => "nl", 
+				NMSystemLanguage.English => "en", 
+				NMSystemLanguage.Estonian => "et", 
+				NMSystemLanguage.Faroese => "fo", 
+				NMSystemLanguage.Finnish => "fi", 
+				NMSystemLanguage.French => "fr", 
+				NMSystemLanguage.German => "de", 
+				NMSystemLanguage.Greek => "el", 
+				NMSystemLanguage.Hebrew => "he", 
+				NMSystemLanguage.Hugarian => "hu", 
+				NMSystemLanguage.Icelandic => "is", 
+				NMSystemLanguage.Indonesian => "id", 
+				NMSystemLanguage.Italian => "it", 
+				NMSystemLanguage.Japanese => "jp", 
+				NMSystemLanguage.Korean => "kr", 
+				NMSystemLanguage.Latvian => "lv", 
+				NMSystemLanguage.Lithuanian => "lt", 
+				NMSystemLanguage.Norwegian => "no", 
+				NMSystemLanguage.Polish => "pl", 
+				NMSystemLanguage.Portuguese => "pt", 
+				NMSystemLanguage.Romanian => "ro", 
+				NMSystemLanguage.Russian => "ru", 
+				NMSystemLanguage.SerboCroatian => "sr", 
+				NMSystemLanguage.Slovak => "sk", 
+				NMSystemLanguage.Slovenian => "sl", 
+				NMSystemLanguage.Spanish => "es-ES", 
+				NMSystemLanguage.Swedish => "sv", 
+				NMSystemLanguage.Thai => "th", 
+				NMSystemLanguage.Turkish => "tr", 
+				NMSystemLanguage.Ukrainian => "uk", 
+				NMSystemLanguage.Vietnamese => "vi", 
+				NMSystemLanguage.SimplifiedChinese => "zhcn", 
+				NMSystemLanguage.Unknown => LogUnknownLanguage(), 
+				NMSystemLanguage.Noof => LogUnknownLanguage(), 
 				_ => "en", 
 			};
 		}
