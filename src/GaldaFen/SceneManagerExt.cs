@@ -10,8 +10,7 @@ namespace GaldaFen
         {
 	        var type = typeof(T);
 	        var classname = type.Name;
-	        var scene = classname.Substring(0, classname.Length - "Root".Length);
-	        return scene;
+	        return classname.Substring(0, classname.Length - "Root".Length);
         }
     }
 }
