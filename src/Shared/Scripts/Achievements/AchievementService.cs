@@ -139,9 +139,9 @@ namespace Shared.Scripts.Achievements
 		{
 			var achievements = new List<AchievementStateData>();
 
-			var result = _achievementData.GetAchievements();
+			var allAchievements = _achievementData.GetAchievements();
 
-			foreach(var achievement in result)
+			foreach(var achievement in allAchievements)
 			{
 				if(HasNewProgress(achievement) && achievement.currentState.Data.IsComplete)
 				{
