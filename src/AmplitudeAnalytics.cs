@@ -62,22 +62,22 @@ public class AmplitudeAnalytics : AsyncService, IAnalytics, IApplicationSuspendH
   /// <summary>
   /// Guarded by loggingEnabled because _amplitude is null when loading returned early.
   /// </summary>
-  public void LogEvent( string eventNames )
+  public void LogEvent( string eventName )
   {
 	  if (!loggingEnabled)
 	  {
 		  return;
 	  }
-    _amplitude.logEvent(eventNames);
+    _amplitude.logEvent(eventName);
   }
 
-  public void LogEvent(string eventNames,IDictionary<string,object> props)
+  public void LogEvent(string eventName,IDictionary<string,object> props)
   {
 	  if (!loggingEnabled)
 	  {
 		  return;
 	  }
-    _amplitude.logEvent( eventNames, props );
+    _amplitude.logEvent( eventName, props );
   }
 
     public ulong GetSessionID()

@@ -110,11 +110,11 @@ public class CardPreview : MonoBehaviour, IPointerClickHandler
     /// Must run before ShowStrayCard or ShowGridCard, which call SetCatData on the same child
     /// panel.
     /// </summary>
-    public virtual void Mount(GameStateManager _gameState)
+    public virtual void Mount(GameStateManager gameState)
     {
         var foodReq = GetComponentInChildren<GridFoodRequirementPanel>();
         foodReq.PreInit();
-        foodReq.Init(_gameState);
+        foodReq.Init(gameState);
     }
 
     public virtual void ShowData(GameObject originObject, CatCardData data)
@@ -168,7 +168,7 @@ public class CardPreview : MonoBehaviour, IPointerClickHandler
     /// Sets the preview up from the card's data and animates it out of the board card's position.
     /// Every call pushes Cancel onto the back-button stack, and Hide pops it again.
     /// </summary>
-    protected void Show(GameObject cardObject, CatCardData cardData, System.Action onHide = null, System.Action OnAccept = null)
+    protected void Show(GameObject cardObject, CatCardData cardData, System.Action onHide = null, System.Action onAccept = null)
     {
         _shown = true;
         _backBtnMgr.Push(Cancel);

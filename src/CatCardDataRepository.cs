@@ -39,17 +39,17 @@ public class CatCardDataRepository : MonoBehaviour
     public CatCardData GetCardData(CardDataId id)
     {
         //search through each collection
-        var tmp = FindInCollection(_cardCollections, id);
-        if (tmp != null)
-            return tmp;
+        var collectionCard = FindInCollection(_cardCollections, id);
+        if (collectionCard != null)
+            return collectionCard;
 
-        var tmp2 = FindInCollection(_gridCards, id);
-        if (tmp2 != null)
-            return tmp2;
+        var gridCard = FindInCollection(_gridCards, id);
+        if (gridCard != null)
+            return gridCard;
 
-        var tmp3 = FindInCollection(_strayCats, id);
-        if (tmp3 != null)
-            return tmp3;
+        var strayCat = FindInCollection(_strayCats, id);
+        if (strayCat != null)
+            return strayCat;
 
         Debug.Log("Could not find: " + id.Id);
         return null;

@@ -109,8 +109,8 @@ public class CatGameController : IGameActionHandler
 			if ( _gameStateManager.CurrentState.Current.IsAI(i))
 			{
 
-				var advisor = true;
-				_aiPlayers[i] = GameConfig.CreateAIForDifficulty(_gameStateManager.CurrentState.Current.Config.Players[i].difficulty, this, _gameStateManager, i, true, advisor);
+				var silent = true;
+				_aiPlayers[i] = GameConfig.CreateAIForDifficulty(_gameStateManager.CurrentState.Current.Config.Players[i].difficulty, this, _gameStateManager, i, true, silent);
 				Debug.Log("Created AI :" + _aiPlayers[i].GetType());
 
 			}
@@ -461,9 +461,9 @@ public class CatGameController : IGameActionHandler
 				processor.routine = SendToCattery(sendToCattery);
 				return true;
 
-			case SelectStrayCat sendToCattery:
+			case SelectStrayCat selectStray:
 				// replace row and send to cattery
-				processor.routine = StrayToCattery(sendToCattery);
+				processor.routine = StrayToCattery(selectStray);
 				return true;
 
 			case WaterSpray waterSpray:

@@ -57,7 +57,7 @@ public class CatGameNullUIDelegate : ICatGameUIDelegate
 		yield return null;
 	}
 
-	public IEnumerator SetCatTokenInPlay(bool inPlay, bool fromWaterSpra)
+	public IEnumerator SetCatTokenInPlay(bool inPlay, bool fromWaterSpray)
 	{
 		yield return null;
 	}

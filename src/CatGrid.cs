@@ -67,7 +67,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
         // One random card in the batch gets its tilt forced negative. This breaks up the
         // alternating pattern below.
         var patternIndex = Random.Range(0, toSpawn.Count());
-        float xpattern = 0f;
+        float previousRotation = 0f;
         
         var cards = new GameCard[toSpawn.Count()];
 
@@ -83,7 +83,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
             var rotation = Mathf.Round(UnityEngine.Random.Range(0f, maxStartRotation) * 2f) / 2f;
             // The size of the previous card's tilt is added, then wrapped back by 2. For example,
             // a roll of 1.5 after a previous tilt of -1 gives 2.5, which wraps to 0.5.
-            rotation += Mathf.Abs(xpattern);
+            rotation += Mathf.Abs(previousRotation);
 
             if (rotation > maxStartRotation)
             {
@@ -92,7 +92,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
 
             // If the previous tilt was positive, this one is negated, so neighbouring cards tend
             // to lean opposite ways.
-            if (xpattern > 0f || count == patternIndex)
+            if (previousRotation > 0f || count == patternIndex)
             {
                 rotation = -rotation;
             }
@@ -104,7 +104,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
                 Mathf.Round(UnityEngine.Random.Range(-maxStartOffset, maxStartOffset) * 4f) / 4f
             );
             
-            xpattern = rotation;
+            previousRotation = rotation;
             var gridPos = CalculateGridPosition(coord);
 
             var card = GetPooledCard();
@@ -362,9 +362,9 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
             delayMultiplier = 2 - totalGridSelected;
         }
 
-        var SoundEffectId = (int)CatSFXRepo.EventSoundEffect.SelectRowColOne + totalGridSelected;
+        var soundEffectId = (int)CatSFXRepo.EventSoundEffect.SelectRowColOne + totalGridSelected;
         
-        Sfx.PlayEffect((CatSFXRepo.EventSoundEffect)SoundEffectId, 0.1f * delayMultiplier);
+        Sfx.PlayEffect((CatSFXRepo.EventSoundEffect)soundEffectId, 0.1f * delayMultiplier);
     }
 
     /// <summary>
@@ -435,11 +435,11 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
                 _controller.GetDelegate().HighlightBlockedSelection(detectedNextLine);
             }
             
-            var calculateCardObjectsFromColCol = GetColRowCards(line.StartCard, detectedNextLine);
+            var lineCards = GetColRowCards(line.StartCard, detectedNextLine);
 
             // The card under the pointer is only remembered if it belongs to the chosen line.
             // AnimateTakeCards stacks the line onto that card.
-            if (calculateCardObjectsFromColCol.Contains(detectedNextCard))
+            if (lineCards.Contains(detectedNextCard))
             {
                 _lastSelectedCard = detectedNextCard;
             }
@@ -456,7 +456,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
 
         for (int index = 0; index < toSelectCardObjects.Length; index++)
         {
-            var overLapOffset = 0;
+            var overlapOffset = 0;
             
             if (toSelectCardObjects[index] == selectedCard || toSelectCardObjects[index] == null)
             {
@@ -464,21 +464,21 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
             }
             
             if (colRow == ColRow.Row) {
-                overLapOffset = (toSelectCardObjects[index].GridX - selectedCard.GridX);
+                overlapOffset = (toSelectCardObjects[index].GridX - selectedCard.GridX);
             }
             else {    
-                overLapOffset = (toSelectCardObjects[index].GridY - selectedCard.GridY);
+                overlapOffset = (toSelectCardObjects[index].GridY - selectedCard.GridY);
             }
 
-            overLapOffset *= 10;
+            overlapOffset *= 10;
             
             var posAfterSelected = toSelectCardObjects[index].transform.localPosition;
             
             if (colRow == ColRow.Row) {
-                posAfterSelected.x = (selectedCard.transform.localPosition.x + overLapOffset);
+                posAfterSelected.x = (selectedCard.transform.localPosition.x + overlapOffset);
             }
             else if (colRow == ColRow.Col) {
-                posAfterSelected.y = (selectedCard.transform.localPosition.y + overLapOffset);
+                posAfterSelected.y = (selectedCard.transform.localPosition.y + overlapOffset);
             }
 
             toSelectCardObjects[index].transform.DOLocalMove(posAfterSelected, 0.2f);

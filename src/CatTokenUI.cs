@@ -29,10 +29,10 @@ public class CatTokenUI : MonoBehaviour, IPointerClickHandler
     {
         var col = colRow == GameGrid.ColRow.Col ? colRowIndex : 0;
         var row = colRow == GameGrid.ColRow.Row ? colRowIndex : 2;
-        var colYOffset = colRow == GameGrid.ColRow.Col ? _catTokenColOffset : _catTokenRowOffset;
+        var offset = colRow == GameGrid.ColRow.Col ? _catTokenColOffset : _catTokenRowOffset;
         var position = CatGrid.CalculateGridPosition(col, row);
-        position.y += colYOffset.y;
-        position.x += colYOffset.x;
+        position.y += offset.y;
+        position.x += offset.x;
         return position;
     }
 
@@ -60,15 +60,15 @@ public class CatTokenUI : MonoBehaviour, IPointerClickHandler
 
     public void SetSad(bool isSad)
     {
-        var normalImg = isSad ? TokenSad : TokenNormal;
-        TokenImage.sprite = normalImg;
+        var tokenSprite = isSad ? TokenSad : TokenNormal;
+        TokenImage.sprite = tokenSprite;
 
         // The current alpha is kept, so a tint change doesn't undo the in-play fade set by
         // SetInPlay.
-        var endColour = TokenImage.color.a;
-        var bgColor = isSad ? TokenSadTint : Color.white;
-        bgColor.a = endColour;
-        TokenImage.DOColor(bgColor, 0.3f);
+        var alpha = TokenImage.color.a;
+        var tint = isSad ? TokenSadTint : Color.white;
+        tint.a = alpha;
+        TokenImage.DOColor(tint, 0.3f);
     }
 
     public void SetInPlay(bool inPlay)
