@@ -126,10 +126,8 @@ public class AssetBundleService : AsyncService
 			Debug.LogError("Asset bundle not loaded: " + bundleName);
 			return null;
 		}
-		T asset = null;
 		var bundle = _bundles[ bundleName ];
-		asset = bundle.LoadAsset<T>( assetName );
-		return asset;
+		return bundle.LoadAsset<T>( assetName );
 	}
 
 	/// <summary>
@@ -194,12 +192,12 @@ public class AssetBundleService : AsyncService
 
 		public void Complete()
 		{
-			Result = AssetBundleService.LoadAssetResult.Status.Success;
+			Result = Status.Success;
 		}
 
 		public void Fail()
 		{
-			Result = AssetBundleService.LoadAssetResult.Status.Fail;
+			Result = Status.Fail;
 		}
 
 		public override bool keepWaiting { get { return Result == Status.InProgress; } }
@@ -218,13 +216,13 @@ public class AssetBundleService : AsyncService
 
 		public void Complete( T asset )
 		{
-			Result = AssetBundleService.LoadAssetResultT<T>.Status.Success;
+			Result = Status.Success;
 			Asset = asset;
 		}
 		
 		public void Fail()
 		{
-			Result = AssetBundleService.LoadAssetResultT<T>.Status.Fail;
+			Result = Status.Fail;
 		}
 
 		public override bool keepWaiting { get { return Result == Status.InProgress; } }

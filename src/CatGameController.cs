@@ -363,7 +363,6 @@ public class CatGameController : IGameActionHandler
 		bool initialPlacement = _gameStateManager.CurrentState.Current.CurrentTurn.TurnId == 0;
 		if (!initialPlacement)
 		{
-			var currentSprayCount = _gameStateManager.CurrentState.Current.CurrentPlayerCattery.GetItemCount(CatCardItemData.ItemType.sprayBottle);
 			_gameStateManager.CurrentState.Current.CurrentPlayerCattery.RemoveItem(CatCardItemData.ItemType.sprayBottle, 1);
 		}
 

@@ -657,12 +657,6 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
 
     public CatSFXService Sfx
     {
-        get => Sfx1;
-        set => Sfx1 = value;
-    }
-
-    public CatSFXService Sfx1
-    {
         get => _sfx;
         set => _sfx = value;
     }
