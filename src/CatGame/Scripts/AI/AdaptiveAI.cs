@@ -54,7 +54,7 @@ namespace CatGame.Scripts.AI
                 new ToyPriorityAdaptive(1.2f),
                 new CostumePriorityAdaptive(1f),
                 new SprayBottlePriorityAdaptive(0.7f),
-                new ObtainedCatsModifer(1.2f)
+                new ObtainedCatsModifier(1.2f)
             });
             // These weights score what a move would be worth to a rival, for denial decisions.
             denyPriorities.AddRange(new WeightedPriority[]
@@ -63,7 +63,7 @@ namespace CatGame.Scripts.AI
                 new CatnipPriorityAdaptive(0.5f),
                 new ToyPriority(1f),
                 new CostumePriority(1f),
-                new ObtainedCatsModifer(1f)
+                new ObtainedCatsModifier(1f)
             });
 
             // Feeding delegates are keyed by cat id and match the special strays weighted above.

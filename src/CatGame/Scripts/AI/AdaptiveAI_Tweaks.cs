@@ -50,7 +50,7 @@ namespace CatGame.Scripts.AI
                 new ToyPriorityAdaptive(1f),
                 new CostumePriorityAdaptive(1.2f),
                 new SprayBottlePriorityAdaptive(0.3f),
-                new ObtainedCatsModifer(1f)
+                new ObtainedCatsModifier(1f)
             });
             denyPriorities.AddRange(new WeightedPriority[]
             {
@@ -58,7 +58,7 @@ namespace CatGame.Scripts.AI
                 new CatnipPriorityAdaptive(0.2f),
                 new ToyPriority(0.6f),
                 new CostumePriority(0.8f),
-                new ObtainedCatsModifer(1f)
+                new ObtainedCatsModifier(1f)
             });
 
             _feedingDelegates.Add("Cow", new CowFeedingDelegate());

@@ -31,7 +31,7 @@ namespace CatGame.Scripts.AI
                 new ToyPriority(1f),
                 new CostumePriority(1f),
                 new SprayBottlePriority(1f),
-                new ObtainedCatsModifer(1f)
+                new ObtainedCatsModifier(1f)
             });
 
             // Cow is the only cat given custom feeding here. Every other cat uses the base feeding

@@ -31,7 +31,7 @@ namespace CatGame.Scripts.AI
                 new ToyPriority(0.6f),
                 new CostumePriority(0.8f),
                 new SprayBottlePriority(0.5f),
-                new ObtainedCatsModifer(0.5f)
+                new ObtainedCatsModifier(0.5f)
             });
 
             denyPriorities.AddRange(new WeightedPriority[]
@@ -40,7 +40,7 @@ namespace CatGame.Scripts.AI
                 new CatnipPriorityAdaptive(1f),
                 new ToyPriority(1f),
                 new CostumePriority(1f),
-                new ObtainedCatsModifer(1f)
+                new ObtainedCatsModifier(1f)
             });
 
             _feedingDelegates.Add("Cow", new CowFeedingDelegate());

@@ -4,19 +4,19 @@ namespace CatGame.Scripts.AI.Priorities
 {
     public class ObtainedCatsModifierDenyOthers: ScaledWeightedPriority
     {
-        private ObtainedCatsModifer _catsModifier;
+        private ObtainedCatsModifier _catsModifier;
         
         public ObtainedCatsModifierDenyOthers(float startMultiplier, float finalMultiplier) : base(startMultiplier,
             finalMultiplier)
         {
             // The inner modifier uses a fixed multiplier of 1, so only this wrapper's own
             // multiplier scales the result.
-            _catsModifier = new ObtainedCatsModifer(1f);
+            _catsModifier = new ObtainedCatsModifier(1f);
         }
 
         public ObtainedCatsModifierDenyOthers(float multiplier) : base(multiplier)
         {
-            _catsModifier = new ObtainedCatsModifer(1f);
+            _catsModifier = new ObtainedCatsModifier(1f);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using CatGame.Scripts.Logic;
 
 namespace CatGame.Scripts.AI.Priorities
 {
-    public class ObtainedCatsModifer: ScaledWeightedPriority
+    public class ObtainedCatsModifier: ScaledWeightedPriority
     {
         /// <summary>
         /// Keyed by card id. Owned cats whose ids are not listed here add nothing to the weight.
@@ -25,11 +25,11 @@ namespace CatGame.Scripts.AI.Priorities
         };
 
 
-        public ObtainedCatsModifer(float startMultiplier, float finalMultiplier) : base(startMultiplier, finalMultiplier)
+        public ObtainedCatsModifier(float startMultiplier, float finalMultiplier) : base(startMultiplier, finalMultiplier)
         {
         }
 
-        public ObtainedCatsModifer(float multiplier) : base(multiplier)
+        public ObtainedCatsModifier(float multiplier) : base(multiplier)
         {
         }
         
