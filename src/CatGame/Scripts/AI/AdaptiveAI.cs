@@ -112,16 +112,16 @@ namespace CatGame.Scripts.AI
             int selectedIdx = 0;
             float selectedWeight = 0;
 
-            GameCard[] nstrays = _gameState.CurrentState.Current.Strays._row;
+            GameCard[] strays = _gameState.CurrentState.Current.Strays._row;
 
-            for (int idx = 0; idx < nstrays.Length; idx++)
+            for (int idx = 0; idx < strays.Length; idx++)
             {
-                if (nstrays[idx] == null) continue;
+                if (strays[idx] == null) continue;
 
                 float weight = 0;
 
-                if (strayWeights.ContainsKey(nstrays[idx].Data.Id.Id)) {
-                    weight = strayWeights[nstrays[idx].Data.Id.Id].GetWeight(_gameState, _playerIndex);
+                if (strayWeights.ContainsKey(strays[idx].Data.Id.Id)) {
+                    weight = strayWeights[strays[idx].Data.Id.Id].GetWeight(_gameState, _playerIndex);
 
                     if (_denyOthers)
                     {
@@ -130,7 +130,7 @@ namespace CatGame.Scripts.AI
 
                             // Only rivals who would gain count. For example, a rival weight of 2
                             // adds 2 × 0.6 = 1.2, and a negative rival weight adds nothing.
-                            float denyWeight = strayWeights[nstrays[idx].Data.Id.Id].GetWeight(_gameState, i) * _denyWeightScaling;
+                            float denyWeight = strayWeights[strays[idx].Data.Id.Id].GetWeight(_gameState, i) * _denyWeightScaling;
                             if (denyWeight > 0)
                             {
                                 weight += denyWeight;

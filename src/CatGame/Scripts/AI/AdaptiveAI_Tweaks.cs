@@ -101,16 +101,16 @@ namespace CatGame.Scripts.AI
             int selectedIdx = 0;
             float selectedWeight = 0;
 
-            GameCard[] nstrays = _gameState.CurrentState.Current.Strays._row;
+            GameCard[] strays = _gameState.CurrentState.Current.Strays._row;
 
-            for (int idx = 0; idx < nstrays.Length; idx++)
+            for (int idx = 0; idx < strays.Length; idx++)
             {
-                if (nstrays[idx] == null) continue;
+                if (strays[idx] == null) continue;
 
                 float weight = 0;
 
-                if (strayWeights.ContainsKey(nstrays[idx].Data.Id.Id)) {
-                    weight = strayWeights[nstrays[idx].Data.Id.Id].GetWeight(_gameState, _playerIndex);
+                if (strayWeights.ContainsKey(strays[idx].Data.Id.Id)) {
+                    weight = strayWeights[strays[idx].Data.Id.Id].GetWeight(_gameState, _playerIndex);
 
                     // Do we have enough food for the cats we have right now?
                     int[] foodMissingCats = new int[3];
@@ -125,12 +125,12 @@ namespace CatGame.Scripts.AI
                         }
                         // A stray with no requirements adds no food deficit, though unfed cats are
                         // still counted.
-                        if (nstrays[idx].CatData.hasNoRequirements) continue;
+                        if (strays[idx].CatData.hasNoRequirements) continue;
                         for (int i = 0; i < 3; i++) {
                             CatCardFoodData.FoodType type = (CatCardFoodData.FoodType)i;
                             // Only food types the stray itself needs count toward the deficit.
                             // Taking it would compete for exactly those types.
-                            if (nstrays[idx].GetFoodRequirement(type) <= 0) continue;
+                            if (strays[idx].GetFoodRequirement(type) <= 0) continue;
                             // This is the sum of each cat's outstanding need per type. A cat that
                             // is over-supplied gives a negative amount, which offsets the others.
                             foodMissingCats[i] += cat.GetFoodRequirement(type) - cat.GetFoodCount(type);
@@ -162,7 +162,7 @@ namespace CatGame.Scripts.AI
                         for (int i = 0; i < _gameState.CurrentState.Persistent.PlayerCount; i++) {
                             if (i == _playerIndex) continue;
 
-                            float denyWeight = strayWeights[nstrays[idx].Data.Id.Id].GetWeight(_gameState, i) * _denyWeightScaling;
+                            float denyWeight = strayWeights[strays[idx].Data.Id.Id].GetWeight(_gameState, i) * _denyWeightScaling;
                             if (denyWeight > 0)
                             {
                                 denyWeightTotal += denyWeight;

@@ -79,9 +79,8 @@ namespace CatGame.Scripts.AI
         {
             // Shuffles the three stray slots. The first occupied slot in that order is returned.
             // For example, with order [2, 0, 1] and slot 2 empty, the result is 0.
-            List<int> indicies = new int[] { 0, 1, 2 }.OrderBy((int val) => UnityEngine.Random.value).ToList();
-            int result = indicies[indicies.FindIndex((int idx) => _gameState.CurrentState.Current.Strays._row[idx] != null)];
-            return result;
+            List<int> indices = new int[] { 0, 1, 2 }.OrderBy((int val) => UnityEngine.Random.value).ToList();
+            return indices[indices.FindIndex((int idx) => _gameState.CurrentState.Current.Strays._row[idx] != null)];
         }
     }
 }

@@ -16,24 +16,24 @@ namespace CatGame.Scripts.AI
         {
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.4f, 1.0f));
 
-            int colRow;
-            GameGrid.ColRow cr;
+            int colRowIdx;
+            GameGrid.ColRow colRow;
             bool candidateSelectionBlocked;
 
             do
             {
                 // Int Range excludes the upper bound: the index is 0–2, and Row is chosen when the
                 // roll is 5–9, which is half the time.
-                colRow = UnityEngine.Random.Range(0, 3);
-                cr = UnityEngine.Random.Range(0, 10) > 4 ? GameGrid.ColRow.Row : GameGrid.ColRow.Col;
+                colRowIdx = UnityEngine.Random.Range(0, 3);
+                colRow = UnityEngine.Random.Range(0, 10) > 4 ? GameGrid.ColRow.Row : GameGrid.ColRow.Col;
                 yield return null;
 
                 // The same index fills both coordinates, so only the chosen axis matters. The loop
                 // rolls again each frame and exits only once a selection is not blocked.
-                candidateSelectionBlocked = GridHelpers.BlockedByCatToken(gameState.CurrentState, cr, new GameGrid.GridCoord(colRow, colRow));
+                candidateSelectionBlocked = GridHelpers.BlockedByCatToken(gameState.CurrentState, colRow, new GameGrid.GridCoord(colRowIdx, colRowIdx));
             } while (candidateSelectionBlocked);
 
-            gameState.EnqueAction(new SelectRowCol(new GameGrid.GridCoord(colRow, colRow), cr));
+            gameState.EnqueAction(new SelectRowCol(new GameGrid.GridCoord(colRowIdx, colRowIdx), colRow));
 
             yield return null;
         }

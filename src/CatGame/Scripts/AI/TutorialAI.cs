@@ -82,9 +82,8 @@ namespace CatGame.Scripts.AI
         protected override int SelectStray()
         {
             // Same random slot choice as BasicAI: the first occupied slot in a shuffled order.
-            List<int> indicies = new int[] { 0, 1, 2 }.OrderBy((int val) => UnityEngine.Random.value).ToList();
-            int result = indicies[indicies.FindIndex((int idx) => _gameState.CurrentState.Current.Strays._row[idx] != null)];
-            return result;
+            List<int> indices = new int[] { 0, 1, 2 }.OrderBy((int val) => UnityEngine.Random.value).ToList();
+            return indices[indices.FindIndex((int idx) => _gameState.CurrentState.Current.Strays._row[idx] != null)];
         }
     }
 }
