@@ -53,29 +53,29 @@ namespace CatGame.Scripts.AI.Priorities
                         int foodMissing = 0;
                         int unfedPriority = 0;
                         int[] cardFoodCounters = (int[])foodCounters.Clone();
-                        foreach (GameCatteryCard cattery_catdata in ownedCattery.Cats)
+                        foreach (GameCatteryCard ownedCat in ownedCattery.Cats)
                         {
-                            if (!cattery_catdata.CatData.hasEffect)
+                            if (!ownedCat.CatData.hasEffect)
                             { 
-                                if (cattery_catdata.CatData.fedScore < catData.fedScore || catData.hasEffect)
+                                if (ownedCat.CatData.fedScore < catData.fedScore || catData.hasEffect)
                                 {
                                     for (int i = 0; i < ownedCattery.foodCounters.Length; i++)
                                     {
                                         // Food on lower-scoring owned cats counts toward the new
                                         // cat; each row card starts again from the cattery's food.
-                                        cardFoodCounters[i] += cattery_catdata.GetFoodCount((CatCardFoodData.FoodType)i);
+                                        cardFoodCounters[i] += ownedCat.GetFoodCount((CatCardFoodData.FoodType)i);
                                     }
                                     
                                     // A fed cat that would give up its food counts once here; an
                                     // unfed cat counts once below. Each owned cat adds at most 1.
-                                    if (cattery_catdata.IsFed())
+                                    if (ownedCat.IsFed())
                                     {
                                         unfedPriority += 1;
                                     }
                                 }
                             }
                             
-                            if (!cattery_catdata.IsFed())
+                            if (!ownedCat.IsFed())
                             {
                                 unfedPriority += 1;
                             } 

@@ -91,10 +91,10 @@ namespace CatGame.Scripts.AI.Priorities
                     unfedPriority = 0;
                     int[] cardFoodCounters = (int[])foodCounters.Clone();
                     foodMissingPriority = new int[4];
-                    foreach (GameCatteryCard cattery_catdata in ownedCattery.Cats)
+                    foreach (GameCatteryCard ownedCat in ownedCattery.Cats)
                     {
                         // Owned cats fed by a food total rather than by food types are skipped.
-                        if (cattery_catdata.CatData.fedRequirement > -1)
+                        if (ownedCat.CatData.fedRequirement > -1)
                         {
                             continue;
                         }
@@ -104,34 +104,34 @@ namespace CatGame.Scripts.AI.Priorities
                         for (int i = 0; i < ownedCattery.foodCounters.Length; i++)
                         {
                             CatCardFoodData.FoodType type = (CatCardFoodData.FoodType)i;
-                            if (!cattery_catdata.CatData.hasEffect)
+                            if (!ownedCat.CatData.hasEffect)
                             { 
-                                if (cattery_catdata.CatData.fedScore < catData.fedScore || catData.hasEffect)
+                                if (ownedCat.CatData.fedScore < catData.fedScore || catData.hasEffect)
                                 {
                                     // Food on an owned cat that scores lower, or on any cat when
                                     // the row card has an effect, counts as food that could be
                                     // moved onto the new cat.
-                                    cardFoodCounters[i] += cattery_catdata.GetFoodCount(type);
-                                    foodMissingPriority[i] += cattery_catdata.GetFoodCount(type);
+                                    cardFoodCounters[i] += ownedCat.GetFoodCount(type);
+                                    foodMissingPriority[i] += ownedCat.GetFoodCount(type);
                                     hasFedPriorityMove = true;
                                 }
                             }
 
-                            foodMissingPriority[i] += cattery_catdata.GetFoodRequirement(type) - cattery_catdata.GetFoodCount(type);
+                            foodMissingPriority[i] += ownedCat.GetFoodRequirement(type) - ownedCat.GetFoodCount(type);
                         }
 
                         // An owned cat counts here when it is unfed, or when it is fed but gave up
                         // food in the loop above.
-                        if (!cattery_catdata.IsFed() || (cattery_catdata.IsFed() && hasFedPriorityMove))
+                        if (!ownedCat.IsFed() || (ownedCat.IsFed() && hasFedPriorityMove))
                         {
                             unfedPriority++;
                         }
                     }
 
-                    int[] card_foodMissingPriority = new int[4];
+                    int[] cardFoodMissingPriority = new int[4];
 
                     // Only the first three food types are checked, so index 3 in
-                    // card_foodMissingPriority stays zero.
+                    // cardFoodMissingPriority stays zero.
                     for (int catFoodType = 0; catFoodType < 3; catFoodType++)
                     {
                         if (catData.GetFoodRequirement((CatCardFoodData.FoodType)catFoodType) == 0)
@@ -145,7 +145,7 @@ namespace CatGame.Scripts.AI.Priorities
                         // wild food and a shortfall of 1, wild falls to 1 for the types after it.
                         if (difference - wildFoodCount > 0)
                         {
-                            card_foodMissingPriority[catFoodType] += difference + foodMissingPriority[catFoodType];
+                            cardFoodMissingPriority[catFoodType] += difference + foodMissingPriority[catFoodType];
                             wildFoodCount = Mathf.Max(0, wildFoodCount - difference);
                         }
                         else if (difference > 0)
@@ -161,7 +161,7 @@ namespace CatGame.Scripts.AI.Priorities
                     {
                         priority -= highPriority;
                     }
-                    else if ((card_foodMissingPriority.Sum() > maxCumulativeFoodMissingPriority || card_foodMissingPriority.Max() > maxFoodMissingPriority))
+                    else if ((cardFoodMissingPriority.Sum() > maxCumulativeFoodMissingPriority || cardFoodMissingPriority.Max() > maxFoodMissingPriority))
                     {
                         // With one turn or less left a card that is short of food is penalised by
                         // more than highPriority; with two or three left the penalty is its total
@@ -172,7 +172,7 @@ namespace CatGame.Scripts.AI.Priorities
                         }
                         else if (GetTurnsRemaining(gameState) <= 3)
                         {
-                            priority -= card_foodMissingPriority.Sum();
+                            priority -= cardFoodMissingPriority.Sum();
                         }
 
                         // This adds to the turn-based penalty above, so both can apply to the same
@@ -187,7 +187,7 @@ namespace CatGame.Scripts.AI.Priorities
                         }
                         else
                         {
-                            priority -= Mathf.Min(card_foodMissingPriority.Sum(), highPriority);
+                            priority -= Mathf.Min(cardFoodMissingPriority.Sum(), highPriority);
                         }
                     }
                     else

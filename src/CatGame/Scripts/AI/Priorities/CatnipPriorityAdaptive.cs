@@ -34,17 +34,17 @@ namespace CatGame.Scripts.AI.Priorities
             int catnipMax = 4;
             int catnipCount = cattery.GetItemCount(CatCardItemData.ItemType.catnip);
 
-            int opponentCatnipCount = 0;
+            int totalCatnipCount = 0;
             for (int p = 0; p < gameState.CurrentState.Persistent.PlayerCount; p++)
             {
-                GameCattery opponentCattery = gameState.CurrentState.Current.Players[p].Cattery;
-                // This total includes this player's own catnip, despite the variable's name.
-                opponentCatnipCount += opponentCattery.GetItemCount(CatCardItemData.ItemType.catnip);
+                GameCattery playerCattery = gameState.CurrentState.Current.Players[p].Cattery;
+                // This total includes this player's own catnip.
+                totalCatnipCount += playerCattery.GetItemCount(CatCardItemData.ItemType.catnip);
             }
             
             // With 2 or 3 owned catnip and more than 3 in play in total, no catnip card is wanted
             // at all.
-            if (catnipCount > 1 && catnipCount < catnipMax && opponentCatnipCount > 3)
+            if (catnipCount > 1 && catnipCount < catnipMax && totalCatnipCount > 3)
             {
                 return noPriority;
             }
@@ -66,11 +66,11 @@ namespace CatGame.Scripts.AI.Priorities
                 }
 
                 if (catnipCount >= 2 && GetTurnsRemaining(gameState) >= 6
-                                     && opponentCatnipCount < catnipMax) // tiny bit extra catnip in the early game
+                                     && totalCatnipCount < catnipMax) // tiny bit extra catnip in the early game
                 {
                     priority += highPriority + 1;
                 }
-                else if (catnipCount == 1 || (catnipCount == 3 && opponentCatnipCount <= 4))
+                else if (catnipCount == 1 || (catnipCount == 3 && totalCatnipCount <= 4))
                 {
                     priority += highPriority + 1;
                 }

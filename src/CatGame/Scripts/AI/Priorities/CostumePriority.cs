@@ -39,9 +39,9 @@ namespace CatGame.Scripts.AI.Priorities
                     if (p == playerIndex)
                         continue;
 
-                    GamePlayer p2 = gameState.CurrentState.Current.Players[p];
-                    int p2CostumeCount = p2.Cattery.GetCardCount(CatCardData.CardType.costume);
-                    costumeMaxCount = Math.Max(p2CostumeCount, costumeMaxCount);
+                    GamePlayer opponent = gameState.CurrentState.Current.Players[p];
+                    int opponentCostumeCount = opponent.Cattery.GetCardCount(CatCardData.CardType.costume);
+                    costumeMaxCount = Math.Max(opponentCostumeCount, costumeMaxCount);
                 }
 
                 int costumeCount = cattery.GetCardCount(CatCardData.CardType.costume);

@@ -25,14 +25,14 @@ namespace CatGame.Scripts.AI.Priorities
             int totalCostumeCount = 0;
             for (int p = 0; p < gameState.CurrentState.Persistent.PlayerCount; p++)
             {
-                GameCattery opponentCattery = gameState.CurrentState.Current.Players[p].Cattery;
+                GameCattery playerCattery = gameState.CurrentState.Current.Players[p].Cattery;
                 // The total includes this player's own costumes; the maximum counts opponents
                 // only.
-                totalCostumeCount += opponentCattery.GetCardCount(CatCardData.CardType.costume);
+                totalCostumeCount += playerCattery.GetCardCount(CatCardData.CardType.costume);
                 if (p != playerIndex)
                 {
                     opponentMaxCostumeCount = Mathf.Max(opponentMaxCostumeCount, 
-                        opponentCattery.GetCardCount(CatCardData.CardType.costume));
+                        playerCattery.GetCardCount(CatCardData.CardType.costume));
                 }
             }
             

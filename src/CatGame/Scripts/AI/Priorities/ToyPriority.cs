@@ -23,7 +23,7 @@ namespace CatGame.Scripts.AI.Priorities
         {
             GameCattery cattery = GetPlayerCattery(gameState, playerIndex);
             int priority = 0;
-            List<List<string>> catSets = cattery.toySets;
+            List<List<string>> toySets = cattery.toySets;
             
             foreach (GameCard card in rowColCards)
             {
@@ -36,10 +36,10 @@ namespace CatGame.Scripts.AI.Priorities
                 }
 
                 bool toyAdded = false;
-                foreach (List<string> catSet in catSets)
+                foreach (List<string> toySet in toySets)
                 {
                     // Only the first matching set counts, so a toy adds highPriority at most once.
-                    if (!catSet.Contains(card.Data.Id.Id) && catSet.Count >= 2)
+                    if (!toySet.Contains(card.Data.Id.Id) && toySet.Count >= 2)
                     {
                         priority += highPriority;
                         toyAdded = true;

@@ -23,7 +23,7 @@ namespace CatGame.Scripts.AI.Priorities
         {
             GameCattery cattery = GetPlayerCattery(gameState, playerIndex);
             int priority = 0;
-            List<List<string>> catSets = cattery.toySets;
+            List<List<string>> toySets = cattery.toySets;
             
             foreach (GameCard card in rowColCards)
             {
@@ -38,12 +38,12 @@ namespace CatGame.Scripts.AI.Priorities
                 bool toyAdded = false;
                 for (int p = 0; p < gameState.CurrentState.Persistent.PlayerCount; p++)
                 {
-                    GameCattery iter_cat = gameState.CurrentState.Current.Players[p].Cattery;
-                    foreach (List<string> catSet in iter_cat.toySets)
+                    GameCattery playerCattery = gameState.CurrentState.Current.Players[p].Cattery;
+                    foreach (List<string> toySet in playerCattery.toySets)
                     {
                         // The break leaves only this player's set loop, so a toy can add
                         // highPriority once for each player whose sets match.
-                        if (catSet.Count >= 2 && !catSet.Contains(card.Data.Id.Id))
+                        if (toySet.Count >= 2 && !toySet.Contains(card.Data.Id.Id))
                         {
                             priority += highPriority;
                             toyAdded = true;
@@ -56,9 +56,9 @@ namespace CatGame.Scripts.AI.Priorities
                 {
                     // If no player's set of two or more needs the toy, it still gets medPriority
                     // when any of this player's own sets lacks it.
-                    foreach (List<string> catSet in catSets)
+                    foreach (List<string> toySet in toySets)
                     {
-                        if (!catSet.Contains(card.Data.Id.Id))
+                        if (!toySet.Contains(card.Data.Id.Id))
                         {
                             priority += medPriority;
                             toyAdded = true;
