@@ -112,7 +112,7 @@ namespace CatGame.Scripts.AI
 
         public virtual IEnumerator RunAITurn()
         {
-            UnityEngine.Debug.Log($"\n === [AI {_playerIndex}] ({this.GetType()}):");
+            UnityEngine.Debug.Log($"\n === [AI {_playerIndex}] ({GetType()}):");
 
             if (delay)
                 yield return new WaitForSeconds(UnityEngine.Random.Range(0.5F, 0.8F));

@@ -17,7 +17,7 @@ namespace CatGame.Scripts.Logic
 
 		public float PercentRemaining {
 			get {
-				return (float)CardsRemaining / (float)InitialSize;
+				return (float)CardsRemaining / InitialSize;
 			}
 		}
 

@@ -21,7 +21,7 @@ namespace CatGame.Scripts.AI.Priorities
         /// </summary>
         protected int GetTurnsRemaining(GameStateManager gameState)
         {
-            float cardsRemaining = (float) gameState.CurrentState.Current.GridDeck.CardsRemaining;
+            float cardsRemaining = gameState.CurrentState.Current.GridDeck.CardsRemaining;
             return (int)(cardsRemaining / 3 / gameState.CurrentState.Persistent.PlayerCount);
         }
 
@@ -31,8 +31,8 @@ namespace CatGame.Scripts.AI.Priorities
         /// </summary>
         protected float GetCardsRemaining(GameStateManager gameState)
         {
-            float gridDeckInitial = (float) gameState.CurrentState.Current.GridDeck.InitialSize;
-            float gridDeckRemaining = (float) gameState.CurrentState.Current.GridDeck.CardsRemaining;
+            float gridDeckInitial = gameState.CurrentState.Current.GridDeck.InitialSize;
+            float gridDeckRemaining = gameState.CurrentState.Current.GridDeck.CardsRemaining;
 
             return gridDeckRemaining / gridDeckInitial;
         }
