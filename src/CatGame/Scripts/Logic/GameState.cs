@@ -71,9 +71,9 @@ namespace CatGame.Scripts.Logic
 			return card;
 		}
 
-		public GameCatteryCard GetCatteryCardById(int playerIDX, CardDataId catId)
+		public GameCatteryCard GetCatteryCardById(int playerIdx, CardDataId catId)
 		{
-			GameCatteryCard catCard = Players[playerIDX].Cattery.GetCardById(catId);
+			GameCatteryCard catCard = Players[playerIdx].Cattery.GetCardById(catId);
 
 			return catCard;
 		}

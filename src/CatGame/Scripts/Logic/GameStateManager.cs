@@ -79,12 +79,12 @@ namespace CatGame.Scripts.Logic
 		}
 		
 		[Serializable]
-		private class SaveDarta {
+		private class SaveData {
 			
 			public PersistentGameState Persistent;
 			public   List<GameAction> Actions;
 
-			public SaveDarta(PersistentGameState persistent, List<GameAction> actions)
+			public SaveData(PersistentGameState persistent, List<GameAction> actions)
 			{
 				this.Persistent = persistent;
 				this.Actions = actions;
@@ -93,26 +93,26 @@ namespace CatGame.Scripts.Logic
 		
 		public string ToJson () {
 
-			var Settings = new JsonSerializerSettings()
+			var settings = new JsonSerializerSettings()
 			{
 				TypeNameHandling = TypeNameHandling.All
 			};
 			
-			string serializeObject = JsonConvert.SerializeObject(CurrentState.Persistent, Settings);
+			string serializeObject = JsonConvert.SerializeObject(CurrentState.Persistent, settings);
 			
 			return serializeObject;
 		}
 
 		public static GameStateManager FromJson (string jsonString, CatCardDataRepository cardRepository) {
-			var Settings = new JsonSerializerSettings()
+			var settings = new JsonSerializerSettings()
 			{
 				TypeNameHandling = TypeNameHandling.Auto
 			};
 
-			var persistance =
-				JsonConvert.DeserializeObject<PersistentGameState>(jsonString, Settings);
+			var persistentState =
+				JsonConvert.DeserializeObject<PersistentGameState>(jsonString, settings);
 			
-			var gameState = new GameState(persistance, cardRepository);
+			var gameState = new GameState(persistentState, cardRepository);
 			
 			return new GameStateManager(cardRepository, gameState);
 		}

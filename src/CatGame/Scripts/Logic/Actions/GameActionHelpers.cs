@@ -9,9 +9,9 @@ namespace CatGame.Scripts.Logic.Actions
         public static bool CanPurchaseLostCat(GameState gameState, int playerIdx)
         {
             // Lost cat items counted in this player's cattery.
-            int c = gameState.Current.Players[playerIdx].Cattery.GetItemCount(CatCardItemData.ItemType.lostCat);
+            int lostCatCount = gameState.Current.Players[playerIdx].Cattery.GetItemCount(CatCardItemData.ItemType.lostCat);
             // At least two lost cat items are needed. With zero or one, the purchase is refused.
-            return c >= 2;
+            return lostCatCount >= 2;
         }
     }
 }
