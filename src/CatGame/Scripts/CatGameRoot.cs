@@ -64,8 +64,7 @@ namespace CatGame.Scripts {
       string json = PlayerPrefs.GetString("currentGame");
       // Uses the repository component on this object rather than the serialized standardCatRepo
       // field.
-      var loadedState = GameStateManager.FromJson(json, GetComponent<CatCardDataRepository>());
-      return loadedState;
+      return GameStateManager.FromJson(json, GetComponent<CatCardDataRepository>());
     }
 
     protected GameStateManager CreateTutorialGameState(GameConfig tutorialConfig) {
@@ -87,8 +86,7 @@ namespace CatGame.Scripts {
 			else if (tutorialConfig.gameType is QuickTutorialGameType) {
 				tutRepo = tutorialCatRepoQuick;
 			}
-      var state = CreateNewGameState(gameParams, tutRepo);
-      return state;
+      return CreateNewGameState(gameParams, tutRepo);
     }
 
     protected GameStateManager CreateAISimGameState() {

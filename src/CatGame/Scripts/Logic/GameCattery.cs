@@ -200,9 +200,7 @@ namespace CatGame.Scripts.Logic
         {
             // Holds absolute amounts per cat and food type, so applying the same diff twice gives
             // the same result.
-            var diff = new CatteryDiff(_updatedCats, this);
-
-            return diff;
+            return new CatteryDiff(_updatedCats, this);
         }
         
         public void ClearDiff()

@@ -65,17 +65,13 @@ namespace CatGame.Scripts.Logic
 
 		public GameCard GetGameCardById(CardDataId catId)
 		{
-			GameCard card = Grid.GetCardById(catId)
+			return Grid.GetCardById(catId)
 				?? Strays.GetCardById(catId);
-
-			return card;
 		}
 
 		public GameCatteryCard GetCatteryCardById(int playerIdx, CardDataId catId)
 		{
-			GameCatteryCard catCard = Players[playerIdx].Cattery.GetCardById(catId);
-
-			return catCard;
+			return Players[playerIdx].Cattery.GetCardById(catId);
 		}
 
 		public MaterializedGameState Clone() {

@@ -98,9 +98,7 @@ namespace CatGame.Scripts.Logic
 				TypeNameHandling = TypeNameHandling.All
 			};
 			
-			string serializeObject = JsonConvert.SerializeObject(CurrentState.Persistent, settings);
-			
-			return serializeObject;
+			return JsonConvert.SerializeObject(CurrentState.Persistent, settings);
 		}
 
 		public static GameStateManager FromJson (string jsonString, CatCardDataRepository cardRepository) {

@@ -29,7 +29,7 @@ namespace CatGame.Scripts.Logic
         /// </summary>
         public static PlayerScoreDetails CalcScore(GameState gameState, int playerIndex)
         {
-            PlayerScoreDetails res = new PlayerScoreDetails
+            return new PlayerScoreDetails
             {
                 Cats = CalcCatsScore(gameState, playerIndex, false),
                 CatNip = CalcCatnipScore(gameState, playerIndex),
@@ -38,8 +38,6 @@ namespace CatGame.Scripts.Logic
                 LostCats = CalcLostCatScore(gameState, playerIndex),
                 LeftOverFood = CalcLeftOverFoodScore(gameState, playerIndex)
             };
-
-            return res;
         }
 
         /// <summary>
@@ -231,9 +229,8 @@ namespace CatGame.Scripts.Logic
         private static PlayerResultData CalcResultsForPlayer(GameState gameState, int playerIdx)
         {
             string playerName = gameState.Persistent.Config.Players[playerIdx].playerName;
-            PlayerResultData res = new PlayerResultData(0, playerName, CalcScore(gameState, playerIdx), playerIdx,
+            return new PlayerResultData(0, playerName, CalcScore(gameState, playerIdx), playerIdx,
                 gameState.Current.Players[playerIdx].Cattery);
-            return res;
         }
 
         public static PlayerResultData[] CalcPlayerResults(GameState gameState)
