@@ -39,13 +39,13 @@ public class CatteryCardPreview : CardPreview
         Cancel();
     }
 
-    public override void Mount(GameStateManager _gameState)
+    public override void Mount(GameStateManager gameState)
     {
         // The requirements panel must be pre-initialised before Init receives the game state.
         CatteryFoodRequirementPanel requirementsPanel = GetComponentInChildren<CatteryFoodRequirementPanel>();
         requirementsPanel.PreInit();
-        requirementsPanel.Init(_gameState);
-        this._gameState = _gameState;
+        requirementsPanel.Init(gameState);
+        _gameState = gameState;
     }
 
     public override void ShowData(GameObject originObject, CatCardData data)

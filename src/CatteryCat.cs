@@ -140,8 +140,8 @@ public class CatteryCat :
                 if (CardData.Type == CatCardData.CardType.cat || CardData.Type == CatCardData.CardType.stray)
                 {
                         _scoreObject.SetActive(true);
-                        var cat2 = CardData.GetComponent<CatCardCatData>();
-                        _scoreLabel.text = cat2.fedScore <= 0 ? "*" : cat2.fedScore.ToString();
+                        var catData = CardData.GetComponent<CatCardCatData>();
+                        _scoreLabel.text = catData.fedScore <= 0 ? "*" : catData.fedScore.ToString();
                         _catAnim.Show();
 
                         _catAnim.SetTexture(CardData.CatAnimAtlas);

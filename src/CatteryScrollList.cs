@@ -701,14 +701,14 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
         // Save off all the old positions to tween to them
         for (var i = 0; i < _activeGrid.transform.childCount; i++)
         {
-            var trans = _activeGrid.transform.GetChild(i).GetComponent<CatteryCat>();
-            if (_cardPositions.ContainsKey(trans))
+            var gridCat = _activeGrid.transform.GetChild(i).GetComponent<CatteryCat>();
+            if (_cardPositions.ContainsKey(gridCat))
             {
-                _cardPositions[trans] = trans.CardObject.transform.position;
+                _cardPositions[gridCat] = gridCat.CardObject.transform.position;
             }
             else
             {
-                _cardPositions.Add(trans, trans.CardObject.transform.position);
+                _cardPositions.Add(gridCat, gridCat.CardObject.transform.position);
             }
         }
 
@@ -750,14 +750,14 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
     {
         switch (msg)
         {
-            case CatteryCatBeginDragMsg msg1:
-                OnCardBeginDrag(msg1.card, msg1.eventData);
+            case CatteryCatBeginDragMsg beginDragMsg:
+                OnCardBeginDrag(beginDragMsg.card, beginDragMsg.eventData);
                 return true;
-            case CatteryCatEndDragMsg msg1:
-                OnCardEndDrag(msg1.card, msg1.eventData);
+            case CatteryCatEndDragMsg endDragMsg:
+                OnCardEndDrag(endDragMsg.card, endDragMsg.eventData);
                 return true;
-            case CatteryCatOnDragMsg msg1:
-                OnCardDrag(msg1.card, msg1.eventData);
+            case CatteryCatOnDragMsg dragMsg:
+                OnCardDrag(dragMsg.card, dragMsg.eventData);
                 return true;
             default:
                 return false;

@@ -385,10 +385,10 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
 
                             // Wild covers any shortfall of this type before later types are
                             // checked. Example: need 3 and only 1 of this type in the cattery
-                            // leaves a surplus of 2, so 4 wild drops to 2, clamped at 0.
-                            int surplus = card.GetFoodRequirement(type) - playerCattery.GetFoodCount(type);
-                            if (surplus > 0) {
-                                availableWildFoodCount = Mathf.Max(0, availableWildFoodCount - surplus);
+                            // leaves a shortfall of 2, so 4 wild drops to 2, clamped at 0.
+                            int shortfall = card.GetFoodRequirement(type) - playerCattery.GetFoodCount(type);
+                            if (shortfall > 0) {
+                                availableWildFoodCount = Mathf.Max(0, availableWildFoodCount - shortfall);
                             }
                         }
 
@@ -754,9 +754,9 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
 
         // Add cards placed
         for (int idx = 0; idx < gameStateManager.CurrentState.Current.Players.Length; ++idx) {
-            GameCattery cat = gameStateManager.CurrentState.Current.Players[idx].Cattery;
-            for (int i = 0; i < cat.AllCards.Count; i++) {
-                AddToPlayerGrid(cat.AllCards[i].Data, idx);
+            GameCattery cattery = gameStateManager.CurrentState.Current.Players[idx].Cattery;
+            for (int i = 0; i < cattery.AllCards.Count; i++) {
+                AddToPlayerGrid(cattery.AllCards[i].Data, idx);
             }
         }
 

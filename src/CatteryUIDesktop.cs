@@ -42,10 +42,10 @@ public class CatteryUIDesktop : CatteryUI
 		// Calculate the different in aspect ratio, adjust the cattery height by that extra
 		// (plus a bit of buffer because our content doesn't extend edge to edge). Adjust
 		// because the canvas is scaling from the canvas scaler, we need to compensate.
-		float extraHeight = GetComponentInChildren<Canvas>().scaleFactor;
+		float canvasScale = GetComponentInChildren<Canvas>().scaleFactor;
 		// Converts the screen height to canvas units and leaves 195 for the other UI. For example,
 		// a height of 1200 at scale 1.5 gives 800 - 195 = 605.
-		float fullHeight = (Screen.height / extraHeight - 195);
+		float fullHeight = (Screen.height / canvasScale - 195);
 
 		var catteryBacktransform = _catteryBackground.transform as RectTransform;
 		catteryBacktransform.sizeDelta = new Vector2(catteryBacktransform.sizeDelta.x, fullHeight);
@@ -64,12 +64,12 @@ public class CatteryUIDesktop : CatteryUI
 	protected override void UpdatePanelPosition(bool i_catteryShown)
 	{
 		var y = i_catteryShown ? -20 : 190;
-		var a = i_catteryShown ? 1 : 0;
+		var anchor = i_catteryShown ? 1 : 0;
 
 		// Kills running tweens so that quick toggles do not fight over the position.
 		_movablePanel.DOKill();
-		_movablePanel.DOAnchorMin(new Vector2(_movablePanel.anchorMin.x, a), 0.5f);
-		_movablePanel.DOAnchorMax(new Vector2(_movablePanel.anchorMax.x, a), 0.5f);
+		_movablePanel.DOAnchorMin(new Vector2(_movablePanel.anchorMin.x, anchor), 0.5f);
+		_movablePanel.DOAnchorMax(new Vector2(_movablePanel.anchorMax.x, anchor), 0.5f);
 
 		_movablePanel.DOAnchorPosY(y, 0.5f).SetEase(Ease.OutCubic).OnComplete(() =>
 		{

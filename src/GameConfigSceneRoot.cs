@@ -118,7 +118,7 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 		var entry = _playerEntries[index];
 
 		// Position among players of the same type, e.g. a second AI gets 1.
-		var typeIndex = _players.Count(playerType => (playerType.type == type)) - 1;
+		var typeIndex = _players.Count(player => (player.type == type)) - 1;
 
 		entry.Init(index, type, GameConfig.AIDifficulty.Medium, typeIndex);
 		entry.gameObject.SetActive(true);
@@ -186,17 +186,17 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 	
 	void UpdatePlayerName(int playerIndex)
 	{
-		var clone = _localisation.GetText("name_player_x").Replace("{n}", (playerIndex + 1).ToString());
+		var playerName = _localisation.GetText("name_player_x").Replace("{n}", (playerIndex + 1).ToString());
 
 		// Only the first seat shows the signed-in user's name; other humans get "Player n".
 		if (playerIndex == 0 && _players[playerIndex].type == GameConfig.PlayerType.Human)
 		{
-			clone = _userService.UserName;
+			playerName = _userService.UserName;
 		}
 		
 		if (_players[playerIndex].type == GameConfig.PlayerType.AI)
 		{
-			clone = null;
+			playerName = null;
 			
 			// AI names come from a comma list per difficulty, tried in random order, skipping
 			// names already used at that difficulty.
@@ -205,7 +205,7 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 			
 			foreach (var nameOption in shuffledNames)
 			{
-				clone = nameOption;
+				playerName = nameOption;
 				
 				foreach (var playerCfg in _players)
 				{
@@ -214,19 +214,19 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 
 					if (playerCfg.playerName == nameOption)
 					{
-						clone = null;
+						playerName = null;
 						break;
 					}
 				}
 			
-				// If every name is taken, clone is left null and the name is shown as null.
-				if (clone != null)
+				// If every name is taken, playerName is left null and the name is shown as null.
+				if (playerName != null)
 					break;
 			}
 		}
 		
-		_players[playerIndex].playerName = clone;
-		_playerEntries[playerIndex].UpdateName(clone);
+		_players[playerIndex].playerName = playerName;
+		_playerEntries[playerIndex].UpdateName(playerName);
 	}
 
 	public AsyncTaskStatusT<GameConfig> RunDialog()
