@@ -300,8 +300,8 @@ public class CatteryCat :
 
             // The checks run in this order: no food at all means hungry, full food means fed, and
             // anything in between plays idle.
-            var fedAmound = Card.GetFedAmount();
-            if (fedAmound == 0)
+            var fedAmount = Card.GetFedAmount();
+            if (fedAmount == 0)
             {
                 _catAnim.PlayHungry();
             }

@@ -107,12 +107,12 @@ public class GameResultsSceneRoot : SceneRoot
         var scaledScreenHeight = Screen.safeArea.height;
 
         var refRes = GetComponentInChildren<CanvasScaler>().referenceResolution;
-        var refApectRatio = refRes.y / refRes.x;
+        var refAspectRatio = refRes.y / refRes.x;
         var aspectRatio = Screen.safeArea.height / Screen.width;
 
         // When the screen is taller than the reference aspect, pixel height is divided by the
         // canvas scale factor to get canvas units; e.g. 2400 px at scale 2 gives 1200.
-        if (aspectRatio > refApectRatio)
+        if (aspectRatio > refAspectRatio)
         {
             scaledScreenHeight = (float)Screen.safeArea.height / scaleFactor;
         }
