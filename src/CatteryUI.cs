@@ -123,11 +123,10 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
 
     public virtual void RunIntro()
     {
-        // The panels start 200 lower and then tween to their resting Y after 0.6 s. The 190 target
-        // matches KHiddenY.
+        // The panels start 200 lower and then tween to their resting Y after 0.6 s.
         _movablePanel.anchoredPosition -= new Vector2(0, 200);
         _bottomPanel.anchoredPosition -= new Vector2(0, 200);
-        _movablePanel.DOAnchorPosY(190, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
+        _movablePanel.DOAnchorPosY(KHiddenY, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
         _bottomPanel.DOAnchorPosY(41f, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);        
     }
 

@@ -9,7 +9,7 @@ public class CatteryUIDesktop : CatteryUI
 		_movablePanel.anchoredPosition -= new Vector2(0, 200);
 		_bottomPanel.anchoredPosition -= new Vector2(0, 200);
 
-		_movablePanel.DOAnchorPosY(190, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
+		_movablePanel.DOAnchorPosY(KHiddenY, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
 		_bottomPanel.DOAnchorPosY(41, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
 		SetCatteryVisible(true);
 	}
@@ -63,7 +63,7 @@ public class CatteryUIDesktop : CatteryUI
 		
 	protected override void UpdatePanelPosition(bool i_catteryShown)
 	{
-		var y = i_catteryShown ? -20 : 190;
+		var y = i_catteryShown ? KShownY : KHiddenY;
 		var anchor = i_catteryShown ? 1 : 0;
 
 		// Kills running tweens so that quick toggles do not fight over the position.

@@ -47,7 +47,7 @@ public class Cow : MonoBehaviour, ICatScore, ICatFoodLayout
     {
         // Lit only once more than one of this type is held, unlike the cattery display, which
         // lights at one.
-        FoodIconImageData.Status status = (FoodIconImageData.Status)(card.GetFoodCount(foodType) > 1 ? 1 : 0);
+        FoodIconImageData.Status status = card.GetFoodCount(foodType) > 1 ? FoodIconImageData.Status.Normal : FoodIconImageData.Status.Disabled;
         foodImages[(int)foodType].sprite = foodIcons.GetSprite(foodType, status);
     }
     public int GetCatteryDraggedIconIndex(CatCardFoodData.FoodType foodType)
@@ -66,7 +66,7 @@ public class Cow : MonoBehaviour, ICatScore, ICatFoodLayout
 
     private void UpdateFoodSprites(GameCatteryCard card, Image[] foodImages, FoodIconImageData foodIcons, CatCardFoodData.FoodType foodType)
     {
-        FoodIconImageData.Status status = (FoodIconImageData.Status)(card.GetFoodCount(foodType) > 0 ? 1 : 0);
+        FoodIconImageData.Status status = card.GetFoodCount(foodType) > 0 ? FoodIconImageData.Status.Normal : FoodIconImageData.Status.Disabled;
         Sprite sprite = foodIcons.GetSprite(foodType, status);
         foodImages[(int)foodType].sprite = sprite;
 
