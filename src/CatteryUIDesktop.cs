@@ -34,7 +34,7 @@ public class CatteryUIDesktop : CatteryUI
 		// we need to make the cattery taller to fit the extra height
 		Vector2 refRez = GetComponentInChildren<UnityEngine.UI.CanvasScaler>().referenceResolution;
 		float refAspectY = refRez.y / refRez.x;
-		float aspectY = (float)Screen.height / (float) Screen.width;
+		float aspectY = (float)Screen.height / Screen.width;
 		// Returns when the screen is as wide as the reference or wider. Only taller screens
 		// stretch the cattery.
 		if (aspectY <= refAspectY)

@@ -114,7 +114,7 @@ public class GameResultsSceneRoot : SceneRoot
         // canvas scale factor to get canvas units; e.g. 2400 px at scale 2 gives 1200.
         if (aspectRatio > refAspectRatio)
         {
-            scaledScreenHeight = (float)Screen.safeArea.height / scaleFactor;
+            scaledScreenHeight = Screen.safeArea.height / scaleFactor;
         }
 
         // Remember the laid-out Y before pushing the panel one screen height below.

@@ -22,8 +22,7 @@ public class LanguageData : MonoBehaviour {
         if (m_dictionary.Count == 0) {
             var serializer = new XmlSerializer(typeof(LangItemContainer));
 
-            string str = m_textAsset.text;
-            var reader = new StringReader(str);
+            var reader = new StringReader(m_textAsset.text);
             m_langItems = serializer.Deserialize(reader) as LangItemContainer;
             reader.Close();
 

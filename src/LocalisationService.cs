@@ -40,8 +40,7 @@ public class LocalisationService : AsyncService
 
     private NMSystemLanguage GetDefaultLanguage()
     {
-        NMSystemLanguage lang = NMSystemLanguage.English;
-        return lang;
+        return NMSystemLanguage.English;
     }
 
     public bool TermExists(string key)
