@@ -87,12 +87,12 @@ public class CatteryListScrollRect : ScrollRect, IPointerUpHandler, IPointerDown
         // back to the current page.
         if (Mathf.Abs(dragAmount) >= flickThresholdDistance)
         {
-            if (this.velocity.magnitude > flickThresholdMagnitude)
+            if (velocity.magnitude > flickThresholdMagnitude)
             {
                 StopMovement();
                 // A negative dragAmount means the pointer moved right, which selects the previous
                 // player; the index can go out of range here and is passed on unchecked.
-                GameMessage.SendMsgUp(this.gameObject, new SelectPlayer(dragAmount < 0 ? _currentPlayerIndex - 1 : _currentPlayerIndex + 1));
+                GameMessage.SendMsgUp(gameObject, new SelectPlayer(dragAmount < 0 ? _currentPlayerIndex - 1 : _currentPlayerIndex + 1));
                 return;
             }
         }
@@ -137,7 +137,7 @@ public class CatteryListScrollRect : ScrollRect, IPointerUpHandler, IPointerDown
         if (Mathf.Abs(dragAmount) >= dragThreshold)
         {
             StopMovement();
-            GameMessage.SendMsgUp(this.gameObject, new SelectPlayer(dragAmount < 0 ? _currentPlayerIndex - 1 : _currentPlayerIndex + 1));
+            GameMessage.SendMsgUp(gameObject, new SelectPlayer(dragAmount < 0 ? _currentPlayerIndex - 1 : _currentPlayerIndex + 1));
             _startDragPos = endPos;
         }
 

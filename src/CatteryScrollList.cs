@@ -50,26 +50,22 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
 
     private bool _isShown;
     // The original parent of the card prefab
-    private UnityEngine.UI.ScrollRect _parentScrollRect;
-    private UnityEngine.Transform[] _containers;
-    private UnityEngine.Transform[] _toyContainers;
-    private CatGame.Scripts.Logic.GameStateManager _gameStateManager;
+    private ScrollRect _parentScrollRect;
+    private Transform[] _containers;
+    private Transform[] _toyContainers;
+    private GameStateManager _gameStateManager;
     private int _lastTurnNum;
 
     // CATTERY LIST DRAGGING
-    private List<UnityEngine.GameObject> newCards = new List<UnityEngine.GameObject>();
+    private List<GameObject> newCards = new List<GameObject>();
     private List<GameCatteryCard> catOrder = new List<GameCatteryCard>();
-    private UnityEngine.UI.GridLayoutGroup _activeGrid;
-    private UnityEngine.RectTransform _activeGridTransform; // Cached local variable for the target grid rect (instead of continual calling of activeGrid.GetComponent<RectTransform>())
+    private GridLayoutGroup _activeGrid;
+    private RectTransform _activeGridTransform; // Cached local variable for the target grid rect (instead of continual calling of activeGrid.GetComponent<RectTransform>())
     private float _activeGridSlotWidth;
     private float _activeGridSlotHeight;
     private int _activeGridNumXSlots;
-    private UnityEngine.Transform _origCardParent;
+    private Transform _origCardParent;
     private Dictionary<CatteryCat, Vector3> _cardPositions = new Dictionary<CatteryCat, Vector3>();
-
-    public CatteryScrollList()
-    {
-    }
 
     /// <summary>
     /// Reads through the game state on every access, so it needs Mount to have run first.
@@ -130,7 +126,7 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
     }
 
     // Mount() - the Start()-equivalent for UI scripts:
-    public void Mount(CatGame.Scripts.Logic.GameStateManager gameStateManager)
+    public void Mount(GameStateManager gameStateManager)
     {
         _gameStateManager = gameStateManager;
 
@@ -435,7 +431,7 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
         }
     }
 
-    private void CreateEmptyCard(UnityEngine.Transform targetContainer)
+    private void CreateEmptyCard(Transform targetContainer)
     {
         var tempCat = _diContainer.InstantiatePrefab(_catTemplate, targetContainer).GetComponent<CatteryCat>();
         tempCat.PreInit();

@@ -227,7 +227,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
     public void ToggleCattery()
     {
         // Only gameplay mode may toggle, so the panel stays open at game end.
-        if (_mode != CatteryUI.CatteryMode.Gameplay) {
+        if (_mode != CatteryMode.Gameplay) {
             return;
         }
         SetCatteryVisible(!CatteryVisible);
@@ -634,7 +634,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
 
         // Cards fly to the matching food or item counter only while the current turn's player is
         // the one on screen. Otherwise they fly to that player's tab and all labels refresh.
-        if (PlayerIndex == this._gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID) {
+        if (PlayerIndex == _gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID) {
             targetTransform = _catteryPos;
             
             CatCardFoodData food = card.CardData.GetComponent<CatCardFoodData>();
@@ -676,7 +676,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
             }
         }
         else {
-            targetTransform = TabPanel.GetTab(this._gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
+            targetTransform = TabPanel.GetTab(_gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
             labelUpdateCallback = () => {
                 TabPanel.UpdateUI();
                 _foodPanel.UpdateUI();
@@ -776,7 +776,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
     {
         switch (msg) {
             case ToggleCattery toggleCatteryMsg:
-                this.ToggleCattery();
+                ToggleCattery();
                 return true;
             case CatteryCardPointerDown cardPointerDownMsg:
                 if (!CanInteractWithCattery()) {
@@ -805,7 +805,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
                     tapTarget = null;
                 }
                 
-                if (!this.CanInteractWithCattery() || cardPointerUpMsg.Card.IsReordering()) {
+                if (!CanInteractWithCattery() || cardPointerUpMsg.Card.IsReordering()) {
                     return true; 
                 }
                 // A drag or a long press already handled this touch, so no preview opens on
@@ -821,7 +821,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
             case CatteryCardLongPress longPressMessage:
                 // Reordering is for cat cards in a human player's list only. A long press toggles
                 // it on and off.
-                if (!this.CanInteractWithCattery() || this._gameStateManager.CurrentState.Current.IsAI(PlayerIndex) || !longPressMessage.Card.IsCat) {
+                if (!CanInteractWithCattery() || _gameStateManager.CurrentState.Current.IsAI(PlayerIndex) || !longPressMessage.Card.IsCat) {
                     return true;
                 }
                 
@@ -829,15 +829,15 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
                 return true;
             
             case ShowCatDataMsg cardMsg:
-                if (!this.CanInteractWithCattery()) {
+                if (!CanInteractWithCattery()) {
                     return true;
                 }
                 
-                this._cardPreview.ShowData(cardMsg.originObject, _gameStateManager.CatRepo.GetCardData(new CardDataId(cardMsg.cardID)));
+                _cardPreview.ShowData(cardMsg.originObject, _gameStateManager.CatRepo.GetCardData(new CardDataId(cardMsg.cardID)));
            
                 return true;
             case SelectPlayer tabMsg:
-                if (this._mode == CatteryMode.Gameplay) {
+                if (_mode == CatteryMode.Gameplay) {
                     SwitchTabs(tabMsg.PlayerIndex);
                 }
                 return true;
@@ -882,8 +882,8 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
     {
         // Interaction is allowed unless an AI is taking its turn while an AI player's cattery is
         // on screen.
-        bool currentPlayerIsAI = this._gameStateManager.CurrentState.Current.IsAI(this._gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
-        bool otherPlayerIsHuman = !this._gameStateManager.CurrentState.Current.IsAI(PlayerIndex);
+        bool currentPlayerIsAI = _gameStateManager.CurrentState.Current.IsAI(_gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
+        bool otherPlayerIsHuman = !_gameStateManager.CurrentState.Current.IsAI(PlayerIndex);
         return (!currentPlayerIsAI || otherPlayerIsHuman);
     }
 

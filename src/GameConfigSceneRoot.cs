@@ -236,7 +236,7 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 		var result = new AsyncTask<GameConfig>();
 
 		ShowMenu();
-		this.StartCoroutine(RunDialogRoutine(result));
+		StartCoroutine(RunDialogRoutine(result));
 
 		return result;
 	}

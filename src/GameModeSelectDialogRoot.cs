@@ -103,7 +103,7 @@ public class GameModeSelectDialogRoot : SceneRoot
 		_complete = false;
 		var result = new AsyncTask<GameConfig>();
 
-		this.StartCoroutine(RunDialogRoutine(result));
+		StartCoroutine(RunDialogRoutine(result));
 
 		return result;
 	}
@@ -124,7 +124,7 @@ public class GameModeSelectDialogRoot : SceneRoot
 
 	public void ShowTutorialDialog()
 	{
-		this.StartCoroutine(RunTutorialDialog());
+		StartCoroutine(RunTutorialDialog());
 	}
 
 	private IEnumerator RunTutorialDialog()
@@ -152,7 +152,7 @@ public class GameModeSelectDialogRoot : SceneRoot
 		if (_userService.UserType == NBSUserService.UserData.Type.Anonymous)
 		{
 
-			this.StartCoroutine(PlayRankedRoutine());
+			StartCoroutine(PlayRankedRoutine());
 			return;
 		}
 
