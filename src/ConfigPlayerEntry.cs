@@ -115,7 +115,7 @@ public class ConfigPlayerEntry : MonoBehaviour
         var seq = DOTween.Sequence().Append(_playerTypeImage.transform.DOLocalRotate(new Vector3(0, 90, 0), duration / 2, RotateMode.Fast)).AppendCallback(() =>
         {
             UpdateTypeImage();
-        ;}
+        }
         ).Append(_playerTypeImage.transform.DOLocalRotate(new Vector3(0, 0, 0), duration / 2, RotateMode.Fast));
         seq.SetEase(Ease.OutSine).Play();
 
