@@ -50,26 +50,22 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
 
     private bool _isShown;
     // The original parent of the card prefab
-    private UnityEngine.UI.ScrollRect _parentScrollRect;
-    private UnityEngine.Transform[] _containers;
-    private UnityEngine.Transform[] _toyContainers;
-    private CatGame.Scripts.Logic.GameStateManager _gameStateManager;
+    private ScrollRect _parentScrollRect;
+    private Transform[] _containers;
+    private Transform[] _toyContainers;
+    private GameStateManager _gameStateManager;
     private int _lastTurnNum;
 
     // CATTERY LIST DRAGGING
-    private List<UnityEngine.GameObject> newCards = new List<UnityEngine.GameObject>();
+    private List<GameObject> newCards = new List<GameObject>();
     private List<GameCatteryCard> catOrder = new List<GameCatteryCard>();
-    private UnityEngine.UI.GridLayoutGroup _activeGrid;
-    private UnityEngine.RectTransform _activeGridTransform; // Cached local variable for the target grid rect (instead of continual calling of activeGrid.GetComponent<RectTransform>())
+    private GridLayoutGroup _activeGrid;
+    private RectTransform _activeGridTransform; // Cached local variable for the target grid rect (instead of continual calling of activeGrid.GetComponent<RectTransform>())
     private float _activeGridSlotWidth;
     private float _activeGridSlotHeight;
     private int _activeGridNumXSlots;
-    private UnityEngine.Transform _origCardParent;
+    private Transform _origCardParent;
     private Dictionary<CatteryCat, Vector3> _cardPositions = new Dictionary<CatteryCat, Vector3>();
-
-    public CatteryScrollList()
-    {
-    }
 
     /// <summary>
     /// Reads through the game state on every access, so it needs Mount to have run first.
@@ -130,7 +126,7 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
     }
 
     // Mount() - the Start()-equivalent for UI scripts:
-    public void Mount(CatGame.Scripts.Logic.GameStateManager gameStateManager)
+    public void Mount(GameStateManager gameStateManager)
     {
         _gameStateManager = gameStateManager;
 
@@ -435,7 +431,7 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
         }
     }
 
-    private void CreateEmptyCard(UnityEngine.Transform targetContainer)
+    private void CreateEmptyCard(Transform targetContainer)
     {
         var tempCat = _diContainer.InstantiatePrefab(_catTemplate, targetContainer).GetComponent<CatteryCat>();
         tempCat.PreInit();
@@ -701,14 +697,14 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
         // Save off all the old positions to tween to them
         for (var i = 0; i < _activeGrid.transform.childCount; i++)
         {
-            var trans = _activeGrid.transform.GetChild(i).GetComponent<CatteryCat>();
-            if (_cardPositions.ContainsKey(trans))
+            var gridCat = _activeGrid.transform.GetChild(i).GetComponent<CatteryCat>();
+            if (_cardPositions.ContainsKey(gridCat))
             {
-                _cardPositions[trans] = trans.CardObject.transform.position;
+                _cardPositions[gridCat] = gridCat.CardObject.transform.position;
             }
             else
             {
-                _cardPositions.Add(trans, trans.CardObject.transform.position);
+                _cardPositions.Add(gridCat, gridCat.CardObject.transform.position);
             }
         }
 
@@ -750,14 +746,14 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
     {
         switch (msg)
         {
-            case CatteryCatBeginDragMsg msg1:
-                OnCardBeginDrag(msg1.card, msg1.eventData);
+            case CatteryCatBeginDragMsg beginDragMsg:
+                OnCardBeginDrag(beginDragMsg.card, beginDragMsg.eventData);
                 return true;
-            case CatteryCatEndDragMsg msg1:
-                OnCardEndDrag(msg1.card, msg1.eventData);
+            case CatteryCatEndDragMsg endDragMsg:
+                OnCardEndDrag(endDragMsg.card, endDragMsg.eventData);
                 return true;
-            case CatteryCatOnDragMsg msg1:
-                OnCardDrag(msg1.card, msg1.eventData);
+            case CatteryCatOnDragMsg dragMsg:
+                OnCardDrag(dragMsg.card, dragMsg.eventData);
                 return true;
             default:
                 return false;

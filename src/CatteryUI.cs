@@ -123,11 +123,10 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
 
     public virtual void RunIntro()
     {
-        // The panels start 200 lower and then tween to their resting Y after 0.6 s. The 190 target
-        // matches KHiddenY.
+        // The panels start 200 lower and then tween to their resting Y after 0.6 s.
         _movablePanel.anchoredPosition -= new Vector2(0, 200);
         _bottomPanel.anchoredPosition -= new Vector2(0, 200);
-        _movablePanel.DOAnchorPosY(190, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
+        _movablePanel.DOAnchorPosY(KHiddenY, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
         _bottomPanel.DOAnchorPosY(41f, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);        
     }
 
@@ -228,7 +227,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
     public void ToggleCattery()
     {
         // Only gameplay mode may toggle, so the panel stays open at game end.
-        if (_mode != CatteryUI.CatteryMode.Gameplay) {
+        if (_mode != CatteryMode.Gameplay) {
             return;
         }
         SetCatteryVisible(!CatteryVisible);
@@ -385,10 +384,10 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
 
                             // Wild covers any shortfall of this type before later types are
                             // checked. Example: need 3 and only 1 of this type in the cattery
-                            // leaves a surplus of 2, so 4 wild drops to 2, clamped at 0.
-                            int surplus = card.GetFoodRequirement(type) - playerCattery.GetFoodCount(type);
-                            if (surplus > 0) {
-                                availableWildFoodCount = Mathf.Max(0, availableWildFoodCount - surplus);
+                            // leaves a shortfall of 2, so 4 wild drops to 2, clamped at 0.
+                            int shortfall = card.GetFoodRequirement(type) - playerCattery.GetFoodCount(type);
+                            if (shortfall > 0) {
+                                availableWildFoodCount = Mathf.Max(0, availableWildFoodCount - shortfall);
                             }
                         }
 
@@ -635,7 +634,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
 
         // Cards fly to the matching food or item counter only while the current turn's player is
         // the one on screen. Otherwise they fly to that player's tab and all labels refresh.
-        if (PlayerIndex == this._gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID) {
+        if (PlayerIndex == _gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID) {
             targetTransform = _catteryPos;
             
             CatCardFoodData food = card.CardData.GetComponent<CatCardFoodData>();
@@ -677,7 +676,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
             }
         }
         else {
-            targetTransform = TabPanel.GetTab(this._gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
+            targetTransform = TabPanel.GetTab(_gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
             labelUpdateCallback = () => {
                 TabPanel.UpdateUI();
                 _foodPanel.UpdateUI();
@@ -754,9 +753,9 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
 
         // Add cards placed
         for (int idx = 0; idx < gameStateManager.CurrentState.Current.Players.Length; ++idx) {
-            GameCattery cat = gameStateManager.CurrentState.Current.Players[idx].Cattery;
-            for (int i = 0; i < cat.AllCards.Count; i++) {
-                AddToPlayerGrid(cat.AllCards[i].Data, idx);
+            GameCattery cattery = gameStateManager.CurrentState.Current.Players[idx].Cattery;
+            for (int i = 0; i < cattery.AllCards.Count; i++) {
+                AddToPlayerGrid(cattery.AllCards[i].Data, idx);
             }
         }
 
@@ -777,7 +776,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
     {
         switch (msg) {
             case ToggleCattery toggleCatteryMsg:
-                this.ToggleCattery();
+                ToggleCattery();
                 return true;
             case CatteryCardPointerDown cardPointerDownMsg:
                 if (!CanInteractWithCattery()) {
@@ -806,7 +805,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
                     tapTarget = null;
                 }
                 
-                if (!this.CanInteractWithCattery() || cardPointerUpMsg.Card.IsReordering()) {
+                if (!CanInteractWithCattery() || cardPointerUpMsg.Card.IsReordering()) {
                     return true; 
                 }
                 // A drag or a long press already handled this touch, so no preview opens on
@@ -822,7 +821,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
             case CatteryCardLongPress longPressMessage:
                 // Reordering is for cat cards in a human player's list only. A long press toggles
                 // it on and off.
-                if (!this.CanInteractWithCattery() || this._gameStateManager.CurrentState.Current.IsAI(PlayerIndex) || !longPressMessage.Card.IsCat) {
+                if (!CanInteractWithCattery() || _gameStateManager.CurrentState.Current.IsAI(PlayerIndex) || !longPressMessage.Card.IsCat) {
                     return true;
                 }
                 
@@ -830,15 +829,15 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
                 return true;
             
             case ShowCatDataMsg cardMsg:
-                if (!this.CanInteractWithCattery()) {
+                if (!CanInteractWithCattery()) {
                     return true;
                 }
                 
-                this._cardPreview.ShowData(cardMsg.originObject, _gameStateManager.CatRepo.GetCardData(new CardDataId(cardMsg.cardID)));
+                _cardPreview.ShowData(cardMsg.originObject, _gameStateManager.CatRepo.GetCardData(new CardDataId(cardMsg.cardID)));
            
                 return true;
             case SelectPlayer tabMsg:
-                if (this._mode == CatteryMode.Gameplay) {
+                if (_mode == CatteryMode.Gameplay) {
                     SwitchTabs(tabMsg.PlayerIndex);
                 }
                 return true;
@@ -883,8 +882,8 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
     {
         // Interaction is allowed unless an AI is taking its turn while an AI player's cattery is
         // on screen.
-        bool currentPlayerIsAI = this._gameStateManager.CurrentState.Current.IsAI(this._gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
-        bool otherPlayerIsHuman = !this._gameStateManager.CurrentState.Current.IsAI(PlayerIndex);
+        bool currentPlayerIsAI = _gameStateManager.CurrentState.Current.IsAI(_gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
+        bool otherPlayerIsHuman = !_gameStateManager.CurrentState.Current.IsAI(PlayerIndex);
         return (!currentPlayerIsAI || otherPlayerIsHuman);
     }
 

@@ -9,7 +9,7 @@ public class CatteryUIDesktop : CatteryUI
 		_movablePanel.anchoredPosition -= new Vector2(0, 200);
 		_bottomPanel.anchoredPosition -= new Vector2(0, 200);
 
-		_movablePanel.DOAnchorPosY(190, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
+		_movablePanel.DOAnchorPosY(KHiddenY, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
 		_bottomPanel.DOAnchorPosY(41, 0.4f).SetEase(Ease.OutSine).SetDelay(0.6f);
 		SetCatteryVisible(true);
 	}
@@ -34,7 +34,7 @@ public class CatteryUIDesktop : CatteryUI
 		// we need to make the cattery taller to fit the extra height
 		Vector2 refRez = GetComponentInChildren<UnityEngine.UI.CanvasScaler>().referenceResolution;
 		float refAspectY = refRez.y / refRez.x;
-		float aspectY = (float)Screen.height / (float) Screen.width;
+		float aspectY = (float)Screen.height / Screen.width;
 		// Returns when the screen is as wide as the reference or wider. Only taller screens
 		// stretch the cattery.
 		if (aspectY <= refAspectY)
@@ -42,10 +42,10 @@ public class CatteryUIDesktop : CatteryUI
 		// Calculate the different in aspect ratio, adjust the cattery height by that extra
 		// (plus a bit of buffer because our content doesn't extend edge to edge). Adjust
 		// because the canvas is scaling from the canvas scaler, we need to compensate.
-		float extraHeight = GetComponentInChildren<Canvas>().scaleFactor;
+		float canvasScale = GetComponentInChildren<Canvas>().scaleFactor;
 		// Converts the screen height to canvas units and leaves 195 for the other UI. For example,
 		// a height of 1200 at scale 1.5 gives 800 - 195 = 605.
-		float fullHeight = (Screen.height / extraHeight - 195);
+		float fullHeight = (Screen.height / canvasScale - 195);
 
 		var catteryBacktransform = _catteryBackground.transform as RectTransform;
 		catteryBacktransform.sizeDelta = new Vector2(catteryBacktransform.sizeDelta.x, fullHeight);
@@ -63,13 +63,13 @@ public class CatteryUIDesktop : CatteryUI
 		
 	protected override void UpdatePanelPosition(bool i_catteryShown)
 	{
-		var y = i_catteryShown ? -20 : 190;
-		var a = i_catteryShown ? 1 : 0;
+		var y = i_catteryShown ? KShownY : KHiddenY;
+		var anchor = i_catteryShown ? 1 : 0;
 
 		// Kills running tweens so that quick toggles do not fight over the position.
 		_movablePanel.DOKill();
-		_movablePanel.DOAnchorMin(new Vector2(_movablePanel.anchorMin.x, a), 0.5f);
-		_movablePanel.DOAnchorMax(new Vector2(_movablePanel.anchorMax.x, a), 0.5f);
+		_movablePanel.DOAnchorMin(new Vector2(_movablePanel.anchorMin.x, anchor), 0.5f);
+		_movablePanel.DOAnchorMax(new Vector2(_movablePanel.anchorMax.x, anchor), 0.5f);
 
 		_movablePanel.DOAnchorPosY(y, 0.5f).SetEase(Ease.OutCubic).OnComplete(() =>
 		{
