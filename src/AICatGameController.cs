@@ -91,7 +91,7 @@ public class AICatGameController : CatGameController
             _gameStateManager.CreateNewState(results[i].gameSeed);
 
             // Initialize the game.
-            _gameStateManager.EnqueAction(new StartGame());
+            _gameStateManager.EnqueueAction(new StartGame());
             // Every action queued by StartGame has to be drained before the initial cat token is
             // placed.
             while (_gameStateManager.HasPendingAction())

@@ -424,7 +424,7 @@ public class CatGameController : IGameActionHandler
 		}
 
 		UnityEngine.Debug.Log("Queuing Action: " + action);
-		_gameStateManager.EnqueAction(action);
+		_gameStateManager.EnqueueAction(action);
 
 		// internal action handlers add their own actions to ensure these actions run after
 		if (action is SelectRowCol)

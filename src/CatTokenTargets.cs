@@ -200,7 +200,7 @@ public class CatTokenManager : MonoBehaviour, IGameMessageHandler
                 // if not the same as the current position - enqueue a spray action
                 if (_catToken.ColRowIndex != clickMsg.ColRowIndex || _catToken.ColRow != clickMsg.ColRow)
                 {
-                    _gameState.EnqueAction(new WaterSpray(clickMsg.ColRow, clickMsg.ColRowIndex));
+                    _gameState.EnqueueAction(new WaterSpray(clickMsg.ColRow, clickMsg.ColRowIndex));
                 }
 
                 return true;

@@ -59,7 +59,7 @@ public class AchievementTests
 		// A game as CatGameRoot joins it: the human seat 0 against an AI, the listener on the controller.
 		var repo = Host.LoadPrefab("cards", Host.StandardRepository).GetComponent<CatCardDataRepository>();
 		var game = new GameStateManager(repo, new GameState(1, GameConfig.DefaultConfig, repo));  // one seed: the same deal each run
-		game.EnqueAction(new StartGame());
+		game.EnqueueAction(new StartGame());
 		var controller = new CatGameController();
 		controller.Init(game, new CatGameNullUIDelegate(), TestEngine.Resolve<DialogService>(), TestEngine.Resolve<LocalisationService>(), TestEngine.Resolve<AmplitudeAnalytics>());
 		new AchievementEventListener(achievements, game, controller);

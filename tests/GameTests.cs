@@ -32,7 +32,7 @@ public class GameTests : IDisposable
 		{
 			var repo = Host.LoadPrefab("cards", Host.StandardRepository).GetComponent<CatCardDataRepository>();
 			State = new GameStateManager(new GameConfig(Players), repo);
-			State.EnqueAction(new StartGame());
+			State.EnqueueAction(new StartGame());
 			Controller = new CatGameController();
 			Controller.Init(State, new CatGameNullUIDelegate(), _dialogs, _localisation, _analytics);
 			StartCoroutine(Controller.RunGame());
@@ -208,7 +208,7 @@ public class GameTests : IDisposable
 		int held = CardsHeld(Human);
 
 		// The board's token targets enqueue the spray on the state manager.
-		_gsm.EnqueAction(new WaterSpray(target.colRow, target.idx));
+		_gsm.EnqueueAction(new WaterSpray(target.colRow, target.idx));
 		Run(() => !_gsm.HasPendingAction() && (State.Blocker.ColRow, State.Blocker.ColRowIndex) == target);
 
 		Assert.Equal(bottles - 1, Human.GetItemCount(CatCardItemData.ItemType.sprayBottle));

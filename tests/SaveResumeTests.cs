@@ -32,7 +32,7 @@ public class SaveResumeTests
 		{
 			CatGameGlobalSettings.specificSeed = specificSeed;
 		}
-		live.EnqueAction(new StartGame());
+		live.EnqueueAction(new StartGame());
 		// Frames of one second: each of the AI's waits takes one frame.
 		Run(NewController(live).RunGame());
 		Assert.True(Engine.RunUntil(() => live.CurrentState.Current.CurrentTurn.TurnId == saveTurn && !live.HasPendingAction(), 3000, 1f));
@@ -59,7 +59,7 @@ public class SaveResumeTests
 		StartAtTitle();
 		var players = new[] { new GamePlayerConfig(GameConfig.PlayerType.AI, GameConfig.AIDifficulty.Medium), new GamePlayerConfig(GameConfig.PlayerType.AI, GameConfig.AIDifficulty.Hard) };
 		var saved = new GameStateManager(new GameConfig(players), StandardRepository());
-		saved.EnqueAction(new StartGame());
+		saved.EnqueueAction(new StartGame());
 		PlayerPrefs.SetString("currentGame", saved.ToJson());
 		var log = new List<string>();
 		Application.LogCallback record = (text, trace, type) => log.Add(text);
@@ -86,7 +86,7 @@ public class SaveResumeTests
 		var live = new GameStateManager(new GameConfig(players), StandardRepository());
 		// What the AI match batch does before each game.
 		live.CreateNewState(4321);
-		live.EnqueAction(new StartGame());
+		live.EnqueueAction(new StartGame());
 
 		var resumed = GameStateManager.FromJson(live.ToJson(), StandardRepository());
 		Assert.Equal(4321, resumed.CurrentState.Persistent.GridDeckSeed);

@@ -52,7 +52,7 @@ namespace CatGame.Scripts {
     protected bool _exiting;
 		protected GameStateManager CreateNewGameState(GameParams i_params, CatCardDataRepository catRepo) {
 			var state = new GameStateManager(i_params.Config, catRepo);
-			state.EnqueAction(new StartGame());
+			state.EnqueueAction(new StartGame());
 			return state;
     }
 

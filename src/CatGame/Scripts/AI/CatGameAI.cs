@@ -33,7 +33,7 @@ namespace CatGame.Scripts.AI
                 candidateSelectionBlocked = GridHelpers.BlockedByCatToken(gameState.CurrentState, colRow, new GameGrid.GridCoord(colRowIdx, colRowIdx));
             } while (candidateSelectionBlocked);
 
-            gameState.EnqueAction(new SelectRowCol(new GameGrid.GridCoord(colRowIdx, colRowIdx), colRow));
+            gameState.EnqueueAction(new SelectRowCol(new GameGrid.GridCoord(colRowIdx, colRowIdx), colRow));
 
             yield return null;
         }

@@ -65,7 +65,7 @@ namespace CatGame.Scripts.Logic
 			_queueLocked = false;
 		}
 		
-		public void EnqueAction (GameAction newAction)
+		public void EnqueueAction (GameAction newAction)
 		{
 			CurrentState.Persistent.Actions.Add (newAction);
 		}
