@@ -5,6 +5,6 @@ using System.Collections.Generic;
 /// </summary>
 public interface IAnalytics
 {
-    void LogEvent(string eventNames);
-    void LogEvent(string eventNames, IDictionary<string, object> props);
+    void LogEvent(string eventName);
+    void LogEvent(string eventName, IDictionary<string, object> props);
 }
