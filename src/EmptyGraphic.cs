@@ -1,7 +1,3 @@
-/// <summary>
-/// Empty graphics for filling blank spaces in layout containers.
-/// </summary>
-
 using UnityEngine;
 using UnityEngine.UI;
 
