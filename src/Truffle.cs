@@ -14,19 +14,19 @@ public class Truffle : MonoBehaviour, ICatScore, ICatCardEventHandler
 		int[] foodCounts = card.GetAllFoodCounts();
 
 		// Find the last non-zero food type in the array
-		CatCardFoodData.FoodType findFood = CatCardFoodData.FoodType.noof;
+		CatCardFoodData.FoodType fedFoodType = CatCardFoodData.FoodType.noof;
 		for (int i = 0; i < foodCounts.Length; i++)
 		{
 			if (foodCounts[i] > 0)
 			{
 				// Later indices overwrite earlier ones, so with tuna and milk both held the
 				// higher-indexed type wins.
-				findFood = (CatCardFoodData.FoodType)i;
+				fedFoodType = (CatCardFoodData.FoodType)i;
 			}
 		}
 		
 		// If no food was found, treat the cat as unfed
-		if (findFood == CatCardFoodData.FoodType.noof)
+		if (fedFoodType == CatCardFoodData.FoodType.noof)
 		{
 			return Scoring.UnfedCatScore;
 		}
@@ -42,7 +42,7 @@ public class Truffle : MonoBehaviour, ICatScore, ICatCardEventHandler
 	        }
 	        
 	        // Wild food assigned in place of the chosen type counts as that type.
-	        if (otherCard.IsFed() && (otherCard.GetFoodCount(findFood) + otherCard.GetWildFoodAssigned(findFood)) > 0)
+	        if (otherCard.IsFed() && (otherCard.GetFoodCount(fedFoodType) + otherCard.GetWildFoodAssigned(fedFoodType)) > 0)
 			{
 				total += 2;
 			}
