@@ -19,7 +19,7 @@ public class SceneDirector : IInitializable
     [Inject]
     private AssetBundleService _assetBundleManager;
 
-    private Scene _currentRoot;
+    private Scene _containerScene;
     
     public void Initialize()
     {
@@ -58,7 +58,7 @@ public class SceneDirector : IInitializable
         
         if(CatGameGlobalSettings.SceneManagerLogs) Debug.Log("SceneDirector: Possessing scene: " + scene.name);
         // The root must be moved before unloading, or the unload would destroy it.
-        SceneManager.MoveGameObjectToScene(root.gameObject, _currentRoot);
+        SceneManager.MoveGameObjectToScene(root.gameObject, _containerScene);
         yield return SceneManager.UnloadSceneAsync(scene);
     }
 
@@ -68,7 +68,7 @@ public class SceneDirector : IInitializable
         // the old container.
         yield return _assetBundleManager.LoadSceneAsync("SceneContainer", mode, true);
         // Must run after the load, because the new container replaces the scene stored here.
-        _currentRoot = SceneManager.GetSceneByName("SceneContainer");
+        _containerScene = SceneManager.GetSceneByName("SceneContainer");
     }
     
     
