@@ -127,8 +127,8 @@ public class StrayCatRow : MonoBehaviour, IGameMessageHandler
         
         // Instantiating through the container lets the clone receive injection. GridX comes from
         // idx, so it is the slot this card replaces.
-        GameObject o = _diContainer.InstantiatePrefab(CardTemplate, transform);
-        CatGridCard card = o.GetComponent<CatGridCard>();
+        GameObject cardObject = _diContainer.InstantiatePrefab(CardTemplate, transform);
+        CatGridCard card = cardObject.GetComponent<CatGridCard>();
         card.gameObject.SetActive(true);
         card.transform.localScale = Vector3.one;
         card.transform.localPosition = pos;
@@ -159,8 +159,8 @@ public class StrayCatRow : MonoBehaviour, IGameMessageHandler
             
             // Cards restored from saved state are instantiated without the container and shown
             // face up with no flip.
-            GameObject o = Instantiate(CardTemplate.gameObject);
-            CatGridCard card = o.GetComponent<CatGridCard>();
+            GameObject cardObject = Instantiate(CardTemplate.gameObject);
+            CatGridCard card = cardObject.GetComponent<CatGridCard>();
             card.gameObject.SetActive(true);
             // worldPositionStays false keeps the local position and scale set below in canvas
             // terms.
