@@ -90,7 +90,7 @@ public class PlayerResultsEntry : MonoBehaviour
         _toyCountLabel.text = scoreDetails.Toys.Count.ToString();
         _lostCatCountLabel.text = scoreDetails.LostCats.Count.ToString();
 
-        int cats = 0;
+        int fedCats = 0;
         int unfedCats = 0;
         
         // Food total is leftover food counters plus food still sitting on unfed cats. Example:
@@ -109,7 +109,7 @@ public class PlayerResultsEntry : MonoBehaviour
                     foodCount += card.GetFoodCount((CatCardFoodData.FoodType)i);
             }
             else
-                cats++;
+                fedCats++;
         }
         
         _foodCountLabel.text = foodCount.ToString();
@@ -120,7 +120,7 @@ public class PlayerResultsEntry : MonoBehaviour
         _catnipScoreLabel.text = scoreDetails.CatNip.Score.ToString();
         _catScoreLabel.text = scoreDetails.Cats.Score.ToString();
 
-        _fedCatCountLabel.text = cats.ToString();
+        _fedCatCountLabel.text = fedCats.ToString();
         _unfedCatCountLabel.text = unfedCats.ToString();
 
         // Everything starts hidden so RunIntro can reveal each piece with its own animation.
