@@ -93,9 +93,9 @@ public class UIUtils
         // GetComponentsInChildren skips inactive children by default.
         var rootObjects = SceneManager.GetSceneByName("SceneContainer").GetRootGameObjects();
 
-        foreach( var obj in rootObjects )
+        foreach( var rootObject in rootObjects )
         {
-            ICustomLayoutElement[] layoutElements = obj.GetComponentsInChildren<ICustomLayoutElement>();
+            ICustomLayoutElement[] layoutElements = rootObject.GetComponentsInChildren<ICustomLayoutElement>();
             foreach( var element in layoutElements )
                 element.DoLayout();
         }
