@@ -36,7 +36,7 @@ public class ServicesRoot : MonoBehaviour
         _isAlive = true;
 
         SceneManager.LoadScene(Name, LoadSceneMode.Additive);
-        yield return ServicesRoot.WaitForServices();
+        yield return WaitForServices();
     }
 
     /// <summary>
