@@ -5,7 +5,7 @@ using UnityEngine;
 namespace CatGame.Scripts.AI.Priorities
 {
 	/// <summary>
-	/// Food rule that also counts other players' needs and keeps a reserve of food in play while
+	/// Food rule that also counts every player's needs and keeps a reserve of food in play while
 	/// two or more turns remain.
 	/// </summary>
 	public class FoodForCatsPriorityAdaptive : ScaledWeightedPriority
@@ -69,20 +69,20 @@ namespace CatGame.Scripts.AI.Priorities
 				totalFoodRequirements [i] -= cattery.GetFoodCount((CatCardFoodData.FoodType)i);
 			}
 
-			// get the food needs of other players;
-			int[,] otherPlayerFoodRequirements = new int[gameState.CurrentState.Persistent.PlayerCount, 3];
+			// get the food needs of all players;
+			int[,] allPlayersFoodRequirements = new int[gameState.CurrentState.Persistent.PlayerCount, 3];
 			// Every player is counted, the one being scored included, so a card the player needs
 			// also gets the low bonus.
-			for (int i = 0; i < otherPlayerFoodRequirements.GetLength (0); i++) 
+			for (int i = 0; i < allPlayersFoodRequirements.GetLength (0); i++) 
 			{
-				var otherCattery = gameState.CurrentState.Current.Players [i].Cattery;
-				foreach (GameCatteryCard catteryCard in otherCattery.Cats) 
+				var playerCattery = gameState.CurrentState.Current.Players [i].Cattery;
+				foreach (GameCatteryCard catteryCard in playerCattery.Cats) 
 				{
-					for (int foodIdx = 0; foodIdx < otherPlayerFoodRequirements.GetLength (1); foodIdx++) 
+					for (int foodIdx = 0; foodIdx < allPlayersFoodRequirements.GetLength (1); foodIdx++) 
 					{
 						// figure out the total amount of food each food type that this cat card still needs
 						var foodType = (CatCardFoodData.FoodType)foodIdx;
-						otherPlayerFoodRequirements [i, foodIdx] += catteryCard.GetFoodRequirement (foodType) - (catteryCard.GetFoodCount (foodType) + catteryCard.GetWildFoodAssigned(foodType));
+						allPlayersFoodRequirements [i, foodIdx] += catteryCard.GetFoodRequirement (foodType) - (catteryCard.GetFoodCount (foodType) + catteryCard.GetWildFoodAssigned(foodType));
 					}
 				}
 			}
@@ -106,9 +106,9 @@ namespace CatGame.Scripts.AI.Priorities
 				{
 					// One low-priority point is added at most once per card when any player still
 					// needs its food type.
-					for (int i = 0; i < otherPlayerFoodRequirements.GetLength (0); i++) 
+					for (int i = 0; i < allPlayersFoodRequirements.GetLength (0); i++) 
 					{
-						if (otherPlayerFoodRequirements [i, (int)foodData.Type] > 0) 
+						if (allPlayersFoodRequirements [i, (int)foodData.Type] > 0) 
 						{
 							weight += lowPriority;
 							break;

@@ -80,18 +80,18 @@ namespace CatGame.Scripts.AI.Priorities
 				totalFoodRequirements [i] -= cattery.GetFoodCount((CatCardFoodData.FoodType)i);
 			}
 
-			// get the food needs of other players;
-			int[,] otherPlayerFoodRequirements = new int[gameState.CurrentState.Persistent.PlayerCount, 3];
-			for (int i = 0; i < otherPlayerFoodRequirements.GetLength (0); i++) 
+			// get the food needs of all players;
+			int[,] allPlayersFoodRequirements = new int[gameState.CurrentState.Persistent.PlayerCount, 3];
+			for (int i = 0; i < allPlayersFoodRequirements.GetLength (0); i++) 
 			{
-				var otherCattery = gameState.CurrentState.Current.Players [i].Cattery;
-				foreach (GameCatteryCard catteryCard in otherCattery.Cats) 
+				var playerCattery = gameState.CurrentState.Current.Players [i].Cattery;
+				foreach (GameCatteryCard catteryCard in playerCattery.Cats) 
 				{
-					for (int foodIdx = 0; foodIdx < otherPlayerFoodRequirements.GetLength (1); foodIdx++) 
+					for (int foodIdx = 0; foodIdx < allPlayersFoodRequirements.GetLength (1); foodIdx++) 
 					{
 						// figure out the total amount of food each food type that this cat card still needs
 						var foodType = (CatCardFoodData.FoodType)foodIdx;
-						otherPlayerFoodRequirements [i, foodIdx] += catteryCard.GetFoodRequirement (foodType) - (catteryCard.GetFoodCount (foodType) + catteryCard.GetWildFoodAssigned(foodType));
+						allPlayersFoodRequirements [i, foodIdx] += catteryCard.GetFoodRequirement (foodType) - (catteryCard.GetFoodCount (foodType) + catteryCard.GetWildFoodAssigned(foodType));
 					}
 				}
 			}
@@ -115,9 +115,9 @@ namespace CatGame.Scripts.AI.Priorities
 				}
 				else 
 				{
-					for (int i = 0; i < otherPlayerFoodRequirements.GetLength (0); i++) 
+					for (int i = 0; i < allPlayersFoodRequirements.GetLength (0); i++) 
 					{
-						if (otherPlayerFoodRequirements [i, (int)foodData.Type] > 0) 
+						if (allPlayersFoodRequirements [i, (int)foodData.Type] > 0) 
 						{
 							weight += lowPriority;
 							break;
