@@ -61,12 +61,12 @@ namespace CatGame.Scripts.Logic
 		}
 
 		protected static void Shuffle( IList list ,int seed ) {
-			UnityRandom systemRandom = new UnityRandom(seed);
+			UnityRandom random = new UnityRandom(seed);
 			int n = list.Count;
 			while ( n > 1 ) {
 				n--;
 
-				int k = systemRandom.Range(0, n);
+				int k = random.Range(0, n);
 
 				object value = list[k];
 				list[k] = list[n];
@@ -92,33 +92,33 @@ namespace CatGame.Scripts.Logic
 
 		void ReorderLostCats( int playerCount, CardRegistry cardRegistry , int seed)
 		{
-			UnityRandom systemRandom = new UnityRandom(seed);
+			UnityRandom random = new UnityRandom(seed);
 
-			int semiHalf = playerCount * 6;
+			int tailSize = playerCount * 6;
 
-			if(semiHalf > _cards.Count)
+			if(tailSize > _cards.Count)
 				return;
 
-			int belowKeyIndex = _cards.Count - semiHalf - 1;
+			int belowTailIndex = _cards.Count - tailSize - 1;
 
 			List<int> eligibleIndexes = new List<int>();
 
-			for( int i = 0; i <= belowKeyIndex; ++i )
+			for( int i = 0; i <= belowTailIndex; ++i )
 			{
-				var reference = cardRegistry.GetCard(_cards[i]);
-				CatCardItemData data = reference.Data.GetComponent<CatCardItemData>();
+				var card = cardRegistry.GetCard(_cards[i]);
+				CatCardItemData data = card.Data.GetComponent<CatCardItemData>();
 				if(data == null || data.Type != CatCardItemData.ItemType.lostCat)
 					eligibleIndexes.Add(i);
 			}
 
-			for( int i = belowKeyIndex; i < _cards.Count; ++i)
+			for( int i = belowTailIndex; i < _cards.Count; ++i)
 			{
-				var reference = cardRegistry.GetCard(_cards[i]);
-				CatCardItemData data = reference.Data.GetComponent<CatCardItemData>();
+				var card = cardRegistry.GetCard(_cards[i]);
+				CatCardItemData data = card.Data.GetComponent<CatCardItemData>();
 				if(data == null || data.Type != CatCardItemData.ItemType.lostCat)
 					continue;
 
-				int randomReplacementIndex = eligibleIndexes[systemRandom.Range(0, eligibleIndexes.Count - 1)];
+				int randomReplacementIndex = eligibleIndexes[random.Range(0, eligibleIndexes.Count - 1)];
 
 				eligibleIndexes.Remove(randomReplacementIndex);
 
