@@ -116,12 +116,12 @@ namespace CatGame.Scripts.AI
                     int[] foodMissingCats = new int[3];
                     // Counts unfed cats. A stray is penalised once more than three cats are
                     // waiting for food.
-                    int catCount = 0;
+                    int unfedCatCount = 0;
                     foreach (GameCatteryCard cat in _cattery.Cats)
                     {
                         if (!cat.IsFed())
                         {
-                            catCount++;
+                            unfedCatCount++;
                         }
                         // A stray with no requirements adds no food deficit, though unfed cats are
                         // still counted.
@@ -136,19 +136,19 @@ namespace CatGame.Scripts.AI
                             foodMissingCats[i] += cat.GetFoodRequirement(type) - cat.GetFoodCount(type);
                         }
                     }
-                    int[] foodCats = new int[4];
+                    int[] foodCounts = new int[4];
                     // foodCounters is copied into a four-slot array, but only the first three
                     // types are subtracted below.
-                    _cattery.foodCounters.CopyTo(foodCats, 0);
+                    _cattery.foodCounters.CopyTo(foodCounts, 0);
                     for (int i = 0; i < 3; i++)
                     {
                         // Food already held reduces the deficit. For example, needing 7 fish while
                         // holding 3 leaves 4.
-                        foodMissingCats[i] -= foodCats[i];
+                        foodMissingCats[i] -= foodCounts[i];
                     }
                     // The penalty is a flat 1 whichever condition triggers. For example, a deficit
                     // of 6 turns a weight of 1.8 into 0.8.
-                    if (catCount > 3 || foodMissingCats.Sum() > 5)
+                    if (unfedCatCount > 3 || foodMissingCats.Sum() > 5)
                     {
                         weight--;
                     }

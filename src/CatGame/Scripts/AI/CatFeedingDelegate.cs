@@ -101,9 +101,9 @@ namespace CatGame.Scripts.AI
         {
             // This is the cattery's own array, not a copy. Any type in foodCounters can be picked,
             // including wild.
-            int[] modifiedRequirement = cattery.foodCounters;
+            int[] foodCounters = cattery.foodCounters;
 
-            CatCardFoodData.FoodType foodToGive = (CatCardFoodData.FoodType) Array.IndexOf(modifiedRequirement, modifiedRequirement.Max());
+            CatCardFoodData.FoodType foodToGive = (CatCardFoodData.FoodType) Array.IndexOf(foodCounters, foodCounters.Max());
 
             UnityEngine.Debug.Log($"[AI] Feeding Waffle {foodToGive}");
             int amount = cattery.GetFoodCount(foodToGive);

@@ -341,13 +341,13 @@ namespace CatGame.Scripts.AI
         {
             if (!distributeFood) return;
             // Reclaim previously placed food
-            foreach (GameCatteryCard otherCat in _cattery.Cats)
+            foreach (GameCatteryCard cat in _cattery.Cats)
             {
                 for (int i = 0; i < 4; i++)
                 {
                     CatCardFoodData.FoodType foodType = (CatCardFoodData.FoodType)i;
-                    int amount = otherCat.GetFoodCount(foodType);
-                    _cattery.ReclaimFood(otherCat, foodType, amount);
+                    int amount = cat.GetFoodCount(foodType);
+                    _cattery.ReclaimFood(cat, foodType, amount);
                 }
             }
 

@@ -139,15 +139,15 @@ namespace CatGame.Scripts.AI.CatComparers
 
             // Each applicable modifier adds 1 per matching colour. Example: with Luna and Eliot
             // both present, a black cat gets priority 2, and cats with higher priority sort later.
-            foreach (GameCatteryCard otherCat in cattery.Cats)
+            foreach (GameCatteryCard cat in cattery.Cats)
             {
-                priorities.Add(otherCat, 0);
+                priorities.Add(cat, 0);
                 foreach (System.Func<GameCatteryCard, int> modifier in applicableModifiers)
                 {
-                    priorities[otherCat] += modifier(otherCat);
+                    priorities[cat] += modifier(cat);
                 }
 
-                Debug.Log($"{otherCat.Data.Id.Id}: {priorities[otherCat]}");
+                Debug.Log($"{cat.Data.Id.Id}: {priorities[cat]}");
             }
         }
 

@@ -18,9 +18,9 @@ namespace CatGame.Scripts.AI.Priorities
 
             // Looks at all cards, not only cats, so items and costumes of the type count. Each one
             // adds 0.15; for example, two give 0.8.
-            foreach (GameCatteryCard cat in cattery.AllCards)
+            foreach (GameCatteryCard card in cattery.AllCards)
             {
-                if (cat.Data.Type == _type)
+                if (card.Data.Type == _type)
                 {
                     weight += 0.15f;
                 }

@@ -46,8 +46,8 @@ namespace CatGame.Scripts.AI.Priorities
                 {
                     // This is integer division of the score by the total food required. For
                     // example, 5 needing 2 gives 2, so the card goes into the deeper check.
-                    int fedScore = catData.fedScore / catData.GetTotalFoodRequirementCount();
-                    if (fedScore >= 2 || catData.hasEffect)
+                    int scorePerFood = catData.fedScore / catData.GetTotalFoodRequirementCount();
+                    if (scorePerFood >= 2 || catData.hasEffect)
                     {
                         bool fullyFed = true;
                         int foodMissing = 0;
@@ -106,7 +106,7 @@ namespace CatGame.Scripts.AI.Priorities
                             {
                                 priority += medPriority - (unfedPriority - maxUnfedPriority);
                             } 
-                            else if (fedScore < 2)
+                            else if (scorePerFood < 2)
                             {
                                 priority -= medPriority;
                             } 
@@ -127,7 +127,7 @@ namespace CatGame.Scripts.AI.Priorities
                     {
                         priority += highPriority;
                     }
-                    else if (fedScore >= 2)
+                    else if (scorePerFood >= 2)
                     {
                         priority += medPriority;
                     } 
