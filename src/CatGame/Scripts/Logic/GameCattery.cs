@@ -51,15 +51,15 @@ namespace CatGame.Scripts.Logic
         
         public GameCatteryCard GetCardById(CardDataId cardId)
         {
-            return AllCards.FirstOrDefault(cat => cat.Data.Id == cardId);
+            return AllCards.FirstOrDefault(card => card.Data.Id == cardId);
         }
         
-        public void AddCard(GameCard cat)
+        public void AddCard(GameCard card)
         {
             // Wrapped before the type check, but kept only for accepted types.
-            var wrappedCat = new GameCatteryCard(cat.Data, cat.Data.GetComponent<CatCardCatData>());
+            var wrappedCard = new GameCatteryCard(card.Data, card.Data.GetComponent<CatCardCatData>());
 
-            var data = cat.Data;
+            var data = card.Data;
             
             // Add any food on the card to our counters
             var foodData = data.GetComponent<CatCardFoodData>();
@@ -114,17 +114,17 @@ namespace CatGame.Scripts.Logic
                 return;
             }
             
-            AllCards.Add(wrappedCat);
+            AllCards.Add(wrappedCard);
             // Cards without cat data, such as costumes and toys, stay out of Cats and get no event
             // handler call.
-            if (wrappedCat.CatData == null) {
+            if (wrappedCard.CatData == null) {
                 return;
             }
             
-            Cats.Add(wrappedCat);
+            Cats.Add(wrappedCard);
             
             // Trigger card logic when it's flipped on.
-            wrappedCat.Data.GetComponent<ICatCardEventHandler>()?.OnAddedToCattery(wrappedCat, this);
+            wrappedCard.Data.GetComponent<ICatCardEventHandler>()?.OnAddedToCattery(wrappedCard, this);
         }
 
         /// <summary>
