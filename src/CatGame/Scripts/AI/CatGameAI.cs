@@ -121,7 +121,7 @@ namespace CatGame.Scripts.AI
         public virtual IEnumerator RunAIEndGame()
         {
             DistributeFood();
-            UnityEngine.Debug.Log($"[AI] ({_playerIndex}) Final score: {Logic.Scoring.CalcScore(_gameState.CurrentState, _playerIndex)}");
+            UnityEngine.Debug.Log($"[AI] ({_playerIndex}) Final score: {Scoring.CalcScore(_gameState.CurrentState, _playerIndex)}");
             yield return null;
         }
 

@@ -18,9 +18,9 @@ namespace CatGame.Scripts.Logic
 		{
 			CatRepo = catRepo;
 
-			DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+			DateTime epochStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-			int seed = (int) (System.DateTime.UtcNow - epochStart).TotalSeconds;
+			int seed = (int) (DateTime.UtcNow - epochStart).TotalSeconds;
 
 			if(CatGameGlobalSettings.specificSeed != -1)
 				seed = CatGameGlobalSettings.specificSeed;
@@ -86,8 +86,8 @@ namespace CatGame.Scripts.Logic
 
 			public SaveData(PersistentGameState persistent, List<GameAction> actions)
 			{
-				this.Persistent = persistent;
-				this.Actions = actions;
+				Persistent = persistent;
+				Actions = actions;
 			}
 		}
 		

@@ -42,9 +42,9 @@ namespace CatGame.Scripts.Logic
 		public int Position;
 		
 		public PlayerEntryData( int position, string name, int score ) {
-			this.Name = name;
-			this.Score = score;
-			this.Position = position;
+			Name = name;
+			Score = score;
+			Position = position;
 		}
 	}
 }
