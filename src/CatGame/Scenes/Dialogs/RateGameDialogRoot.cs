@@ -116,7 +116,7 @@ namespace CatGame.Scenes.Dialogs
             if (_dialogRunning) return null;
 
             _dialogRunning = true;
-            return this.StartCoroutine(DialogRoutine());
+            return StartCoroutine(DialogRoutine());
         }
 	}
 }

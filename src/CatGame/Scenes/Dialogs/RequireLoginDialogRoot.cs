@@ -67,7 +67,7 @@ namespace CatGame.Scenes.Dialogs
 		public void OnGooglePlay()
 		{
 			HideAll();
-			this.StartCoroutine(GoogleLoginRoutine());
+			StartCoroutine(GoogleLoginRoutine());
 		}
 
 		IEnumerator GoogleLoginRoutine()
