@@ -736,7 +736,7 @@ namespace CatGame.Scripts.Tutorial
         private void AddActionBlocker<T>() where T: TutorialAction
         {
             // This blocks every action of type T regardless of content.
-            AddActionBlocker((requestedAction) => requestedAction is T ? true : false);
+            AddActionBlocker((requestedAction) => requestedAction is T);
         }
 
         private void ClearActionBlockers()
