@@ -35,7 +35,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
         private ICatFoodLayout _catFoodLayout;
 
         private ParticleSystem[] _satisfiedParticles;
-        protected GameCatteryCard CatData;
+        protected GameCatteryCard CatCard;
 
         public override void PreInit()
         {
@@ -56,10 +56,10 @@ namespace CatGame.Scripts.UI.FoodRequirements
         {
             CatId = catId;
             _playerIdx = playerIdx;
-            // CatData is captured once here, so SetCatData must be called again whenever the
+            // CatCard is captured once here, so SetCatData must be called again whenever the
             // cattery card object is replaced.
-            CatData = _gameState.CurrentState.Current.GetCatteryCardById(_playerIdx, CatId);
-            _catFoodLayout = CatData.Data.GetComponent<ICatFoodLayout>();
+            CatCard = _gameState.CurrentState.Current.GetCatteryCardById(_playerIdx, CatId);
+            _catFoodLayout = CatCard.Data.GetComponent<ICatFoodLayout>();
             UpdateDisplay();
         }
 
@@ -72,7 +72,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
             if (_catFoodLayout != null)
             {
                 ClearIcons();
-                _catFoodLayout.UpdateCatteryFoodDisplay(CatData, FoodImages, FoodIcons);
+                _catFoodLayout.UpdateCatteryFoodDisplay(CatCard, FoodImages, FoodIcons);
                 return;
             }
 
@@ -82,21 +82,21 @@ namespace CatGame.Scripts.UI.FoodRequirements
         protected override int UpdateSprites(CatCardFoodData.FoodType foodType, int imageIndex)
         {
             // Non-cat cards show nothing and leave the next free slot where it was.
-            if (!CatData.IsCat) return imageIndex;
+            if (!CatCard.IsCat) return imageIndex;
 
             // A cat with no requirements gets one "any food" icon, but the index is not advanced,
             // so a later food type would draw over that slot.
-            if (CatData.CatData.hasNoRequirements)
+            if (CatCard.CatData.hasNoRequirements)
             {
                 FoodImages[imageIndex].sprite = FoodIcons.anyFoodIcon;
                 FoodImages[imageIndex].gameObject.SetActive(true);
                 return imageIndex;
             }
 
-            int reqCount = CatData.GetFoodRequirement(foodType);
-            int currentCount = CatData.GetFoodCount(foodType);
-            bool isFull = CatData.IsFull(foodType, true);
-            int assigned = CatData.GetWildFoodAssigned(foodType);
+            int reqCount = CatCard.GetFoodRequirement(foodType);
+            int currentCount = CatCard.GetFoodCount(foodType);
+            bool isFull = CatCard.IsFull(foodType, true);
+            int assigned = CatCard.GetWildFoodAssigned(foodType);
 
             // Slots run from 1, so slot i counts as fed when i <= currentCount. Slots past that
             // show as wild while covered by wild food assigned to this type, and disabled after.
@@ -157,8 +157,8 @@ namespace CatGame.Scripts.UI.FoodRequirements
             // Wild food targets the last slot fed with any food. Other types target the last slot
             // fed with that type. A custom layout overrides both.
             int targetImgIdx = foodType == CatCardFoodData.FoodType.wild
-                ? CatData.GetLastFedIndex()
-                : CatData.GetLastFedIndexOf(foodType);
+                ? CatCard.GetLastFedIndex()
+                : CatCard.GetLastFedIndexOf(foodType);
 
             if (_catFoodLayout != null)
             {
@@ -177,8 +177,8 @@ namespace CatGame.Scripts.UI.FoodRequirements
             Debug.Log("RETURN THE FOOD");
             // Food counts as wild when the slot itself is wild or when wild food stands in for
             // this type. It is then reclaimed as wild, not as the shown type.
-            bool isWildFood = foodItem.foodType == CatCardFoodData.FoodType.wild || CatData.GetWildFoodAssigned(foodItem.foodType) != 0;
-            int currentCount = CatData.GetFoodCount(foodItem.foodType);
+            bool isWildFood = foodItem.foodType == CatCardFoodData.FoodType.wild || CatCard.GetWildFoodAssigned(foodItem.foodType) != 0;
+            int currentCount = CatCard.GetFoodCount(foodItem.foodType);
             // A wild slot with no wild food left has nothing to return. The same goes for a plain
             // type with a zero count.
             if ((!isWildFood && currentCount == 0) || (foodItem.foodType == CatCardFoodData.FoodType.wild && currentCount == 0))
@@ -199,7 +199,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
                 }
                 else if (!isWildFood)
                 {
-                    lastFedIndex = CatData.GetLastFedIndexOf(foodItem.foodType);
+                    lastFedIndex = CatCard.GetLastFedIndexOf(foodItem.foodType);
                 }
 
                 // Stays at -1 for wild food without a custom layout. The copy then starts from the
@@ -230,7 +230,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
             // Game state changes at once, not when the tween ends, so the redraw below already
             // shows the slot as empty.
             _gameState.CurrentState.Current.Players[_playerIdx].Cattery.ReclaimFood(
-                CatData,
+                CatCard,
                 adjustedFoodType, 1);
             UpdateDisplay();
 
@@ -246,7 +246,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
         {
             // Dragging starts only when this type has eaten food or assigned wild food. If not,
             // _dragging stays false and the later drag events do nothing.
-            int totalFood = CatData.GetFoodCount(_currentDragTarget.foodType) + CatData.GetWildFoodAssigned(_currentDragTarget.foodType);
+            int totalFood = CatCard.GetFoodCount(_currentDragTarget.foodType) + CatCard.GetWildFoodAssigned(_currentDragTarget.foodType);
             if (totalFood <= 0)
             {
                 return;
@@ -255,13 +255,13 @@ namespace CatGame.Scripts.UI.FoodRequirements
             _activeDragDummy = CreateDragDummy(_currentDragTarget.foodType);
             if (_catFoodLayout != null)
             {
-                _catFoodLayout.UpdateCatteryDraggedIcon(CatData, _currentDragTarget.foodType, FoodImages, FoodIcons);
+                _catFoodLayout.UpdateCatteryDraggedIcon(CatCard, _currentDragTarget.foodType, FoodImages, FoodIcons);
             }
             else
             {
                 // Greys out the slot being dragged. The index skips past the wild slots that
                 // follow the last slot fed with this type.
-                int foodIdx = CatData.GetLastFedIndexOf(_currentDragTarget.foodType) + CatData.GetWildFoodAssigned(_currentDragTarget.foodType);
+                int foodIdx = CatCard.GetLastFedIndexOf(_currentDragTarget.foodType) + CatCard.GetWildFoodAssigned(_currentDragTarget.foodType);
                 FoodIconImageData.Status status = FoodIconImageData.Status.Disabled;
                 FoodImages[foodIdx].sprite = FoodIcons.GetSprite(_currentDragTarget.foodType, status);
             }
@@ -287,7 +287,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
         {
             var dummy = Instantiate(_dragDummyTemplate, _dragDummyTemplate.transform.parent);
             dummy.SetActive(true);
-            bool isWildFood = CatData.GetWildFoodAssigned(foodType) != 0;
+            bool isWildFood = CatCard.GetWildFoodAssigned(foodType) != 0;
             var sprite = (isWildFood
                 ? _catteryFoodPanel.wildSprite
                 : FoodIcons.GetSprite(foodType, FoodIconImageData.Status.Normal));
@@ -306,7 +306,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
             // undoing the greyed slot.
             if (_activeDragDummy != null && _currentDragTarget != null)
             {
-                int lastFedIndex = CatData.GetLastFedIndexOf(_currentDragTarget.foodType) + CatData.GetWildFoodAssigned(_currentDragTarget.foodType);
+                int lastFedIndex = CatCard.GetLastFedIndexOf(_currentDragTarget.foodType) + CatCard.GetWildFoodAssigned(_currentDragTarget.foodType);
                 if (_catFoodLayout != null)
                 {
                     lastFedIndex = _catFoodLayout.GetCatteryDraggedIconIndex(_currentDragTarget.foodType);
@@ -335,7 +335,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
                 return;
             }
 
-            bool isWildFood = CatData.GetWildFoodAssigned(_currentDragTarget.foodType) != 0;
+            bool isWildFood = CatCard.GetWildFoodAssigned(_currentDragTarget.foodType) != 0;
             var targetFoodIcon = GetFoodPanelIcon(isWildFood ? CatCardFoodData.FoodType.wild : _currentDragTarget.foodType);
             
             // The same dummy may already be tweening back to its slot. That tween is killed, so
@@ -363,10 +363,10 @@ namespace CatGame.Scripts.UI.FoodRequirements
         /// </summary>
         protected Transform GetFoodPanelIcon(CatCardFoodData.FoodType foodType)
         {
-            bool isWildFood = CatData.GetWildFoodAssigned(foodType) != 0;
-            foreach (Transform foodItemGo in _catteryFoodPanel.transform)
+            bool isWildFood = CatCard.GetWildFoodAssigned(foodType) != 0;
+            foreach (Transform foodItemTransform in _catteryFoodPanel.transform)
             {
-                var foodItem = foodItemGo.GetComponent<CatteryFoodItem>();
+                var foodItem = foodItemTransform.GetComponent<CatteryFoodItem>();
                 if (foodItem == null)
                 {
                     continue;

@@ -9,7 +9,7 @@ namespace CatGame.Scripts.UI.FoodRequirements
     /// </summary>
     public class GridFoodRequirementPanel : FoodRequirementPanel
     {
-        private GameCard CatData
+        private GameCard CatCard
         {
             // Looks up the card on every access, so it always shows the current state, but each
             // access costs a fresh lookup.
@@ -25,11 +25,11 @@ namespace CatGame.Scripts.UI.FoodRequirements
         public override void UpdateDisplay()
         {
             // A custom layout draws the whole display and takes the place of the per-type pass.
-            ICatFoodLayout foodLayout = CatData.Data.GetComponent<ICatFoodLayout>();
+            ICatFoodLayout foodLayout = CatCard.Data.GetComponent<ICatFoodLayout>();
             if (foodLayout != null)
             {
                 ClearIcons();
-                foodLayout.UpdateGridFoodDisplay(CatData, FoodImages, FoodIcons);
+                foodLayout.UpdateGridFoodDisplay(CatCard, FoodImages, FoodIcons);
                 return;
             }
             base.UpdateDisplay();
@@ -37,16 +37,16 @@ namespace CatGame.Scripts.UI.FoodRequirements
 
         protected override int UpdateSprites(CatCardFoodData.FoodType foodType, int imageIndex)
         {
-            if (!CatData.IsCat) return imageIndex;
+            if (!CatCard.IsCat) return imageIndex;
             // Shows one "any food" icon without moving the index forward.
-            if (CatData.CatData.hasNoRequirements)
+            if (CatCard.CatData.hasNoRequirements)
             {
                 FoodImages[imageIndex].sprite = FoodIcons.anyFoodIcon;
                 FoodImages[imageIndex].gameObject.SetActive(true);
                 return imageIndex;
             }
 
-            int reqCount = CatData.GetFoodRequirement(foodType);
+            int reqCount = CatCard.GetFoodRequirement(foodType);
             for (int i = 1; i <= reqCount; i++)
             {
                 int imageIdx = i + imageIndex - 1;
