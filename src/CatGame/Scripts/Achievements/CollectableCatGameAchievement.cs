@@ -37,8 +37,8 @@ namespace CatGame.Scripts.Achievements {
                 }
             }
             
-            if (triggerAction is SelectStrayCat sc) {
-                var gameCard = gameState.CurrentState.Current.Strays._row[sc.RowIdx];
+            if (triggerAction is SelectStrayCat selectStray) {
+                var gameCard = gameState.CurrentState.Current.Strays._row[selectStray.RowIdx];
                 if (IsMatch(gameCard)) {
                     matchCount++;
                 }
