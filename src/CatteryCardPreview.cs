@@ -59,13 +59,13 @@ public class CatteryCardPreview : CardPreview
         base.ShowData(originObject, data);
     }
 
-    public void Show(int playerIdx, GameObject cardObject, GameCatteryCard catteryCard, Action onHide = null, Action OnAccept = null)
+    public void Show(int playerIdx, GameObject cardObject, GameCatteryCard catteryCard, Action onHide = null, Action onAccept = null)
     {
         // Cleared before the base Show so that Update and OnHidden treat this as a live cattery
         // card.
         _dataOnly = false;
 
-        Show(cardObject, catteryCard.Data, onHide, OnAccept);
+        Show(cardObject, catteryCard.Data, onHide, onAccept);
 
         // Set after the base Show, so anything in Show that reads the player index still sees the
         // previous value.

@@ -252,8 +252,8 @@ public class CatteryCat :
                 }
                 else
                 {
-                    var cat = CardData.GetComponent<CatCardCatData>();
-                    _scoreLabel.text = cat.fedScore <= 0 ? "*" : cat.fedScore.ToString();
+                    var catData = CardData.GetComponent<CatCardCatData>();
+                    _scoreLabel.text = catData.fedScore <= 0 ? "*" : catData.fedScore.ToString();
                 }
             }
         }

@@ -476,9 +476,9 @@ public class CatteryScrollList : MonoBehaviour, IGameMessageHandler
         }
 
         // Reorder mode applies to every card in the target's container, not just the target.
-        foreach (Transform obj in target.transform.parent)
+        foreach (Transform sibling in target.transform.parent)
         {
-            CatteryCat cat = obj.GetComponent<CatteryCat>();
+            CatteryCat cat = sibling.GetComponent<CatteryCat>();
             cat.SetReorderModeEnabled(enabled);
         }
     }

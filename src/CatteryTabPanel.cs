@@ -133,14 +133,14 @@ public class CatteryTabPanel : MonoBehaviour
 	public void HighlightCardCount(CatCardItemData.ItemType itemType)
 	{
 		// The shake runs on the label's parent group. StopHighlightCardCount stops it there.
-		Transform t = GetLabel(itemType).transform.parent;
-		UIUtils.TweenShake(t, 2.0f, 4.0f, 30.0f, true, -1);
+		Transform labelGroup = GetLabel(itemType).transform.parent;
+		UIUtils.TweenShake(labelGroup, 2.0f, 4.0f, 30.0f, true, -1);
 	}
 
 	public void HighlightCardCount(CatCardData.CardType cardType)
 	{
-		Transform t = GetLabel(cardType).transform.parent;
-		UIUtils.TweenShake(t, 2.0f, 4.0f, 30.0f, true, -1);
+		Transform labelGroup = GetLabel(cardType).transform.parent;
+		UIUtils.TweenShake(labelGroup, 2.0f, 4.0f, 30.0f, true, -1);
 	}
 
 	public void StopHighlightCardCount()

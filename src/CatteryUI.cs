@@ -883,8 +883,8 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
         // Interaction is allowed unless an AI is taking its turn while an AI player's cattery is
         // on screen.
         bool currentPlayerIsAI = _gameStateManager.CurrentState.Current.IsAI(_gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
-        bool otherPlayerIsHuman = !_gameStateManager.CurrentState.Current.IsAI(PlayerIndex);
-        return (!currentPlayerIsAI || otherPlayerIsHuman);
+        bool shownPlayerIsHuman = !_gameStateManager.CurrentState.Current.IsAI(PlayerIndex);
+        return (!currentPlayerIsAI || shownPlayerIsHuman);
     }
 
     public void UseSpray()
