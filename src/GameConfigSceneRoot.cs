@@ -156,7 +156,7 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 	{
 		_players[playerIndex].type = type;
 
-		var playerTypeIndex = 0;
+		var humanTypeIndex = 0;
 		var cpuTypeIndex = 0;
 		// Renumbers all four slots, including hidden ones, so the per-type numbering follows entry
 		// order.
@@ -164,8 +164,8 @@ public class GameConfigSceneRoot : SceneRoot, IGameMessageHandler
 		{
 			if (entry.playerConfig.type == GameConfig.PlayerType.Human)
 			{
-				entry.SetPlayerTypeIndex(playerTypeIndex);
-				playerTypeIndex++;
+				entry.SetPlayerTypeIndex(humanTypeIndex);
+				humanTypeIndex++;
 			}
 			else
 			{

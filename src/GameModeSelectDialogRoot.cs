@@ -179,13 +179,13 @@ public class GameModeSelectDialogRoot : SceneRoot
 
 	void StartRankedGame()
 	{
-		var name = _userService.UserName;
+		var userName = _userService.UserName;
 
 		// The human slot's difficulty is unused for play; the trailing true marks the config as
 		// ranked.
 		var config = new GameConfig(new GamePlayerConfig[]
 		{
-			new GamePlayerConfig(GameConfig.PlayerType.Human, GameConfig.AIDifficulty.Easy, name),
+			new GamePlayerConfig(GameConfig.PlayerType.Human, GameConfig.AIDifficulty.Easy, userName),
 			new GamePlayerConfig(GameConfig.PlayerType.AI, GameConfig.AIDifficulty.Hard, _localisation.GetText("name_opponent_ranked"))
 		}, true);
 

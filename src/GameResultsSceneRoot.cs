@@ -243,8 +243,8 @@ public class GameResultsSceneRoot : SceneRoot
         _introCatsBottom.localScale = Vector2.zero;
         // Banner starts at 10x size and transparent so it can drop in while fading up.
         _introBanner.transform.localScale = Vector2.one * 10;
-        var introBannerAlpha = _introBanner.GetComponent<CanvasGroup>();
-        introBannerAlpha.alpha = 0;
+        var introBannerGroup = _introBanner.GetComponent<CanvasGroup>();
+        introBannerGroup.alpha = 0;
 
         _introBG.DOScale(0.5f, 0.2f).SetEase(Ease.Linear).OnComplete(() =>
         {
@@ -258,7 +258,7 @@ public class GameResultsSceneRoot : SceneRoot
         _introBanner.SetText(_playerResultData.Single(result => result.position == 1).name);
         _introBanner.transform.DOScale(1, 0.4f).SetEase(Ease.InSine).SetDelay(0.8f).OnStart(() =>
         {
-            introBannerAlpha.DOFade(1, 0.2f);
+            introBannerGroup.DOFade(1, 0.2f);
             _sfx.PlayEffect(CatSFXRepo.EventSoundEffect.SelectRowColOne);
         }).OnComplete(() =>
         {

@@ -27,8 +27,8 @@ public class Hemingway : MonoBehaviour, ICatScore
 
         // The lead must be unshared: counts of 4, 4 and 2 give both leaders 3, while 5, 4 and 2
         // give the leader 7.
-        int highestScore = fedCatCounts.Max();
-        if (fedCatCounts[owningPlayerIndex] == highestScore && fedCatCounts.Count(count => count == highestScore)==1)
+        int highestCount = fedCatCounts.Max();
+        if (fedCatCounts[owningPlayerIndex] == highestCount && fedCatCounts.Count(count => count == highestCount)==1)
         {
             return 7; // Maximum points for being in the lead
         }

@@ -109,12 +109,12 @@ public class LocalisationService : AsyncService
         {
             // FindObjectsOfTypeAll also returns inactive objects, so hidden labels are refreshed
             // too.
-            TextLocalizer[] localizedText = Resources.FindObjectsOfTypeAll<TextLocalizer>();
-            for (int i = 0; i < localizedText.Length; ++i)
+            TextLocalizer[] localizers = Resources.FindObjectsOfTypeAll<TextLocalizer>();
+            for (int i = 0; i < localizers.Length; ++i)
             {
                 // Setting the same key again makes each label re-read its text in the new
                 // language.
-                localizedText[i].SetKey(localizedText[i].GetKey());
+                localizers[i].SetKey(localizers[i].GetKey());
             }
         }
     }
