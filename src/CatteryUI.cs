@@ -630,7 +630,7 @@ public class CatteryUI : MonoBehaviour, IGameMessageHandler, ICustomLayoutElemen
     private void AnimateAddedCard(CatGridCard card)
     {
         Transform targetTransform;
-        System.Action labelUpdateCallback = null;
+        Action labelUpdateCallback = null;
 
         // Cards fly to the matching food or item counter only while the current turn's player is
         // the one on screen. Otherwise they fly to that player's tab and all labels refresh.
