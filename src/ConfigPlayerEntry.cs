@@ -106,8 +106,8 @@ public class ConfigPlayerEntry : MonoBehaviour
 
     public void ToggleHumanControlled()
     {
-        // Relies on Human being the zero value of PlayerType. Any other value becomes Human.
-        playerConfig.type = 0 == playerConfig.type ? GameConfig.PlayerType.AI : GameConfig.PlayerType.Human;
+        // Human becomes AI. Any other value becomes Human.
+        playerConfig.type = playerConfig.type == GameConfig.PlayerType.Human ? GameConfig.PlayerType.AI : GameConfig.PlayerType.Human;
         
         float duration = 0.5f;
         // Turns the icon edge-on, swaps the sprite while it cannot be seen, then turns it back,
