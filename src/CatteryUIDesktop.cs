@@ -32,8 +32,8 @@ public class CatteryUIDesktop : CatteryUI
 
 		// Check if the screen aspect is narrower than the reference one. If it is,
 		// we need to make the cattery taller to fit the extra height
-		Vector2 refRez = GetComponentInChildren<UnityEngine.UI.CanvasScaler>().referenceResolution;
-		float refAspectY = refRez.y / refRez.x;
+		Vector2 refRes = GetComponentInChildren<UnityEngine.UI.CanvasScaler>().referenceResolution;
+		float refAspectY = refRes.y / refRes.x;
 		float aspectY = (float)Screen.height / Screen.width;
 		// Returns when the screen is as wide as the reference or wider. Only taller screens
 		// stretch the cattery.
@@ -47,18 +47,18 @@ public class CatteryUIDesktop : CatteryUI
 		// a height of 1200 at scale 1.5 gives 800 - 195 = 605.
 		float fullHeight = (Screen.height / canvasScale - 195);
 
-		var catteryBacktransform = _catteryBackground.transform as RectTransform;
-		catteryBacktransform.sizeDelta = new Vector2(catteryBacktransform.sizeDelta.x, fullHeight);
+		var catteryBackTransform = _catteryBackground.transform as RectTransform;
+		catteryBackTransform.sizeDelta = new Vector2(catteryBackTransform.sizeDelta.x, fullHeight);
 
-		var catteryBorderLefttransform = _catteryBorderLeft.transform as RectTransform;
+		var catteryBorderLeftTransform = _catteryBorderLeft.transform as RectTransform;
 		// The borders are 20 taller than the background they frame.
-		catteryBorderLefttransform.sizeDelta = new Vector2(catteryBorderLefttransform.sizeDelta.x, fullHeight + 20);
+		catteryBorderLeftTransform.sizeDelta = new Vector2(catteryBorderLeftTransform.sizeDelta.x, fullHeight + 20);
 
-		var catteryBorderRighttransform = _catteryBorderRight.transform as RectTransform;
-		catteryBorderRighttransform.sizeDelta = new Vector2(catteryBorderRighttransform.sizeDelta.x, fullHeight + 20);
+		var catteryBorderRightTransform = _catteryBorderRight.transform as RectTransform;
+		catteryBorderRightTransform.sizeDelta = new Vector2(catteryBorderRightTransform.sizeDelta.x, fullHeight + 20);
 
-		var catteryListContainertransform = _catteryListContainer.transform as RectTransform;
-		catteryListContainertransform.sizeDelta = new Vector2(catteryListContainertransform.sizeDelta.x, fullHeight);
+		var catteryListContainerTransform = _catteryListContainer.transform as RectTransform;
+		catteryListContainerTransform.sizeDelta = new Vector2(catteryListContainerTransform.sizeDelta.x, fullHeight);
 	}
 		
 	protected override void UpdatePanelPosition(bool i_catteryShown)
