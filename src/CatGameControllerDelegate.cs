@@ -58,7 +58,7 @@ public class CatGameControllerDelegate : ICatGameUIDelegate
 		yield return null;
 	}
 
-	public IEnumerator RunOuttro()
+	public IEnumerator RunOutro()
 	{
 		yield return null;
 	}

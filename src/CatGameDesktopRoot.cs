@@ -202,7 +202,7 @@ public class CatGameDesktopRoot : CatGameRoot
 			yield break;	// Exited before we finished our out tweens
 
 		// Run the game outro (Cat walk out and game board slide off top)
-		yield return _uiDelegate.RunOuttro();
+		yield return _uiDelegate.RunOutro();
 
 		_gameEnded = true;
 

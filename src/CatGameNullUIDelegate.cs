@@ -23,7 +23,7 @@ public class CatGameNullUIDelegate : ICatGameUIDelegate
 		yield return null;
 	}
 
-	public IEnumerator RunOuttro()
+	public IEnumerator RunOutro()
 	{
 		yield return null;
 	}

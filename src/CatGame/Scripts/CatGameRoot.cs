@@ -266,7 +266,7 @@ namespace CatGame.Scripts {
         yield break;
       }
 
-      yield return _uiDelegate.RunOuttro();
+      yield return _uiDelegate.RunOutro();
 
       // main end method here
       _analytics.LogGameCheckpoint(_gameStateManager, "game_end");
