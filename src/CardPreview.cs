@@ -351,13 +351,13 @@ public class CardPreview : MonoBehaviour, IPointerClickHandler
         if(_StrayPurchaseEnabled != null)
             _StrayPurchaseEnabled.transform.DOScaleY(0, speed / 2).OnComplete(()=> { _StrayPurchaseEnabled.transform.localScale = Vector3.one; _StrayPurchaseEnabled.SetActive(false); });
 
-        var s1 = (_currentCard.transform as RectTransform).sizeDelta;
-        var s2 = (_cardContent.transform as RectTransform).sizeDelta;
+        var cardSize = (_currentCard.transform as RectTransform).sizeDelta;
+        var previewSize = (_cardContent.transform as RectTransform).sizeDelta;
 
         // Scale that matches the preview's size to the board card's size, plus 0.01. For example,
         // a 100x140 card and a 300x420 preview give 0.343. Only the x value is applied, so the
         // scale is uniform.
-        Vector2 scale = new Vector2(s1.x / s2.x + 0.01f, s1.y / s2.y + 0.01f);
+        Vector2 scale = new Vector2(cardSize.x / previewSize.x + 0.01f, cardSize.y / previewSize.y + 0.01f);
 
         _cardContent.transform.DOScale(scale.x, speed).SetEase(Ease.InOutSine);
         _cardContent.transform.DORotate(_currentCard.transform.eulerAngles, speed).SetEase(Ease.InOutSine);
@@ -373,8 +373,8 @@ public class CardPreview : MonoBehaviour, IPointerClickHandler
             OnHidden();
             if (_dataOnly == false)
             {
-                var content = _currentCard.GetComponentInChildren<FoodRequirementPanel>();
-                content.UpdateDisplay();
+                var foodReq = _currentCard.GetComponentInChildren<FoodRequirementPanel>();
+                foodReq.UpdateDisplay();
 
                 var canvasGroup = _currentCard.GetComponent<CanvasGroup>();
                 canvasGroup.alpha = 1;

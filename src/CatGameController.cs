@@ -288,18 +288,18 @@ public class CatGameController : IGameActionHandler
 		GameGrid grid = _gameStateManager.CurrentState.Current.Grid;
 
 		// Construct an array of the coordinates we want to cattery
-		GridCoord[] cats = new GridCoord[3];
+		GridCoord[] cardCoords = new GridCoord[3];
 		// The grid is 3x3: for a row at Y=1 this gives (0,1),(1,1),(2,1).
 		for (int i = 0; i < 3; i++)
 		{
-			cats[i] = new GridCoord(colRow == ColRow.Row ? i : startCoord.X,
+			cardCoords[i] = new GridCoord(colRow == ColRow.Row ? i : startCoord.X,
 				colRow == ColRow.Row ? startCoord.Y : i);
 		}
 
 		// send cattery to user cattery
-		grid.GridToCattery(cats, _gameStateManager.CurrentState.Current.CurrentPlayerCattery);
+		grid.GridToCattery(cardCoords, _gameStateManager.CurrentState.Current.CurrentPlayerCattery);
 
-		yield return _delegate.SendToCattery(cats, _gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
+		yield return _delegate.SendToCattery(cardCoords, _gameStateManager.CurrentState.Current.CurrentTurn.CurrentPlayerID);
 
 
 		// if cat blocking

@@ -780,9 +780,9 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
                 // Only occupied cells activate their card.
                 var card = GetPooledCard();
                 
-                var gCard = gameStateManager.CurrentState.Current.Grid.GetCard(x, y);
+                var gameCard = gameStateManager.CurrentState.Current.Grid.GetCard(x, y);
 
-                if (gCard == null)
+                if (gameCard == null)
                 {
                     continue;
                 }
@@ -792,7 +792,7 @@ public class CatGrid : MonoBehaviour, IGameMessageHandler
                 card.transform.localScale = Vector3.one;
                 card.transform.localPosition = pos;
                 
-                card.Init(gridCoord.X, gridCoord.Y, gCard.Data, gameStateManager, _localisation, Sfx, 1f);
+                card.Init(gridCoord.X, gridCoord.Y, gameCard.Data, gameStateManager, _localisation, Sfx, 1f);
                 card.SetFacing(true);
 
                 _cards[card.GridX, card.GridY] = card;

@@ -232,17 +232,17 @@ public class CatTokenManager : MonoBehaviour, IGameMessageHandler
         // the hierarchy.
         for (int i = 0; i < 3; i++)
         {
-            var token = Instantiate(_catTokenSelectorTemplate, transform);
-            token.SetActive(true);
-            token.transform.SetSiblingIndex(templateSibling);
-            token.Init(GameGrid.ColRow.Col, i);
-            _catTokenTargets.Add(token);
+            var target = Instantiate(_catTokenSelectorTemplate, transform);
+            target.SetActive(true);
+            target.transform.SetSiblingIndex(templateSibling);
+            target.Init(GameGrid.ColRow.Col, i);
+            _catTokenTargets.Add(target);
             
-            token = Instantiate(_catTokenSelectorTemplate, transform);
-            token.SetActive(true);
-            token.transform.SetSiblingIndex(templateSibling);
-            token.Init(GameGrid.ColRow.Row, i);
-            _catTokenTargets.Add(token);
+            target = Instantiate(_catTokenSelectorTemplate, transform);
+            target.SetActive(true);
+            target.transform.SetSiblingIndex(templateSibling);
+            target.Init(GameGrid.ColRow.Row, i);
+            _catTokenTargets.Add(target);
         }
         _catTokenSelectorTemplate.gameObject.SetActive(false);
 

@@ -18,8 +18,8 @@ public class CatUIUtils
                 colourString += " + ";
             }
 
-            string colourNode = "cat_colour_" + (int)colours[i];
-            colourString += localisation.GetText(colourNode);
+            string colourKey = "cat_colour_" + (int)colours[i];
+            colourString += localisation.GetText(colourKey);
         }
 
         return colourString;
