@@ -116,7 +116,7 @@ public class AchievementEntry : MonoBehaviour, IPointerClickHandler
         silhouette.color = Color.black;
 
         // Create a particle at the centre of the entry
-        var newParticle = Instantiate(_unlockedParticle, this.transform, false);
+        var newParticle = Instantiate(_unlockedParticle, transform, false);
         newParticle.transform.localPosition = Vector3.zero;
 
         // Animate the progress bar, playing sound which syncs to the silhouette fill
@@ -207,7 +207,7 @@ public class AchievementEntry : MonoBehaviour, IPointerClickHandler
 
     public void DoIdlePulse()
     {
-        UIUtils.TweenPunch(this.transform, this.transform.localScale, 0.6f, 1.15f);
+        UIUtils.TweenPunch(transform, transform.localScale, 0.6f, 1.15f);
     }
 
     public bool HasNewProgress()
@@ -228,6 +228,6 @@ public class AchievementEntry : MonoBehaviour, IPointerClickHandler
         // When not interactable, clicks are ignored and no message is sent up.
         if (!interactable)
             return;
-        GameMessage.SendMsgUp(this.gameObject, new AchievementEntryClickedMsg { entry = this });
+        GameMessage.SendMsgUp(gameObject, new AchievementEntryClickedMsg { entry = this });
     }
 }

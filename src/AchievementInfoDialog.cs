@@ -82,7 +82,7 @@ public class AchievementInfoDialog : MonoBehaviour
             .DOKill(false);
         // Start at the origin's world position so the popup appears to grow out of the tapped
         // entry.
-        transform.position = _originTransform.transform.position;
+        transform.position = _originTransform.position;
         transform.localScale = Vector3.one * 0f;
         transform
             .DOScale(1, 0.45f)
@@ -128,7 +128,7 @@ public class AchievementInfoDialog : MonoBehaviour
         // This move's OnComplete ends the close. At 0.2s it finishes before the 0.25s scale and
         // fade tweens.
         transform
-            .DOMove(_originTransform.transform.position, 0.2f)
+            .DOMove(_originTransform.position, 0.2f)
             .SetEase(Ease.OutSine)
             .OnComplete(() =>
             {

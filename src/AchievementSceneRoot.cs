@@ -197,8 +197,7 @@ public class AchievementSceneRoot : SceneRootT<bool>, IGameMessageHandler, ICust
         RectTransform startLayer = entryTransform.parent as RectTransform;
         float entryPos = entryTransform.localPosition.x;
         float normPos = Mathf.Clamp01(entryPos / _scrollRect.content.sizeDelta.x);
-        float focussedEntryPos = entryPos + GetLayerParallaxPos(normPos, startLayer);
-        return focussedEntryPos;
+        return entryPos + GetLayerParallaxPos(normPos, startLayer);
     }
 
     private float GetFocussedEntryNormPos(Transform entryTransform)

@@ -207,7 +207,7 @@ public class CatGameDesktopRoot : CatGameRoot
 		_gameEnded = true;
 
 		// Process results
-		var sortedPlayerScoreData = CatGame.Scripts.Logic.Scoring.CalcPlayerResults(_gameStateManager.CurrentState);
+		var sortedPlayerScoreData = Scoring.CalcPlayerResults(_gameStateManager.CurrentState);
 
 		// Delete the state prefs
 		PlayerPrefs.DeleteKey("currentGame");

@@ -43,7 +43,7 @@ public class CatGameInstaller : MonoInstaller, IAsyncRunner
 		// fields it fills.
 		Container.BindInterfacesAndSelfTo<RemoteConfigService<CatGameGlobalSettings>>().AsSingle().NonLazy();
 		Container.Bind(typeof(AmplitudeAnalytics), typeof(AsyncService), typeof(IInitializable), typeof(IApplicationSuspendHandler), typeof(IAnalytics)).To<AmplitudeAnalytics>().AsSingle().NonLazy();
-		Container.Bind(typeof(AsyncService), typeof(IInitializable), typeof(System.IDisposable), typeof(Shared.Scripts.Services.MusicService)).To<Shared.Scripts.Services.MusicService>().AsSingle().NonLazy();
+		Container.Bind(typeof(AsyncService), typeof(IInitializable), typeof(System.IDisposable), typeof(MusicService)).To<MusicService>().AsSingle().NonLazy();
 		Container.BindInterfacesAndSelfTo<AchievementService>().AsSingle().NonLazy();
 		Container.BindInterfacesAndSelfTo<CatSFXService>().AsSingle().NonLazy();
 
