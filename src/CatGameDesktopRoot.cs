@@ -202,12 +202,12 @@ public class CatGameDesktopRoot : CatGameRoot
 			yield break;	// Exited before we finished our out tweens
 
 		// Run the game outro (Cat walk out and game board slide off top)
-		yield return _uiDelegate.RunOuttro();
+		yield return _uiDelegate.RunOutro();
 
 		_gameEnded = true;
 
 		// Process results
-		var sortedPlayerScoreData = CatGame.Scripts.Logic.Scoring.CalcPlayerResults(_gameStateManager.CurrentState);
+		var sortedPlayerScoreData = Scoring.CalcPlayerResults(_gameStateManager.CurrentState);
 
 		// Delete the state prefs
 		PlayerPrefs.DeleteKey("currentGame");
