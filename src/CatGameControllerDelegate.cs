@@ -192,9 +192,9 @@ public class CatGameControllerDelegate : ICatGameUIDelegate
 		yield return null;
 	}
 
-	public IEnumerator SendToCattery(IEnumerable<GridCoord> cardCoords, int PlayerIdx)
+	public IEnumerator SendToCattery(IEnumerable<GridCoord> cardCoords, int playerIdx)
 	{
-		Debug.Log("SendToCattery: "+PlayerIdx);
+		Debug.Log("SendToCattery: "+playerIdx);
 		ResetFlashTimer();
 
 		bool isAI = _gameState.CurrentState.Current.IsAI(_gameState.CurrentState.Current.CurrentTurn.CurrentPlayerID);
@@ -250,7 +250,7 @@ public class CatGameControllerDelegate : ICatGameUIDelegate
 
 		foreach (var catCard in catCards)
 		{
-			_cattery.AddCat(catCard, PlayerIdx);
+			_cattery.AddCat(catCard, playerIdx);
 			// The grid slot is cleared so the card is no longer tracked by the grid once it
 			// belongs to the cattery.
 			_catGrid._cards[catCard.GridX, catCard.GridY] = null;
@@ -258,7 +258,7 @@ public class CatGameControllerDelegate : ICatGameUIDelegate
 		yield return null;
 	}
 
-	public IEnumerator StrayToCattery(int strayRowIdx, int PlayerIdx)
+	public IEnumerator StrayToCattery(int strayRowIdx, int playerIdx)
 	{
 		ResetFlashTimer();
 		bool isAI = _gameState.CurrentState.Current.IsAI(_gameState.CurrentState.Current.CurrentTurn.CurrentPlayerID);
@@ -271,7 +271,7 @@ public class CatGameControllerDelegate : ICatGameUIDelegate
 		Sfx.PlayEffect(CatSFXRepo.EventSoundEffect.PickUpPoster);
 		var cat = _strayCatRow._cards[strayRowIdx];
 		_cattery.TabPanel.UpdateLabel(CatCardItemData.ItemType.lostCat);
-		_cattery.AddCat(cat, PlayerIdx);
+		_cattery.AddCat(cat, playerIdx);
 		_strayCatRow._cards[strayRowIdx] = null;
 	}
 

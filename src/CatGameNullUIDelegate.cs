@@ -43,7 +43,7 @@ public class CatGameNullUIDelegate : ICatGameUIDelegate
 		yield return null;
 	}
 
-	public IEnumerator SendToCattery(IEnumerable<GridCoord> cardCoords, int PlayerIdx)
+	public IEnumerator SendToCattery(IEnumerable<GridCoord> cardCoords, int playerIdx)
 	{
 		yield return null;
 	}
@@ -62,7 +62,7 @@ public class CatGameNullUIDelegate : ICatGameUIDelegate
 		yield return null;
 	}
 
-	public IEnumerator StrayToCattery(int strayRowIdx, int PlayerIdx)
+	public IEnumerator StrayToCattery(int strayRowIdx, int playerIdx)
 	{
 		yield return null;
 	}

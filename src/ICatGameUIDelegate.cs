@@ -10,8 +10,8 @@ public interface ICatGameUIDelegate
 	void Mount(GameStateManager gameStateManager, CatGameController controller);
 	IEnumerator SpawnCards(GameState gameState, CatCardDataRepository repository, IEnumerable<GameGrid.Spawn> toSpawn);
 	IEnumerator SpawnStrays(GameState gameState, CatCardDataRepository repository, IEnumerable<GameStrayRow.Spawn> toSpawn);
-	IEnumerator SendToCattery(IEnumerable<GameGrid.GridCoord> cardCoords, int PlayerIdx);
-	IEnumerator StrayToCattery(int strayRowIdx, int PlayerIdx);
+	IEnumerator SendToCattery(IEnumerable<GameGrid.GridCoord> cardCoords, int playerIdx);
+	IEnumerator StrayToCattery(int strayRowIdx, int playerIdx);
 	IEnumerator MoveCat(GameGrid.ColRow colRow, int colRowIndex);
 	IEnumerator SetCatTokenInPlay(bool inPlay, bool fromWaterSpray);
 	IEnumerator RunEndGame();
