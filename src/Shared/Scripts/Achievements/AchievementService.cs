@@ -154,14 +154,14 @@ namespace Shared.Scripts.Achievements
 
 		public float GetUnlockedPercent()
 		{		
-			var total = _achievementData.GetAchievements().Where((achievement)=>
+			var countedAchievements = _achievementData.GetAchievements().Where((achievement)=>
 				{
 					return achievement.currentState.includeInUnlockCount;
 				}).ToList();
 
-			float value = total.Count((achievement)=> achievement.currentState.Data.IsComplete);
+			float unlockedCount = countedAchievements.Count((achievement)=> achievement.currentState.Data.IsComplete);
 
-			return value / total.Count;
+			return unlockedCount / countedAchievements.Count;
 		}
 
 		#endregion
