@@ -43,7 +43,7 @@ namespace Shared.Scripts.Services
 		private readonly Queue<LoggedException> _exceptions = new Queue<LoggedException>();
         
 		[Inject]
-		private List<IExceptionLogger> _exceptionLogger;
+		private List<IExceptionLogger> _exceptionLoggers;
 		[Inject]
 		private SceneDirector _director;
 
@@ -54,7 +54,7 @@ namespace Shared.Scripts.Services
 		private NLogger logger => _logger ?? ( _logger = AiUnity.Common.Patterns.Singleton<NLogManager>.Instance.GetLogger(this) );
 
 		public delegate void ExceptionViewer( LoggedException e );
-		private readonly HashSet<ExceptionViewer> _exceptionViewer = new HashSet<ExceptionViewer>();
+		private readonly HashSet<ExceptionViewer> _exceptionViewers = new HashSet<ExceptionViewer>();
         
 		/// <summary>
 		/// Hooks the threaded Unity log, unhandled exceptions and scene changes; scene names become
@@ -69,7 +69,7 @@ namespace Shared.Scripts.Services
 
 		public void AddBreadcrumb( string name )
 		{
-			foreach( var el in _exceptionLogger )
+			foreach( var el in _exceptionLoggers )
 			{
 				el.AddBreadcrumb( name );
 			}
@@ -120,11 +120,11 @@ namespace Shared.Scripts.Services
 				while( _exceptions.Count != 0 )
 				{
 					var e = _exceptions.Dequeue();
-					foreach( var el in _exceptionLogger )
+					foreach( var el in _exceptionLoggers )
 					{
 						el.LogException( e.Name, e.Reason, e.StackTrace );
 					}
-					foreach( var ev in _exceptionViewer.ToArray() )
+					foreach( var ev in _exceptionViewers.ToArray() )
 					{
 						ev(e);
 					}
@@ -138,7 +138,7 @@ namespace Shared.Scripts.Services
 		public void RegisterCallback( ExceptionViewer onException )
 		{
 			ModestTree.Assert.IsNotNull( onException );
-			_exceptionViewer.Add( onException );
+			_exceptionViewers.Add( onException );
 		}
 		
 		/// <summary>
@@ -147,8 +147,8 @@ namespace Shared.Scripts.Services
 		public void DeregisterCallback( ExceptionViewer onException )
 		{
             ModestTree.Assert.IsNotNull(onException);
-            ModestTree.Assert.IsEqual(true, _exceptionViewer.Contains(onException));
-			_exceptionViewer.Remove( onException );
+            ModestTree.Assert.IsEqual(true, _exceptionViewers.Contains(onException));
+			_exceptionViewers.Remove( onException );
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace Shared.Scripts.Services
         /// <summary>
         /// Only built when UseREST is true; calling Create while it is null would throw.
         /// </summary>
-        private BugsnagRESTReporter.ReportFactory reporter;
+        private BugsnagRESTReporter.ReportFactory _reportFactory;
         private readonly Queue<BugsnagRESTReporter.Report> _reports = new Queue<BugsnagRESTReporter.Report>();
 
         private NLogger _logger;
@@ -57,7 +57,7 @@ namespace Shared.Scripts.Services
         {
             if (UseREST)
             {
-                var report = reporter.Create(name, reason, stackTrace);
+                var report = _reportFactory.Create(name, reason, stackTrace);
                 _reports.Enqueue(report);
             }
         }
@@ -66,7 +66,7 @@ namespace Shared.Scripts.Services
         {
             if (UseREST)
             {
-                reporter = new BugsnagRESTReporter.ReportFactory(
+                _reportFactory = new BugsnagRESTReporter.ReportFactory(
                     "YOUR_BUGSNAG_API_KEY",
                     new BugsnagRESTReporter.User
                     {

@@ -55,7 +55,7 @@ namespace Shared.Scripts.Services
         /// another class changes this public field.
         /// </summary>
         public int tokenFetchCounter = 0;
-        private IEnumerator AuthenticateRoutine(WaitSignalTriggerT<SocialAuthResult> result)
+        private IEnumerator AuthenticateRoutine(WaitSignalTriggerT<SocialAuthResult> signal)
         {
             bool waitingForAuth = true;
             bool authResult = false;
@@ -73,7 +73,7 @@ namespace Shared.Scripts.Services
 
             if (authResult == false)
             {
-                result.Trigger(new SocialAuthResult(SocialAuthResult.eStatus.Fail));
+                signal.Trigger(new SocialAuthResult(SocialAuthResult.eStatus.Fail));
                 yield break;
             }
 
@@ -105,7 +105,7 @@ namespace Shared.Scripts.Services
             // Only null counts as failure; an empty code still goes on to the backend request.
             if (serverAuthCode == null)
             {
-                result.Trigger(new SocialAuthResult(SocialAuthResult.eStatus.Fail));
+                signal.Trigger(new SocialAuthResult(SocialAuthResult.eStatus.Fail));
                 yield break;
             }
 
@@ -113,13 +113,13 @@ namespace Shared.Scripts.Services
             yield return _nbs.RequestRoutine(gpgLogin);
             if (!gpgLogin.Success)
             {
-                result.Trigger(new SocialAuthResult(SocialAuthResult.eStatus.Fail));
+                signal.Trigger(new SocialAuthResult(SocialAuthResult.eStatus.Fail));
                 yield break;
             }
 
             _nbsUserService.Refresh();
             IsLoggedIn = true;
-            result.Trigger(new SocialAuthResult(SocialAuthResult.eStatus.Success));
+            signal.Trigger(new SocialAuthResult(SocialAuthResult.eStatus.Success));
         }
     }
 }

@@ -287,9 +287,9 @@ namespace Shared.Scripts.Services.pribevex
 
         void OnLoginSuccess()
         {
-            foreach (var login in _loginHandlers)
+            foreach (var handler in _loginHandlers)
             {
-                login();
+                handler();
             }
         }
 

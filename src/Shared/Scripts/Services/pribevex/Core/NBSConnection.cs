@@ -113,11 +113,11 @@ namespace Shared.Scripts.Services.pribevex.Core
         public static DeviceCredentials LoadCredentials()
         {
             string id = PlayerPrefs.GetString("device_id");
-            string idpass = PlayerPrefs.GetString("device_password");
+            string devicePassword = PlayerPrefs.GetString("device_password");
             DeviceCredentials credentials = new DeviceCredentials()
             {
                 deviceid = id,
-                password = idpass
+                password = devicePassword
             };
 
             return credentials;
