@@ -125,13 +125,13 @@ namespace Shared.Scenes.HelpService
 		public bool HandleMessage(IGameMessage msg)
 		{
 			// section messages
-			var sSection = msg as SelectSection;
-			if(sSection != null)
+			var selectSection = msg as SelectSection;
+			if(selectSection != null)
 			{
 				// Go to selected section
-				_currentSectionIdx = sSection.Index;
+				_currentSectionIdx = selectSection.Index;
 
-				_sectionPanel.SetData(_data.sections[sSection.Index]);
+				_sectionPanel.SetData(_data.sections[selectSection.Index]);
 
 				SwitchToPanel(_currentPanelIdx + 1);
 
@@ -139,11 +139,11 @@ namespace Shared.Scenes.HelpService
 			}
 
 			// question messages
-			var sFAQ = msg as SelectFAQ;
-			if(sFAQ != null)
+			var selectFAQ = msg as SelectFAQ;
+			if(selectFAQ != null)
 			{
 				// Go to selected question
-				_currentFAQIdx = sFAQ.Index;
+				_currentFAQIdx = selectFAQ.Index;
 
 				_questionPanel.SetData(_data.sections[_currentSectionIdx].faqs[_currentFAQIdx]);
 
@@ -153,8 +153,8 @@ namespace Shared.Scenes.HelpService
 			}
 
 			// back messages
-			var nBack = msg as NavigateBack;
-			if(nBack != null)
+			var navigateBack = msg as NavigateBack;
+			if(navigateBack != null)
 			{
 				SwitchToPanel(_currentPanelIdx - 1);
 

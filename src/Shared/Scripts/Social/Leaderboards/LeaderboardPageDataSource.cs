@@ -52,9 +52,9 @@ namespace Shared.Scripts.Social.Leaderboards {
 			return new LeaderboardPageDataSource(nbs){_playerId = nbsPlayerId};
 		}
 
-		private static LeaderboardPageDataSource CreateWithUrl(INBSService nbs, string nextdataUrl)
+		private static LeaderboardPageDataSource CreateWithUrl(INBSService nbs, string nextPageUrl)
 		{
-			return new LeaderboardPageDataSource(nbs){_url = nextdataUrl};
+			return new LeaderboardPageDataSource(nbs){_url = nextPageUrl};
 		}
 
 		public IEnumerator LoadDataRoutine()

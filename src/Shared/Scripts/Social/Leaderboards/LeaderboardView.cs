@@ -26,14 +26,14 @@ namespace Shared.Scripts.Social.Leaderboards {
 			// Nothing happens while the last page is still loading, so repeated scroll events
 			// cannot request the same next page twice.
 			if (dataSource.CurrentStatus == LeaderboardPageDataSource.Status.Loaded) {
-				var nextPageData = dataSource.CreateNextDataSource();
-				if(nextPageData != null) {
+				var nextDataSource = dataSource.CreateNextDataSource();
+				if(nextDataSource != null) {
 					//This will cancel inertial momentum so that it doesn't jump to the far end of the scroll bar immediately
 					//This way, if there are multiple pages to grab, they can grab them one at a time
 					_scrollRect.velocity = Vector2.zero;
 
 					var newPage = Instantiate(templatePage, templatePage.transform.parent);
-					newPage.SetDataSource(nextPageData);
+					newPage.SetDataSource(nextDataSource);
 					newPage.Show();
 					_pages.Add(newPage);
 					_activePages.Add(newPage);
@@ -65,9 +65,9 @@ namespace Shared.Scripts.Social.Leaderboards {
 
 			// The first page is only created here; it is filled later when Show calls Show on each
 			// page, which starts its refresh.
-			var startingPage = LeaderboardPageDataSource.CreateWithPage(nbs, 0);
+			var firstDataSource = LeaderboardPageDataSource.CreateWithPage(nbs, 0);
 			var firstPage = Instantiate(templatePage, templatePage.transform.parent);
-			firstPage.SetDataSource(startingPage);
+			firstPage.SetDataSource(firstDataSource);
 			_pages.Add(firstPage);
 			_activePages.Add(firstPage);
 			
