@@ -13,9 +13,9 @@ namespace AiUnity.Common.LogUI.Scripts
     /// Toggle button that swaps in the pressed sprite and reports each state change to
     /// IButtonStateChange handlers.
     /// </summary>
-    public class ButtonStateManager : UnityEngine.MonoBehaviour
+    public class ButtonStateManager : MonoBehaviour
     {
-        public UnityEngine.UI.Button Button { get; set; }
+        public Button Button { get; set; }
         public bool pressed;
         public Sprite pressedSprite;
         Image buttonImage;

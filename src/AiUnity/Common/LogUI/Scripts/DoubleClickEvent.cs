@@ -8,7 +8,7 @@ namespace AiUnity.Common.LogUI.Scripts
     public class DoubleClickEvent : MonoBehaviour, IPointerClickHandler
     {
 
-        public UnityEngine.Events.UnityEvent doubleClickEvent;
+        public UnityEvent doubleClickEvent;
         public void OnPointerClick( PointerEventData eventData )
         {
             // clickCount grows for clicks in quick succession, so above 1 means a double click.

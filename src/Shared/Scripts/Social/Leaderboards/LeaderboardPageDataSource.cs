@@ -95,7 +95,7 @@ namespace Shared.Scripts.Social.Leaderboards {
 			if(_currentData == null || !_currentData.HasNext) {
 				return null;
 			}
-			return LeaderboardPageDataSource.CreateWithUrl(_nbs, _currentData.next);
+			return CreateWithUrl(_nbs, _currentData.next);
 		}
 	}
 }

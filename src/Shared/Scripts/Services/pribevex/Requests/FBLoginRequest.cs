@@ -25,7 +25,7 @@ namespace Shared.Scripts.Services.pribevex.Requests
 		public void ApplyParameters(HTTPRequest request)
 		{
 			// Throws if the token passed in was null.
-			request.AddField("token", this.token.ToString());
+			request.AddField("token", token.ToString());
 			request.AddField("confirm_switch", "true");
 		}
 
@@ -61,7 +61,7 @@ namespace Shared.Scripts.Services.pribevex.Requests
 			get { return false; }
 		}
 
-		public BestHTTP.HTTPMethods Method
+		public HTTPMethods Method
 		{
 			get { return HTTPMethods.Post; }
 		}

@@ -25,7 +25,7 @@ namespace Shared.Scripts.Services.pribevex.Requests
 		public void ApplyParameters(HTTPRequest request)
 		{
 			// Throws if the auth code passed in was null.
-			request.AddField("auth_code", this.authCode.ToString());
+			request.AddField("auth_code", authCode.ToString());
 			request.AddField("confirm_switch", "true");
 		}
 
@@ -53,7 +53,7 @@ namespace Shared.Scripts.Services.pribevex.Requests
             get { return "/me/gpg"; }
         }
 
-		public BestHTTP.HTTPMethods Method
+		public HTTPMethods Method
 		{
 			get { return HTTPMethods.Post; }
 		}

@@ -29,7 +29,7 @@ namespace Shared.Scripts.Services.pribevex.Requests
         {
             get { return "/me/"; }
         }
-        public BestHTTP.HTTPMethods Method
+        public HTTPMethods Method
         {
             get { return HTTPMethods.Get; }
         }
