@@ -107,9 +107,7 @@ namespace Shared.Scripts.Achievements
 				TypeNameHandling = TypeNameHandling.All
 			};
 
-			var json = JsonConvert.SerializeObject(this, settings);
-
-			return json;
+			return JsonConvert.SerializeObject(this, settings);
 		}
 
 		public void FromJSON(string json)

@@ -25,8 +25,7 @@ namespace Shared.Scripts.UI
             // Make sure template is disabled
             template.Hide();
 
-            var newListManager = new UIListManager<T, U>( template );
-            return newListManager;
+            return new UIListManager<T, U>( template );
         }
 
         public void ClearItems()

@@ -114,13 +114,11 @@ namespace Shared.Scripts.Services.pribevex.Core
         {
             string id = PlayerPrefs.GetString("device_id");
             string devicePassword = PlayerPrefs.GetString("device_password");
-            DeviceCredentials credentials = new DeviceCredentials()
+            return new DeviceCredentials()
             {
                 deviceid = id,
                 password = devicePassword
             };
-
-            return credentials;
         }
     }
 
