@@ -52,9 +52,9 @@ namespace Shared.Scripts.Social.Leaderboards {
 			return new LeaderboardPageDataSource(nbs){_playerId = nbsPlayerId};
 		}
 
-		private static LeaderboardPageDataSource CreateWithUrl(INBSService nbs, string nextdataUrl)
+		private static LeaderboardPageDataSource CreateWithUrl(INBSService nbs, string nextPageUrl)
 		{
-			return new LeaderboardPageDataSource(nbs){_url = nextdataUrl};
+			return new LeaderboardPageDataSource(nbs){_url = nextPageUrl};
 		}
 
 		public IEnumerator LoadDataRoutine()
@@ -95,7 +95,7 @@ namespace Shared.Scripts.Social.Leaderboards {
 			if(_currentData == null || !_currentData.HasNext) {
 				return null;
 			}
-			return LeaderboardPageDataSource.CreateWithUrl(_nbs, _currentData.next);
+			return CreateWithUrl(_nbs, _currentData.next);
 		}
 	}
 }

@@ -113,14 +113,12 @@ namespace Shared.Scripts.Services.pribevex.Core
         public static DeviceCredentials LoadCredentials()
         {
             string id = PlayerPrefs.GetString("device_id");
-            string idpass = PlayerPrefs.GetString("device_password");
-            DeviceCredentials credentials = new DeviceCredentials()
+            string devicePassword = PlayerPrefs.GetString("device_password");
+            return new DeviceCredentials()
             {
                 deviceid = id,
-                password = idpass
+                password = devicePassword
             };
-
-            return credentials;
         }
     }
 
